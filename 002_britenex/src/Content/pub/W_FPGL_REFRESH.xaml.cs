@@ -1,0 +1,31 @@
+using britenex.pojo;
+using britenex.Utils;
+using britenex.Utils.DownLoad;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace britenex.Content.pub
+{
+    /// <summary>
+    /// W_FPGL_REFRESH.xaml 的交互逻辑
+    /// </summary>
+    public partial class W_FPGL_REFRESH : Window
+    {
+        public W_FPGL_REFRESH()
+        {
+            InitializeComponent();
+            new Thread(this.init) { IsBackground = true }.Start();
+        }
+
+        private void init()
+        {
+            Thread.Sleep(1000);
+            Soft soft = SoftUtil.softList[SoftUtil._FPGL]; //刷新分屏
+            FileInfo fileinfo = new FileInfo(Directory.GetCurrentDirectory() + "\\" + soft.softDir + "\\" + soft.softFileName);
+            FileQueue.Queue(fileinfo, StaticUrl.FileUrl + "/garmedex" + soft.softUrl + "/" + soft.softFileName, null, this, null, null);
+        }
+    }
+}

@@ -1,0 +1,157 @@
+using britenex.Model;
+using britenex.Utils;
+using britenex.Utils.DownLoad;
+using MahApps.Metro.Controls;
+using System;
+using System.Collections.Generic;
+using System.CodeDom.Compiler;
+using System.Diagnostics;
+using System.Xml;
+using System.IO;
+using System.Runtime;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Threading;
+using System.Threading;
+using System.Runtime.CompilerServices;
+
+namespace britenex.Content.pub
+{
+	public partial class W_wating 
+	{
+		public delegate void ComplateDelegate(Dictionary<string, object> obj);
+
+		public delegate void ErrorDelegate(Dictionary<string, object> obj, Exception e);
+		private Dictionary<string, object> _obj;
+
+		public W_wating()
+		{
+		    this.InitializeComponent();
+		    Owner = Application.Current.MainWindow;
+			ShowDialog();
+		}
+
+		public W_wating(Dictionary<string, object> obj)
+		{
+			this._obj = obj;
+			this.InitializeComponent();
+			if (this._obj == null || !this._obj.ContainsKey("xml"))
+			{
+				DgUtil.showTip(null, "参数错误", DgUtil._ERROR);
+				
+				base.Close();        
+			}
+			else
+			{
+				Owner = Application.Current.MainWindow;
+				ShowDialog();				
+			}
+		}
+
+		private void Window_Loaded(object sender, RoutedEventArgs e)
+		{
+			new Thread(delegate()
+			{
+				this.Doit();
+			})
+			{
+				IsBackground = true
+			}.Start();
+		}
+
+		private void LoadDll()
+		{
+		}
+
+		private void Doit()
+		{
+			string xml = this._obj["xml"] as string;
+			bool flag = xml.Length < 10;
+			if (flag)
+			{
+				bool flag2 = this._obj.ContainsKey("error");
+				if (flag2)
+				{
+					ErrorDelegate errorDelegate = this._obj["error"] as ErrorDelegate;
+					Dictionary<string, object> obj = new Dictionary<string, object>();
+					obj.Add("win", this);
+					obj.Add("msg", DownUtils.DoJG("-9", "xml参数错误"));
+					obj.Add("code", "-1");
+					errorDelegate(obj, new Exception("xml参数错"));
+				}
+			}
+			else
+			{
+				string msg = String.Empty;
+				string text = string.Empty;
+				try
+				{
+					XmlDocument xmlDocument = new XmlDocument();
+					xmlDocument.XmlResolver = null;
+				
+					xmlDocument.LoadXml(xml);
+					string text2 = xmlDocument.SelectSingleNode("SCJS/dll/filename").InnerText;
+					string text3 = xmlDocument.SelectSingleNode("SCJS/dll/version").InnerText;
+					msg = text2;
+					text = "0";
+					bool flag3 = false;
+					string text4 = string.Format("{0}{1}.dll", AppDomain.CurrentDomain.BaseDirectory, text2);
+					bool flag4 = !File.Exists(text4);
+					if (flag4)
+					{
+						flag3 = true;
+						msg += "，文件不存在";
+					}
+					else
+					{
+						FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(text4);
+						bool flag5 = text3 != versionInfo.FileVersion;
+						if (flag5)
+						{
+							flag3 = true;
+							msg += "，文件版本不一致";
+						}
+					}
+					bool flag6 = flag3;
+					if (flag6)
+					{
+						string text5 = xmlDocument.SelectSingleNode("SCJS/dll/update/url").InnerText;
+						string text6 = xmlDocument.SelectSingleNode("SCJS/dll/md5").InnerText;
+						msg += ",下载";
+						DownUtils.DoDown(text5, AppDomain.CurrentDomain.BaseDirectory, text6, msg, text);
+					}
+					bool flag7 = this._obj.ContainsKey("complete");
+					if (flag7)
+					{
+						ComplateDelegate complateDelegate = this._obj["complete"] as ComplateDelegate;
+						Dictionary<string, object> obj2 = new Dictionary<string, object>();
+						msg += "，下载解压完成";
+						obj2.Add("win", this);
+						obj2.Add("msg", DownUtils.DoJG(text, msg));
+						obj2.Add("code", text);
+						complateDelegate(obj2);
+					}
+				}
+				catch (Exception e)
+				{
+					text = "-1";
+					//弹出异常详情
+					if (SysInfo.isDebug)
+					{
+						DgUtil.showTip(null, text + ":" + msg, DgUtil._INFO);
+					}
+					bool flag8 = this._obj.ContainsKey("error");
+					if (flag8)
+					{
+						ErrorDelegate errorDelegate2 = this._obj["error"] as ErrorDelegate;
+						Dictionary<string, object> obj3 = new Dictionary<string, object>();
+						obj3.Add("win", this);
+						obj3.Add("msg", e.Message);
+						obj3.Add("code", text);
+						errorDelegate2(obj3, e);
+					}
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,5 @@
+namespace GarmedexUpdate.Model {
+  public class SysInfo {
+
+  }
+}
