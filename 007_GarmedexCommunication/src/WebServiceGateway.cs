@@ -6,11 +6,11 @@ namespace GarmedexCommunication
     /// Routes an encrypted request to the test or production SOAP service and always returns XML
     /// text, never throws for service failures.
     /// </summary>
-    public class WebServiceGateway
+    public class Do
     {
         public static string WS_ERROR_XML =
             "<DALVARIA><code>-999</code><msg>网络异常,请检查网络环境！</msg><services/></DALVARIA>";
-        public static string SendRequest(string xml, bool isDebug)
+        public static string Ws(string xml, bool isDebug)
         {
             string tmpXml = MakeResource.Utils.AesEncrypt(xml);
             string returnXml = "";
