@@ -1,3 +1,4 @@
+using System.Configuration;
 using System.Xml;
 using GarmedexCommunication;
 using Xunit;
@@ -19,9 +20,22 @@ namespace Tests
         [Fact]
         public void WsGivesErrorXmlWithStackTraceWhenNothingListens()
         {
-            // the tests' GarmedexWsTestUrl points at a port nothing listens on
+            // points the test service at a port nothing listens on, for this call only
+            Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            KeyValueConfigurationElement url = config.AppSettings.Settings["GarmedexWsTestUrl"];
+            string saved = url.Value;
+            url.Value = "http://127.0.0.1:18732/garmedex/Ws/WsTest";
+            config.Save();
             XmlDocument doc = new XmlDocument();
-            doc.LoadXml(Do.Ws("<DALVARIA sid=\"DALVARIA_GARMEDEX_UPDATE_INFO\"><head/><body/></DALVARIA>", true));
+            try
+            {
+                doc.LoadXml(Do.Ws("<DALVARIA sid=\"DALVARIA_GARMEDEX_UPDATE_INFO\"><head/><body/></DALVARIA>", true));
+            }
+            finally
+            {
+                url.Value = saved;
+                config.Save();
+            }
             Assert.Equal("-999", doc.SelectSingleNode("DALVARIA/code").InnerText);
             XmlCDataSection trace = Assert.IsType<XmlCDataSection>(doc.SelectSingleNode("DALVARIA/services").FirstChild);
             Assert.Contains("WsTest", trace.Value);
