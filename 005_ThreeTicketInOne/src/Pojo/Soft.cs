@@ -4,7 +4,7 @@ namespace ThreeTicketInOne.Pojo
     /// Describes one downloadable package. Flags such as isExists, isShow and isFile are strings
     /// rather than booleans, so they are compared as text.
     /// </summary>
-    class Soft
+    public class Soft
     {
         /// <summary>
         /// 软件ico
@@ -74,5 +74,7 @@ namespace ThreeTicketInOne.Pojo
         /// App_Config.xml里的title名称
         /// </summary>
         public string titleName { get; set; }
+
+        public string dllname { get; set; }
     }
 }

@@ -3,7 +3,7 @@ namespace ThreeTicketInOne.Pojo
     /// <summary>
     /// Header of a web-service reply. GetCustLevel treats code "0" as success.
     /// </summary>
-    class UMessage
+    public class UMessage
     {
         public string msg { get; set; }
         /// <summary>

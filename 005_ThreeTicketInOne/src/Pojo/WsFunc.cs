@@ -6,7 +6,7 @@ namespace ThreeTicketInOne.pojo
     /// Hooks supplied by the host. Callers invoke them without null checks, so they must be
     /// assigned first.
     /// </summary>
-    class WsFunc
+    public class WsFunc
     {
         public static Func<String, String, String> WebService
         {

@@ -14,7 +14,7 @@ namespace ThreeTicketInOne.Utils
     /// Downloads one file with resume support. Input, result and callbacks all travel in one
     /// dictionary.
     /// </summary>
-    class DownLoadUtil
+    public class DownLoadUtil
     {
         private string _temp_dir = Directory.GetCurrentDirectory() + "\\down";
 

@@ -1,4 +1,4 @@
-using UsbDisTaxId.pojo;
+using ThreeTicketInOne.Pojo;
 using System.Windows;
 
 namespace UsbDisTaxId.Content

@@ -44,7 +44,7 @@ namespace ThreeTicketInOne.Utils.DownLoad
         public long fileszie { get; set; }
     }
 
-    class DownUtils
+    public class DownUtils
     {
         /// <summary>
         /// A checksum or unzip failure throws inside the complete callback. DownLoadUtil catches it
@@ -125,7 +125,7 @@ namespace ThreeTicketInOne.Utils.DownLoad
         {
             var sb = new StringBuilder();
             sb.Append("<code>").Append(code).Append("</code>");
-            sb.Append("<msg><![CDATA[").Append(msg).Append("]]]]><![CDATA[></msg>");
+            sb.Append("<msg><![CDATA[").Append(msg).Append("]]></msg>");
             return sb.ToString();
         }
 
