@@ -5,7 +5,8 @@ namespace UsbDisTaxId.Utils
 {
     /// <summary>
     /// Reads the invoicing software's installs: HKLM App Paths\fwkp.exe, one subkey a
-    /// "taxcode.kpno". A missing key or a read error counts as not installed.
+    /// "taxcode.kpno", its name compared as the registry does, without case. A missing key or a
+    /// read error counts as not installed.
     /// </summary>
     public static class CompareRegUtil
     {
@@ -21,14 +22,19 @@ namespace UsbDisTaxId.Utils
         {
             var names = SubKeyNames();
             return !string.IsNullOrEmpty(tax) && names != null
-                && Array.Exists(names, name => name == tax || name.StartsWith(tax + "."));
+                && Array.Exists(names, name => Same(name, tax) || name.StartsWith(tax + ".", StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>The install of this tax code and machine (kpno).</summary>
         public static bool SearchItemRegEdit(string tax, string machine)
         {
             var names = SubKeyNames();
-            return names != null && Array.IndexOf(names, tax + "." + machine) >= 0;
+            return names != null && Array.Exists(names, name => Same(name, tax + "." + machine));
+        }
+
+        private static bool Same(string a, string b)
+        {
+            return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
         }
 
         private static string[] SubKeyNames()
