@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using System.Xml;
 using ICSharpCode.SharpZipLib.Zip;
 using Md5Sign;
@@ -70,6 +71,27 @@ namespace Tests
             Assert.Contains("下载文件校验错误", doc.SelectSingleNode("SCJS/msg").InnerText);
             Assert.False(File.Exists(Path.Combine(target, "bad.zip")));
             Assert.False(File.Exists(Path.Combine(target, "bin", "a.txt")));
+        }
+
+        [Fact]
+        public void FileQueueResumesAPartialFileAndRaisesOnComplate()
+        {
+            File.WriteAllText(Path.Combine(StandIn.DataDir, "queued.bin"), "0123456789");
+            var fi = new FileInfo(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "queued.bin"));
+            Directory.CreateDirectory(fi.DirectoryName);
+            File.WriteAllText(fi.FullName + ".z", "ABCDE");
+            var done = new ManualResetEvent(false);
+            object[] seen = null;
+            FileQueue.ComplateDelegate onComplate = (f, u, obj, wp, soft) => { seen = new[] { obj, wp, soft }; done.Set(); };
+            FileQueue.OnComplate += onComplate;
+
+            FileQueue.Queue(fi, standIn.Server.BaseUrl + "files/queued.bin", "wp", "obj", null, "soft");
+
+            Assert.True(done.WaitOne(10000));
+            FileQueue.OnComplate -= onComplate;
+            Assert.Equal(new object[] { "obj", "wp", "soft" }, seen);
+            Assert.Equal("ABCDE56789", File.ReadAllText(fi.FullName));
+            Assert.False(File.Exists(fi.FullName + ".z"));
         }
 
         [Fact]
