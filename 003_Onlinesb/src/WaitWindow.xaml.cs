@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.IO;
 using Onlinesb.Content;
-using SQLiteHelper;
 using System.Threading;
 using System.Diagnostics;
 using Onlinesb.Utils;

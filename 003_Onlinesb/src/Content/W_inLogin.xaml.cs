@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows;
@@ -30,6 +31,40 @@ namespace Onlinesb.Content
             this.InitializeComponent();
             LoadUI();
             this.taxcode = taxcode;
+        }
+
+        /// <summary>
+        /// britenex's loader builds this with DllUtil.GetArgs: "ws" builds the request XML, "isDebug"
+        /// picks the test service, "args" is the tax code. The start helper then opens the filing
+        /// window for that tax code, so this instance closes as soon as the host shows it.
+        /// </summary>
+        public W_inLogin(Dictionary<string, object> args)
+        {
+            WsFunc.ws = args["ws"] as Func<string, string, string>;
+            WsFunc.isDebug = Convert.ToBoolean(args["isDebug"] as string);
+            new WaitWindow(args["args"] as string).Show();
+            Loaded += (s, e) => Close();
+        }
+
+        private delegate void NewWindow3Handler(ref object ppDisp, ref bool Cancel, object dwFlags, string bstrUrlContext, string bstrUrl);
+
+        /// <summary>
+        /// Hosts the browser in Web_Grid, hidden until the filing page opens, and hands the browser's
+        /// NewWindow3 (DWebBrowserEvents2, dispid 273) to Form1_NewWindow3 once its ActiveX exists.
+        /// </summary>
+        private void LoadUI()
+        {
+            host.Child = web;
+            Web_Grid.Children.Add(host);
+            Web_Grid.Visibility = System.Windows.Visibility.Hidden;
+            Guid events = new Guid("34A715A0-6587-11D0-924A-0020AFC7AC4D");
+            web.Navigating += (s, e) =>
+            {
+                NewWindow3Handler h = (ref object ppDisp, ref bool Cancel, object dwFlags, string bstrUrlContext, string bstrUrl) =>
+                    Form1_NewWindow3(ref ppDisp, ref Cancel, Convert.ToUInt32(dwFlags), bstrUrlContext, bstrUrl);
+                System.Runtime.InteropServices.ComEventsHelper.Remove(web.ActiveXInstance, events, 273, h);
+                System.Runtime.InteropServices.ComEventsHelper.Combine(web.ActiveXInstance, events, 273, h);
+            };
         }
 
        

@@ -6,7 +6,7 @@ using System;
 
 namespace Onlinesb.Utils
 {
-    class XmlUtil
+    public class XmlUtil
     {
         public static readonly string HEAD_UTF_8 = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>";
 

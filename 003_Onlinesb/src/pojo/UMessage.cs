@@ -2,7 +2,7 @@ using System;
 
 namespace Onlinesb.pojo
 {
-    class UMessage
+    public class UMessage
     {
         private String _code;
         public String code
