@@ -171,7 +171,7 @@ namespace Operation
             String msg = String.Empty;
             if (ws != null)
             {
-                msg = Utils.AesEncrypt(ws("", valStr.ToString()));
+                msg = MakeResource.Utils.AesEncrypt(ws("", valStr.ToString()));
             }
 
             // A literal plus would read as a space in a query string, so it is escaped as %2B.
@@ -218,7 +218,7 @@ namespace Operation
         private void makeurl(String in_id)
         {
             String msg = String.Empty;
-            msg = Utils.AesEncrypt(in_id);
+            msg = MakeResource.Utils.AesEncrypt(in_id);
 
 
             // CheckKey is appended after escaping, so it is never encrypted.

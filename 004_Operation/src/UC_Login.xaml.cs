@@ -84,7 +84,7 @@ namespace Operation
                 var inputArgsXmlPath = args["args"] as string;
                 Console.WriteLine(inputArgsXmlPath);
                 inputArgsXml.LoadXml(inputArgsXmlPath);
-                Taxcode = inputArgsXml.SelectSingleNode("DALVARIA/taxcode").InnerText;
+                Taxcode = inputArgsXml.SelectSingleNode("SCJS/taxcode").InnerText;
                 // The label changes only for tax numbers longer than 10 characters. Shorter values
                 // are still sent to the server but not shown.
                 if (Taxcode != null && Taxcode.Length>10)

@@ -43,6 +43,7 @@ namespace Operation
                 pojo.WsFunc.rcvxml = XmlUtil.GetRcvXmlStr(args["args"] as string);
                 pojo.SendInfo.taxcode = XmlUtil.GetInfo(pojo.WsFunc.rcvxml, "taxcode");
                 pojo.SendInfo.userid = XmlUtil.GetInfo(pojo.WsFunc.rcvxml, "userid");
+                pojo.WsFunc.bh = XmlUtil.GetInfo(args["args"] as string, "id");
             }
 
 

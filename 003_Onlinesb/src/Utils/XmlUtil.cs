@@ -102,7 +102,7 @@ namespace Onlinesb.Utils
             {
                 XmlDocument xmlDoc = new XmlDocument();
                 xmlDoc.LoadXml(xml);
-                xmlStr = xmlDoc.SelectSingleNode("SCJS/args").InnerXml;
+                xmlStr = xmlDoc.SelectSingleNode("SCJS/args").InnerText;
                 return xmlStr;
             }
             catch (Exception ex)

@@ -8,8 +8,6 @@ using Operation.Utils;
 using Operation.pojo;
 using System.Data.SQLite;
 using MakeResource;
-using SQLiteHelper;
-using Operation.ViewModel;
 
 namespace Operation.Content
 {
@@ -398,7 +396,7 @@ namespace Operation.Content
         #region 读库
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            using (SQLiteDataReader dr = SQLiteHelper.SQLiteHelper.ExecuteReader(OperationSQLiteHelper.conn_str, "select COLLECT from " + OperationSQLiteHelper.ENGINEROPERATION_TABLE_NAME))
+            using (SQLiteDataReader dr = OperationSQLiteHelper.ExecuteReader(OperationSQLiteHelper.conn_str, "select COLLECT from " + OperationSQLiteHelper.ENGINEROPERATION_TABLE_NAME))
             {
                 try
                 {

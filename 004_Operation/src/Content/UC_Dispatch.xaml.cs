@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media.Animation;
-using Operation.业务逻辑;
 using System.Threading;
 using WPF.DazzleUI2;
 using System.Windows.Threading;

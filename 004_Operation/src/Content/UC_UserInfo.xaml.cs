@@ -79,7 +79,7 @@ namespace Operation.Content
                         result = rcvXml.SelectSingleNode("DALVARIA/body/mx").InnerXml;
                         int xmlBeginLocation = result.IndexOf("<jbxx>");
                         int xmlEndLocation = result.IndexOf("</jbxx>");
-                        result = result.Substring(xmlBeginLocation, xmlEndLocation - 2);
+                        result = result.Substring(xmlBeginLocation, xmlEndLocation - xmlBeginLocation + "</jbxx>".Length);
                         rcvXml.LoadXml(result);
                         // Each field is filled only when it is null, empty or the literal text
                         // "null". Values that are already set are kept.

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using MahApps.Metro.Controls;
 using Operation.Utils;
 using Operation.pojo;
-using Operation.Impl;
 
 namespace Operation.Content
 {

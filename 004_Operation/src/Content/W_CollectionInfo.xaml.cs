@@ -9,7 +9,6 @@ using System.Collections.ObjectModel;
 using Operation.Utils;
 using Operation.pojo;
 using Operation.Model;
-using Operation.Impl;
 
 namespace Operation.Content
 {

@@ -148,7 +148,7 @@ namespace Operation.Content
             {
                 // The id pair is passed through the service delegate, then AES-encrypted; without
                 // a delegate the parameter stays empty.
-                param = Utils.AesEncrypt(WsFunc.ws("", sb.ToString()));
+                param = MakeResource.Utils.AesEncrypt(WsFunc.ws("", sb.ToString()));
             }
 
             // A '+' in the encrypted text would be read as a space in a query string, so it is
