@@ -63,6 +63,11 @@ namespace Operation
             }
 
 
+            if (args.ContainsKey("tip"))
+            {
+                pojo.WsFunc.TipAction = args["tip"] as Action<string>;
+            }
+
             if (args.ContainsKey("finish"))
             {
                 pojo.WsFunc.FinishAction = args["finish"] as Action<string>;
