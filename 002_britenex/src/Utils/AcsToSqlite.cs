@@ -13,7 +13,6 @@ using System.Data.OleDb;
 using System.Data.SQLite;
 using britenex.Model;
 using britenex.Utils;
-using britenex.Setting;
 
 namespace britenex.Utils
 {

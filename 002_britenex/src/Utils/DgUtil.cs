@@ -1,6 +1,5 @@
 using System.Windows;
 using britenex.Content.pub;
-using britenex.PrintBindSVC;
 using britenex.Model;
 using Hardcodet.Wpf.TaskbarNotification;
 

@@ -8,7 +8,6 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Xml;
 using System.Data.SQLite;
-using britenex.Views;
 
 namespace britenex.Utils
 {

@@ -35,8 +35,8 @@ namespace britenex.Utils
         public static string LineCloud = "_0";
         public static string LineMicro = "_1";
         public static string CurrLine = string.Empty;
-        private static readonly string Url = "http://cloud.service.example/garmedex/Ws/Ws?wsdl";
-        private static readonly string UrlTest = "http://192.168.76.222:9900/garmedex/Ws/Ws?wsdl";
+        private static readonly string Url = System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None).AppSettings.Settings["NetWsdlUrl"].Value;
+        private static readonly string UrlTest = System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None).AppSettings.Settings["NetWsdlTestUrl"].Value;
         //网络错误中断
         public static string WS_ERROR_NETWORK_XML = "<SCJS><code>-999</code><msg>网络异常,请检查网络环境！</msg><services/></SCJS>";
         public static string WS_ERROR__CODE_XML = "<SCJS><code>-999</code><msg>webservice编译</msg><services/></SCJS>";
@@ -132,7 +132,7 @@ namespace britenex.Utils
         {
 
             UrlList.Add(LineCloud, Url);
-            UrlList.Add(LineMicro, "http://203.0.113.10/garmedex/Ws/Ws?wsdl");
+            UrlList.Add(LineMicro, System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None).AppSettings.Settings["NetWsdlMicroUrl"].Value);
         }
 
         /// <summary>

@@ -6,7 +6,6 @@ using System.Text;
 using Microsoft.Win32;
 using Md5Sign;
 using ICSharpCode.SharpZipLib.Zip;
-using JSBaseLibrary.ADO.DataBase;
 using System.Xml;
 using britenex.Model;
 using System.Data.SQLite;

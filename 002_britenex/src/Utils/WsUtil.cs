@@ -1,5 +1,4 @@
 using britenex.pojo;
-using britenex.Service;
 using System;
 
 namespace britenex.Utils

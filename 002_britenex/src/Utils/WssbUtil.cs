@@ -5,11 +5,8 @@ using System.Collections.Generic;
 using System.Windows.Threading;
 using System.IO;
 using System.Xml;
-using britenex.resources.sqlMapper;
 using System.Runtime.InteropServices;
-using britenex.JsonObj;
 using System.Windows;
-using britenex.Helper;
 using System.Security.Cryptography.X509Certificates;
 
 namespace britenex.Utils

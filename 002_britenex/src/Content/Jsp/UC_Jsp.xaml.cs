@@ -11,8 +11,6 @@ using System.Threading;
 using britenex.Utils.Dll;
 using britenex.Utils.DllManager;
 using System.Windows.Controls.Primitives;
-using britenex.Persistence;
-using JSBaseLibrary.Entry;
 using System.Reflection;
 using britenex.Model;
 

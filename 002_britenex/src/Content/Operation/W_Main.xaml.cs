@@ -9,11 +9,9 @@ using britenex.Model;
 using britenex.pojo;
 using britenex.Utils;
 using MahApps.Metro.Controls;
-using britenex.pojo.base_pojo;
 using britenex.pojo.Dll;
 using britenex.Content.pub.Dll;
 using System.Reflection;
-using britenex.Service.Dll;
 using Hardcodet.Wpf.TaskbarNotification;
 
 namespace britenex.Content.Operation

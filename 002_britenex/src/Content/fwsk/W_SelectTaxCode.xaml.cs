@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using DazzleUI2.Controls;
-using britenex.Content.fwc;
 using britenex.Model;
 using britenex.Utils;
 using britenex.Content.login;

@@ -1,5 +1,4 @@
 using System.Windows;
-using DazzleUI2.Views;
 using britenex.Content.login;
 using britenex.Model;
 using britenex.Utils;

@@ -9,7 +9,6 @@ using britenex.Content.pub;
 using britenex.Model;
 using britenex.pojo;
 using britenex.Utils;
-using WPFDazzle;
 using System.Xml.Serialization;
 
 #endregion

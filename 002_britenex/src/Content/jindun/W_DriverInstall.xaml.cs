@@ -6,7 +6,6 @@ using System.Windows;
 using britenex.pojo;
 using britenex.Utils;
 using MahApps.Metro.Controls;
-using WPFDazzle;
 using britenex.Model;
 
 #endregion

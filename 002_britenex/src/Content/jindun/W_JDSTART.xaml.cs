@@ -14,7 +14,6 @@ using britenex.Model;
 using britenex.pojo;
 using britenex.Utils;
 using MahApps.Metro.Controls;
-using WPFDazzle;
 
 #endregion
 

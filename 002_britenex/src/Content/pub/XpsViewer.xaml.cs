@@ -8,7 +8,6 @@ using System.Windows.Xps.Packaging;
 using britenex.Utils;
 using System.Threading;
 using britenex.Utils.DownLoad;
-using britenex.WS;
 
 namespace britenex.Content.pub
 {

@@ -4,9 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using britenex.Utils;
-using britenex.Role;
-using britenex.WS;
-using britenex.Content.lqt;
 using WPF.DazzleUI2.Controls;
 using britenex.Model;
 

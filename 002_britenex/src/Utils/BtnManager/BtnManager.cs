@@ -1,5 +1,4 @@
 using britenex.Model;
-using britenex.SHFPcommon;
 using britenex.Content.pub;
 using britenex.Utils.BtnManager;
 

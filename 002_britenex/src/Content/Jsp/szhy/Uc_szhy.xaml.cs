@@ -1,7 +1,5 @@
 using System.Windows.Controls;
-using JSBaseLibrary.Global;
 using System.Windows.Input;
-using britenex.Global;
 
 namespace britenex.Content.Jsp.szhy
 {

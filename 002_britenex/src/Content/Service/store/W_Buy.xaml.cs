@@ -1,4 +1,3 @@
-using WPF.DazzleUI2.Windows;
 using System;
 using System.Windows;
 using System.Windows.Input;

@@ -2,12 +2,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using WPF.DazzleUI2.Windows;
-using britenex.Module.Store.Service;
 using System.Collections.Generic;
 using britenex.Model;
 using britenex.Utils;
-using JSBaseLibrary.Utils;
 using britenex.pojo;
 
 namespace britenex.Content.Service.store

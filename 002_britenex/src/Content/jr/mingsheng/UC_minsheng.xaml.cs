@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using britenex.Utils;
 using britenex.Model;
-using JSBaseLibrary.Entry;
-using britenex.Business;
 
 namespace britenex.Content.jr.mingsheng
 {

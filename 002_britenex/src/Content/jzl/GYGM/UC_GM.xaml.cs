@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using DazzleUI2.Controls;
-using DazzleUI2.Core;
 namespace britenex.Content.jzl.GYGM
 {
     /// <summary>
