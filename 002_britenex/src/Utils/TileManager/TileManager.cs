@@ -270,7 +270,7 @@ namespace britenex.Utils.TileManager
             // Loaded through the shared loader window with an empty second argument and no tax
             // code.
             britenex.Content.pub.LoadDll.W_main w = new Content.pub.LoadDll.W_main(_dll, "", null, 
-                Content.pub.LoadDll.LX.Jsp, Content.pub.LoadDll.PLX.WIN);
+                Content.pub.LoadDll.LX.JSP, Content.pub.LoadDll.PLX.LOAD, null);
             w.Owner = Application.Current.MainWindow;
             w.ShowDialog();
         }
@@ -396,7 +396,7 @@ namespace britenex.Utils.TileManager
             // Unlike OpenSsbmManager, this passes null as the second argument and the tax code as
             // the third.
             britenex.Content.pub.LoadDll.W_main w = new Content.pub.LoadDll.W_main(_dll, null, taxcode
-                , Content.pub.LoadDll.LX.None, Content.pub.LoadDll.PLX.WIN);
+                , Content.pub.LoadDll.LX.None, Content.pub.LoadDll.PLX.LOAD, null);
             w.Owner = Application.Current.MainWindow;
             w.ShowDialog();
         }

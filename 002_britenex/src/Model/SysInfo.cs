@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Windows;
+using britenex.pojo;
+using britenex.Utils;
+using Hardcodet.Wpf.TaskbarNotification;
+
+namespace britenex.Model
+{
+    /// <summary>
+    /// 系统全局信息
+    /// </summary>
+    class SysInfo
+    {
+        /// <summary>
+        /// 调试模式 (测试线路、本地插件)
+        /// </summary>
+        public static bool isDebug = false;
+
+        /// <summary>
+        /// 演示模式
+        /// </summary>
+        public static bool isDemo = false;
+
+        /// <summary>
+        /// 远程服务(蜂鸟)推送已启用
+        /// </summary>
+        public static bool _YCFW_WEB1800 = false;
+
+        /// <summary>
+        /// 客户端编号
+        /// </summary>
+        public static string id;
+
+        public static string Ip;
+
+        public static string LoginId;
+
+        /// <summary>
+        /// 本地数据库: 逻辑名称、密码、文件
+        /// </summary>
+        public static string db_name = "garmedex";
+        public static string db_pass = SQLiteHelper.dbzq;
+        public static string db_file = Directory.GetCurrentDirectory() + "/garmedex.dll";
+
+        public static JspInfo jspInfo = new JspInfo();
+
+        /// <summary>
+        /// 托盘图标
+        /// </summary>
+        public static TaskbarIcon tb;
+
+        public static User user;
+
+        /// <summary>
+        /// 已打开的窗口
+        /// </summary>
+        public static Dictionary<string, Window> winlist = new Dictionary<string, Window>();
+
+        /// <summary>
+        /// 修复记录
+        /// </summary>
+        public static ObservableCollection<FixEvent> FixHistory = new ObservableCollection<FixEvent>();
+    }
+}

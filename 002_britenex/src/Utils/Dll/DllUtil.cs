@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using britenex.Model;
+using britenex.pojo.Dll;
+using britenex.Utils.DllManager;
+
+namespace britenex.Utils.Dll
+{
+    /// <summary>
+    /// 插件的参数与执行
+    /// </summary>
+    class DllUtil
+    {
+        /// <summary>
+        /// 插件参数: args、isDebug，及其挂载点(Funlist)要的方法
+        /// (webservice: ws 发送报文；tip: 提示)
+        /// </summary>
+        public static Dictionary<string, object> GetArgs(DllInfo info, string args)
+        {
+            Dictionary<string, object> dic = new Dictionary<string, object>();
+            dic.Add("args", args);
+            dic.Add("isDebug", SysInfo.isDebug.ToString());
+            if (info.Funlist != null)
+            {
+                if (info.Funlist.Contains("webservice"))
+                {
+                    dic.Add("ws", new Func<string, string, string>(NetUtil.DoWs));
+                }
+                if (info.Funlist.Contains("tip"))
+                {
+                    dic.Add("tip", new Action<string>((msg) => DgUtil.showTip(null, msg, DgUtil._INFO)));
+                }
+            }
+            return dic;
+        }
+
+        /// <summary>
+        /// 执行无界面插件: 创建 NameSpace 类型的实例并调用 Method
+        /// </summary>
+        public static object ExeDll(DllInfo info, Dictionary<string, object> args)
+        {
+            try
+            {
+                Type type = info.Assembly.GetType(info.NameSpace, true);
+                object o = Activator.CreateInstance(type);
+                return type.GetMethod(info.Method).Invoke(o, new object[] { args });
+            }
+            catch (Exception e)
+            {
+                LogUtil.e(e);
+                throw new Exception("执行dll错");
+            }
+        }
+
+        /// <summary>
+        /// 加载本地插件并执行
+        /// </summary>
+        public static object ExeDll_Loal(DllInfo info, string args)
+        {
+            info.IsLoacl = true;
+            info = new DllOperation().LoadDll(info);
+            return ExeDll(info, GetArgs(info, args));
+        }
+
+        /// <summary>
+        /// 向服务端查询插件信息
+        /// </summary>
+        public static DllInfo _GetDllInfo(string dllid)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(NetUtil.DoWs("SCJS_GARMEDEX_DLLINFO", XmlUtil.BuildElement("id", dllid)));
+            XmlElement root = doc.DocumentElement;
+            if (root.SelectSingleNode("code").InnerText != "0")
+            {
+                throw new Exception(root.SelectSingleNode("msg").InnerText);
+            }
+            XmlNode dll = root.SelectSingleNode("body/dll");
+            DllInfo info = new DllInfo();
+            info.Id = dllid;
+            info.Filename = dll.SelectSingleNode("filename").InnerText;
+            info.NameSpace = dll.SelectSingleNode("namespace").InnerText;
+            info.Method = dll.SelectSingleNode("method").InnerText;
+            info.Version = dll.SelectSingleNode("version").InnerText;
+            info.Md5 = dll.SelectSingleNode("md5").InnerText;
+            info.Update_Url = dll.SelectSingleNode("url").InnerText;
+            info.surface = dll.SelectSingleNode("surface").InnerText;
+            info.IsLoacl = SysInfo.isDebug;
+            info.extlist = new List<Ext>();
+            info.Funlist = new List<string>();
+            foreach (XmlNode fun in dll.SelectNodes("fun"))
+            {
+                info.Funlist.Add(fun.InnerText);
+            }
+            return info;
+        }
+    }
+}
