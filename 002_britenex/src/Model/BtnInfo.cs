@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using britenex.pojo;
-using britenex.SoftManger;
 using britenex.Utils;
+using ThreeTicketInOne.Pojo;
 
 namespace britenex.Model
 {

@@ -67,7 +67,7 @@ namespace britenex.Utils
         /// <summary>
         /// Results are listed in depth-first order, each parent before its descendants.
         /// </summary>
-        public static List<T> GetChildObjects<T>(DependencyObject obj, string name) where T : FrameworkElement
+        public static List<T> GetChildObjects<T>(DependencyObject obj, string name = null) where T : FrameworkElement
         {
             DependencyObject child = null;
 

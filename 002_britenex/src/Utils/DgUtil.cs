@@ -33,7 +33,7 @@ namespace britenex.Utils
         /// This is a modal window, so it must be called on the UI thread. It blocks until Msg
         /// closes.
         /// </summary>
-        public static void showDg(string title, string msging, int lx)
+        public static void showDg(string title, string msging, int lx = 0)
         {
             Msg msg = new Msg(title, msging);
             msg.Owner = Application.Current.MainWindow;

@@ -5,6 +5,7 @@ using System.IO;
 using System.Text;
 using System.Windows;
 using System.Xml;
+using ThreeTicketInOne.Pojo;
 
 namespace britenex.Utils
 {

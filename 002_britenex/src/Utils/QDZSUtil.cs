@@ -6,6 +6,7 @@ using System.Windows;
 using System.IO;
 using britenex.pojo;
 using System.Diagnostics;
+using ThreeTicketInOne.Pojo;
 
 namespace britenex.Utils
 {

@@ -24,6 +24,7 @@ using britenex.Content.tax.back;
 using britenex.Content.tax.restore;
 using britenex.Content.tax.sb;
 using britenex.Content.jindun;
+using ThreeTicketInOne.Pojo;
 
 namespace britenex.Utils
 {

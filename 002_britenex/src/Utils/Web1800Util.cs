@@ -6,10 +6,11 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.IO;
 using Md5Sign;
-using britenex.Utils.DownLoad;
+using ThreeTicketInOne.Utils.DownLoad;
 using System.Windows.Threading;
 using System.Windows;
 using britenex.Model;
+using ThreeTicketInOne.Pojo;
 
 namespace britenex.Utils
 {

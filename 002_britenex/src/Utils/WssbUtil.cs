@@ -8,6 +8,7 @@ using System.Xml;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Security.Cryptography.X509Certificates;
+using ThreeTicketInOne.Pojo;
 
 namespace britenex.Utils
 {

@@ -1,4 +1,5 @@
 using System;
+using ThreeTicketInOne.Pojo;
 
 namespace britenex.pojo
 {

@@ -12,6 +12,7 @@ using britenex.pojo;
 using britenex.Content.pub;
 using britenex.Model;
 using Hardcodet.Wpf.TaskbarNotification;
+using ThreeTicketInOne.Pojo;
 
 namespace britenex.Content.Service
 {

@@ -16,7 +16,7 @@ using britenex.Model;
 using britenex.pojo;
 using britenex.pojo.FWSK;
 using britenex.Utils;
-using britenex.Utils.DownLoad;
+using ThreeTicketInOne.Utils.DownLoad;
 using britenex.Utils.Fwsk;
 using Microsoft.Win32;
 

@@ -10,6 +10,7 @@ using britenex.Model;
 using britenex.pojo;
 using britenex.Utils;
 using System.Xml.Serialization;
+using ThreeTicketInOne.Pojo;
 
 #endregion
 

@@ -7,6 +7,7 @@ using britenex.pojo;
 using britenex.Utils;
 using MahApps.Metro.Controls;
 using britenex.Model;
+using ThreeTicketInOne.Pojo;
 
 #endregion
 

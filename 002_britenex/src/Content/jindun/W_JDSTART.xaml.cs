@@ -14,6 +14,7 @@ using britenex.Model;
 using britenex.pojo;
 using britenex.Utils;
 using MahApps.Metro.Controls;
+using ThreeTicketInOne.Pojo;
 
 #endregion
 

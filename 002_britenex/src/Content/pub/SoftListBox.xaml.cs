@@ -8,6 +8,8 @@ using System.Windows.Input;
 
 using britenex.pojo;
 using britenex.Utils;
+using ThreeTicketInOne.Pojo;
+using ThreeTicketInOne.Utils.DownLoad;
 
 namespace britenex.Content.pub
 {
@@ -79,7 +81,7 @@ namespace britenex.Content.pub
 
                 btn.Content = "下载中";
                 btn.IsEnabled = false;
-                DownLoad.FileQueue.Queue(new FileInfo(soft.softDir + "\\" + soft.softFileName),
+                FileQueue.Queue(new FileInfo(soft.softDir + "\\" + soft.softFileName),
                                          StaticUrl.FileUrl + "/garmedex" + soft.softUrl, null, sp, pb, null);
             }
             else if (soft.isExists.Equals("I") || soft.isExists.Equals("E"))//安装或打开

@@ -8,6 +8,7 @@ namespace britenex.Content.pub
     using System.Threading;
     using System.Windows;
     using System.Windows.Controls;
+using ThreeTicketInOne.Pojo;
 
     public partial class W_SOFTSTART : Window
     {

@@ -1,10 +1,11 @@
 using britenex.Utils;
-using britenex.Utils.DownLoad;
+using ThreeTicketInOne.Utils.DownLoad;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
+using ThreeTicketInOne.Pojo;
 
 namespace britenex.Content.pub
 {

@@ -1,6 +1,6 @@
 using britenex.Model;
 using britenex.Utils;
-using britenex.Utils.DownLoad;
+using ThreeTicketInOne.Utils.DownLoad;
 using MahApps.Metro.Controls;
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,7 @@ using System.Windows.Input;
 using System.Windows.Xps.Packaging;
 using britenex.Utils;
 using System.Threading;
-using britenex.Utils.DownLoad;
+using ThreeTicketInOne.Utils.DownLoad;
 
 namespace britenex.Content.pub
 {

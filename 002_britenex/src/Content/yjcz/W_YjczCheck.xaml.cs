@@ -7,7 +7,7 @@ using System.Threading;
 using System.Diagnostics;
 using System.Xml;
 using britenex.pojo.YJCZ;
-using britenex.Utils.DownLoad;
+using ThreeTicketInOne.Utils.DownLoad;
 using britenex.Utils;
 using Md5Sign;
 using britenex.Model;

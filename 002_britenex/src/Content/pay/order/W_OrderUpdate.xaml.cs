@@ -14,7 +14,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using britenex.Utils.Dll;
-using britenex.pojo.Cash;
 using britenex.Utils.DllManager;
 using MahApps.Metro.Controls;
 

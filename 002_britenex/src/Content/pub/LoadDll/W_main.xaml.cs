@@ -59,7 +59,7 @@ namespace britenex.Content.pub.LoadDll {
             {
                 try
                 {
-                    DllManager.DllOperation dl = new DllManager.DllOperation();
+                    Utils.DllManager.DllOperation dl = new Utils.DllManager.DllOperation();
                     DllInfo tmp = dl.LoadDll(dllinfo);
                     Type type = tmp.Assembly.GetType(tmp.NameSpace);
                     string _args ;

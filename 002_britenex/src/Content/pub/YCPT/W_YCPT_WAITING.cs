@@ -9,6 +9,7 @@ using System.Text;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
+using ThreeTicketInOne.Pojo;
 
 namespace britenex.Content.pub.YCPT
 {

@@ -5,6 +5,7 @@ using System.Windows.Input;
 using System.Windows.Shapes;
 using britenex.pojo;
 using britenex.Utils;
+using ThreeTicketInOne.Pojo;
 
 namespace britenex.Content.tax.sb
 {
