@@ -21,7 +21,7 @@ namespace britenex.Utils
 
         private static String[] urlList = { "http://cloud.platform-service.example:9999/", "http://203.0.113.10:7001/", "http://203.0.113.131:7001/" };
 
-        public static string FileUrl = "http://203.0.113.131:7001";
+        public static string FileUrl = System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None).AppSettings.Settings["FileUrl"].Value;
 
 
         //消息中间件地址

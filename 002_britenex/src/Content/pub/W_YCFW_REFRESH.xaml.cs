@@ -24,7 +24,7 @@ namespace britenex.Content.pub
         private void init()
         {
             Thread.Sleep(1000);
-            britenex.pojo.Soft soft = SoftUtil.softList[SoftUtil._YCFW];
+            Soft soft = SoftUtil.softList[SoftUtil._YCFW];
             int oi_id = SoftUtil._YCFW;
             SoftUtil.doLog(oi_id.ToString(), SoftUtil._DOWNLOAD);
             FileInfo fileinfo = new FileInfo(Directory.GetCurrentDirectory() + "\\" + soft.softDir + "\\" + soft.softFileName);
