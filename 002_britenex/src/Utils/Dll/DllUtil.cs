@@ -14,7 +14,7 @@ namespace britenex.Utils.Dll
     {
         /// <summary>
         /// 插件参数: args、isDebug，及其挂载点(Funlist)要的方法
-        /// (webservice: ws 发送报文；tip: 提示)
+        /// (webservice: ws 组装请求报文，与 TileManager 相同；tip: 提示)
         /// </summary>
         public static Dictionary<string, object> GetArgs(DllInfo info, string args)
         {
@@ -25,7 +25,7 @@ namespace britenex.Utils.Dll
             {
                 if (info.Funlist.Contains("webservice"))
                 {
-                    dic.Add("ws", new Func<string, string, string>(NetUtil.DoWs));
+                    dic.Add("ws", new Func<string, string, string>(XmlUtil.BuildReqXml));
                 }
                 if (info.Funlist.Contains("tip"))
                 {
