@@ -47,16 +47,32 @@ namespace britenex.Model
         public static JspInfo jspInfo = new JspInfo();
 
         /// <summary>
-        /// 托盘图标
+        /// 托盘图标。界面类型的值以 object 保存，不用界面的代码(如 Mono 下)也能加载 SysInfo
         /// </summary>
-        public static TaskbarIcon tb;
+        private static object _tb;
+        public static TaskbarIcon tb
+        {
+            get { return (TaskbarIcon)_tb; }
+            set { _tb = value; }
+        }
 
         public static User user;
 
         /// <summary>
         /// 已打开的窗口
         /// </summary>
-        public static Dictionary<string, Window> winlist = new Dictionary<string, Window>();
+        private static object _winlist;
+        public static Dictionary<string, Window> winlist
+        {
+            get
+            {
+                if (_winlist == null)
+                {
+                    _winlist = new Dictionary<string, Window>();
+                }
+                return (Dictionary<string, Window>)_winlist;
+            }
+        }
 
         /// <summary>
         /// 修复记录
