@@ -6,7 +6,6 @@ using System.Text;
 using Microsoft.Win32;
 using Md5Sign;
 using ICSharpCode.SharpZipLib.Zip;
-using JSBaseLibrary.ADO.DataBase;
 using System.Xml;
 using britenex.Model;
 using System.Data.SQLite;
@@ -25,6 +24,7 @@ using britenex.Content.tax.back;
 using britenex.Content.tax.restore;
 using britenex.Content.tax.sb;
 using britenex.Content.jindun;
+using ThreeTicketInOne.Pojo;
 
 namespace britenex.Utils
 {

@@ -5,12 +5,10 @@ using System.Collections.Generic;
 using System.Windows.Threading;
 using System.IO;
 using System.Xml;
-using britenex.resources.sqlMapper;
 using System.Runtime.InteropServices;
-using britenex.JsonObj;
 using System.Windows;
-using britenex.Helper;
 using System.Security.Cryptography.X509Certificates;
+using ThreeTicketInOne.Pojo;
 
 namespace britenex.Utils
 {

@@ -9,8 +9,8 @@ using britenex.Content.pub;
 using britenex.Model;
 using britenex.pojo;
 using britenex.Utils;
-using WPFDazzle;
 using System.Xml.Serialization;
+using ThreeTicketInOne.Pojo;
 
 #endregion
 

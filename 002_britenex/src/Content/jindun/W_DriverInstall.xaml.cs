@@ -6,8 +6,8 @@ using System.Windows;
 using britenex.pojo;
 using britenex.Utils;
 using MahApps.Metro.Controls;
-using WPFDazzle;
 using britenex.Model;
+using ThreeTicketInOne.Pojo;
 
 #endregion
 

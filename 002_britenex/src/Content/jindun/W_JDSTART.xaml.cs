@@ -14,7 +14,7 @@ using britenex.Model;
 using britenex.pojo;
 using britenex.Utils;
 using MahApps.Metro.Controls;
-using WPFDazzle;
+using ThreeTicketInOne.Pojo;
 
 #endregion
 
