@@ -58,10 +58,10 @@ namespace Onlinesb.Content
             Web_Grid.Children.Add(host);
             Web_Grid.Visibility = System.Windows.Visibility.Hidden;
             Guid events = new Guid("34A715A0-6587-11D0-924A-0020AFC7AC4D");
+            NewWindow3Handler h = (ref object ppDisp, ref bool Cancel, object dwFlags, string bstrUrlContext, string bstrUrl) =>
+                Form1_NewWindow3(ref ppDisp, ref Cancel, Convert.ToUInt32(dwFlags), bstrUrlContext, bstrUrl);
             web.Navigating += (s, e) =>
             {
-                NewWindow3Handler h = (ref object ppDisp, ref bool Cancel, object dwFlags, string bstrUrlContext, string bstrUrl) =>
-                    Form1_NewWindow3(ref ppDisp, ref Cancel, Convert.ToUInt32(dwFlags), bstrUrlContext, bstrUrl);
                 System.Runtime.InteropServices.ComEventsHelper.Remove(web.ActiveXInstance, events, 273, h);
                 System.Runtime.InteropServices.ComEventsHelper.Combine(web.ActiveXInstance, events, 273, h);
             };
