@@ -226,7 +226,7 @@ namespace britenex.Utils
                            string newr = NetUtil.DoWs("SCJS_GARMEDEX_REGISTER", sb.ToString());
                            XmlDocument xml = new XmlDocument();
                            xml.LoadXml(newr);
-                           UMessage msg = new UMessage();
+                           UMessage msg = new UMessage() { code = xml.SelectSingleNode("SCJS/code").InnerText, msg = xml.SelectSingleNode("SCJS/msg").InnerText };
                            // Only code "0" leads to an insert, with msg stored as the name and
                            // zclx '1'. For any other code no row is written, so the tax code is
                            // sent again on the next start.

@@ -163,7 +163,7 @@ namespace britenex.Utils
             
             string strsssx = "";
             StringBuilder resStr = new StringBuilder();
-            resStr.Append("<?xml version=\"1.0\" encoding=\"UTF-8\"?><RES xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance  xmlns:xsd=http://www.w3.org/2001/XMLSchema\">");
+            resStr.Append("<?xml version=\"1.0\" encoding=\"UTF-8\"?><RES xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">");
             resStr.Append("<LIST>");
             resStr.Append("<SID>").Append("import_Cus_Product").Append("</SID>");
             resStr.Append("<BODY>");
@@ -199,7 +199,7 @@ namespace britenex.Utils
         {
             string macCode = MachineCode.getMAC();
 
-            macCode.Replace("-", "");
+            macCode = macCode.Replace("-", "");
             macCode = macCode.Substring(0, 10);
 
             string regtime = date;

@@ -1373,10 +1373,9 @@ namespace britenex.Utils
                 return;
             }
             Process p = new Process();
-            // The installer runs from softDir under the working directory. The file it starts
-            // comes from isFile, not from openfile.
+            // The installer runs from softDir under the working directory.
             p.StartInfo.WorkingDirectory = Directory.GetCurrentDirectory() + "\\" + soft.softDir;
-            p.StartInfo.FileName = soft.isFile;
+            p.StartInfo.FileName = soft.openfile;
             p.EnableRaisingEvents = true;
             p.Start();
         }

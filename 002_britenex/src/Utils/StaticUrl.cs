@@ -35,7 +35,7 @@ namespace britenex.Utils
 
             Console.WriteLine("随机选择下载地址：" + urlList[index]);
 
-            return urlList[0];
+            return urlList[index];
         }
 
 

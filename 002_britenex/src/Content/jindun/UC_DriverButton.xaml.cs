@@ -77,7 +77,7 @@ namespace britenex.Content.jindun
             _ws.Dispatcher.BeginInvoke(new Action(() => _ws.Close()));
             if (isFinish)
             {
-                var ins = sender as UC_MY_BTN;
+                var ins = sender as UC_DriverButton;
                 if (ins != null)
                     ins.Dispatcher.BeginInvoke(new Action(() => {
                         if (soft.softEx.Equals("register"))

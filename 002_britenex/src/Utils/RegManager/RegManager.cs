@@ -18,8 +18,8 @@ namespace britenex.Utils.RegManager
             {
                 return false;
             }
-            RegUtil.SetRegValue(RegUtil.TYPE_LOCALMACHINE, root + soft_garmedex, version, Assembly.GetExecutingAssembly().GetName().Version.ToString());
-            RegUtil.SetRegValue(RegUtil.TYPE_LOCALMACHINE, root + soft_garmedex, path, Directory.GetCurrentDirectory());
+            result = RegUtil.SetRegValue(RegUtil.TYPE_LOCALMACHINE, root + soft_garmedex, version, Assembly.GetExecutingAssembly().GetName().Version.ToString());
+            result &= RegUtil.SetRegValue(RegUtil.TYPE_LOCALMACHINE, root + soft_garmedex, path, Directory.GetCurrentDirectory());
             return result;
         }
     }
