@@ -42,5 +42,19 @@ namespace britenex.Content.jindun
             };
             login.ShowDialog();
         }
+
+        /// <summary>
+        /// Scanner and card-reader drivers are both listed in W_DriverInstall (its menu switches
+        /// between SoftUtil.scannerList and driverList), so both buttons open it as FUN_JCXF does.
+        /// </summary>
+        public static void FUN_InstallScannerDriver()
+        {
+            FUN_JCXF();
+        }
+
+        public static void FUN_InstallReaderDriver()
+        {
+            FUN_JCXF();
+        }
     }
 }
