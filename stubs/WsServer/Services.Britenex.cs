@@ -188,13 +188,15 @@ namespace WsServer
                 + "</VERSIONS><FILE><DIR>" + id + "</DIR><FILENAME>" + SecurityElement.Escape(name) + "</FILENAME><MD5>" + md5 + "</MD5></FILE></SCJS>"));
         }
 
-        /// <summary>The printer settings last backed up (doBack) for the tax code.</summary>
+        /// <summary>The printer settings (dbwz) last backed up by doBack for the tax code.</summary>
         string SCJS_GARMEDEX_PRINT_CONFIG(XmlDocument req)
         {
             string stored;
             if (!bxBackups.TryGetValue(Field(req, "taxcode") + "|pt", out stored))
                 return Reply(req, "1", "无打印配置", "");
-            return Reply(req, "0", "", stored);
+            XmlDocument obj = new XmlDocument();
+            obj.LoadXml(MakeResource.Utils.AesDecrypt(stored));
+            return Reply(req, "0", "", "<dbwz>" + SecurityElement.Escape(obj.SelectSingleNode("obj/dbwz").InnerText) + "</dbwz>");
         }
 
         /// <summary>The remote-help group of the tax code, given out in turn and kept.</summary>
@@ -265,23 +267,23 @@ namespace WsServer
             return BxReply("0", "备份成功", "");
         }
 
-        /// <summary>Backs up the printer settings of a tax code: everything the request carries.</summary>
+        /// <summary>Backs up the printer settings of a tax code: the request's service (its AES'd obj).</summary>
         public string Op_doBack(string arg)
         {
             XmlDocument doc = BxRequest(arg);
             lock (this)
-                bxBackups[BxText(doc, "taxcode") + "|pt"] = doc.DocumentElement.InnerXml;
+                bxBackups[BxText(doc, "taxcode") + "|pt"] = BxText(doc, "service");
             return BxReply("0", "备份成功", "");
         }
 
-        /// <summary>Returns the printer settings doBack stored for the tax code.</summary>
+        /// <summary>Returns the printer settings doBack stored for the tax code, as its service.</summary>
         public string Op_restorePrint(string arg)
         {
             string stored;
             lock (this)
                 if (!bxBackups.TryGetValue(BxText(BxRequest(arg), "taxcode") + "|pt", out stored))
                     return BxReply("1", "无备份", "");
-            return BxReply("0", "", stored);
+            return MakeResource.Utils.AesEncrypt("<DALVARIA><code>0</code><msg></msg><service>" + stored + "</service></DALVARIA>");
         }
 
         public string Op_syncTime(string arg)

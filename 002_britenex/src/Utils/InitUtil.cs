@@ -187,6 +187,24 @@ namespace britenex.Utils
         }
         #endregion
 
+        #region 检查DbUtil数据表
+        /// <summary>
+        /// Creates the tables of DbInfo.TableDictionary that are missing or out of date (isExistTable
+        /// drops a table whose columns differ) in the DbUtil store.
+        /// </summary>
+        public static void check_table()
+        {
+            britenex.Utils.DataBase.DbUtil db = britenex.Utils.DataBase.DbUtil.GetInstance(britenex.Model.SysInfo.db_name, britenex.Model.SysInfo.db_pass, britenex.Model.SysInfo.db_file);
+            foreach (var table in britenex.Model.DbInfo.TableDictionary)
+            {
+                if (!db.isExistTable(britenex.Model.SysInfo.db_name, table.Key, (List<string>)table.Value[britenex.Model.DbInfo.TableColumn]))
+                {
+                    db.ExecuteNonQuery(britenex.Model.SysInfo.db_name, (string)table.Value[britenex.Model.DbInfo.SqlCreate]);
+                }
+            }
+        }
+        #endregion
+
         #region 初始化税控的基本信息
         public static void initFwsk()
         {
