@@ -42,7 +42,8 @@ namespace britenex.Model
         /// </summary>
         public static string db_name = "garmedex";
         public static string db_pass = SQLiteHelper.dbzq;
-        public static string db_file = Directory.GetCurrentDirectory() + "/garmedex.dll";
+        // 单独的文件: 其 t_user (taxcode,pass,phone,rem) 不是 SQLiteHelper 在 garmedex.dll 中的 t_user
+        public static string db_file = Directory.GetCurrentDirectory() + "/garmedex.db";
 
         public static JspInfo jspInfo = new JspInfo();
 

@@ -66,31 +66,31 @@ namespace britenex.Utils
         }
 
         /// <summary>
-        /// 接收一条推送消息(序号 xh)：新闻公告交 NewsManager；序号是打开的工程师窗口(W_Main 的标题)时交
-        /// OperationUtils；其余(SCJS/message: title,type,method,dll,way,opt)入库 t_message，状态 STATUS_DB，
-        /// 由 BackGroudUtil 处理
+        /// 接收一条推送消息(序号 xh)：新闻公告(DALVARIA/news)交 NewsManager；待办消息(SCJS/message 带 way:
+        /// title,type,method,dll,way,opt)入库 t_message，状态 STATUS_DB，由 BackGroudUtil 处理；其余是给工程师
+        /// 窗口(W_Main，标题为 xh)的指令，交 OperationUtils
         /// </summary>
         public static void Recevice(string xh, string xml)
         {
             XmlDocument xd = new XmlDocument();
             xd.LoadXml(xml);
+            XmlNode m = xd.SelectSingleNode("SCJS/message");
             if (xd.SelectSingleNode("DALVARIA/news") != null)
             {
                 new NewsManager().Recevice(xh, xml);
             }
-            else if (SysInfo.winlist.ContainsKey(xh))
+            else if (m != null && m.SelectSingleNode("way") != null)
             {
-                new OperationUtils().Recevice(xh, xml);
-            }
-            else
-            {
-                XmlNode m = xd.SelectSingleNode("SCJS/message");
                 string sql = "insert into " + DbInfo.TableNameMessage + " (TITLEHASH,TITLE,READ,TYPE,METHOD,DLL,STATUS,XH,WAY,OPT) values (@titlehash,@title,'N',@type,@method,@dll,@status,@xh,@way,@opt)";
                 DbUtil.GetInstance(SysInfo.db_name, SysInfo.db_pass, SysInfo.db_file).ExecuteNonQuery(SysInfo.db_name, sql,
                     new SQLiteParameter("@titlehash", xh), new SQLiteParameter("@title", Text(m, "title")),
                     new SQLiteParameter("@type", Text(m, "type")), new SQLiteParameter("@method", Text(m, "method")),
                     new SQLiteParameter("@dll", Encoding.UTF8.GetBytes(m.SelectSingleNode("dll").OuterXml)), new SQLiteParameter("@status", STATUS_DB),
                     new SQLiteParameter("@xh", xh), new SQLiteParameter("@way", Text(m, "way")), new SQLiteParameter("@opt", Text(m, "opt")));
+            }
+            else
+            {
+                new OperationUtils().Recevice(xh, xml);
             }
         }
 

@@ -1,0 +1,197 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SQLite;
+using System.IO;
+using System.Text;
+using System.Threading;
+using System.Xml;
+using britenex.Model;
+using britenex.pojo;
+using britenex.pojo.Dll;
+using britenex.Utils;
+using britenex.Utils.DataBase;
+using britenex.Utils.Dll;
+using britenex.Utils.DllManager;
+using britenex.Utils.PmManager;
+using britenex.Utils.RegManager;
+using Microsoft.Win32;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>britenex's jobs under its screens, against the stand-in server (NetUtil builds its proxy from the WSDL).</summary>
+    [Collection("StandIn")]
+    public class BritenexTests
+    {
+        readonly StandIn standIn;
+
+        public BritenexTests(StandIn standIn)
+        {
+            this.standIn = standIn;
+            // NetUtil has the compiler reference "System.XML.dll"; on a case-sensitive file system mcs
+            // finds it only beside the process.
+            if (!File.Exists("System.XML.dll"))
+                File.Copy(typeof(XmlDocument).Assembly.Location, "System.XML.dll");
+        }
+
+        static XmlDocument Load(string xml)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(xml);
+            return doc;
+        }
+
+        static XmlDocument Mx(XmlDocument reply)
+        {
+            return Load(reply.SelectSingleNode("SCJS/body/mx").InnerText);
+        }
+
+        static string Code(XmlDocument reply)
+        {
+            return reply.DocumentElement.SelectSingleNode("code").InnerText;
+        }
+
+        [Fact]
+        public void RegisterLogInAndChangePasswordWithTheCodesTheServerSends()
+        {
+            string tax = "91" + Guid.NewGuid().ToString("N").Substring(0, 16), user = "<taxcode>" + tax + "</taxcode><phone>13900000000</phone>";
+            Assert.NotEqual("0", Code(Load(NetUtil.DoWs("SCJS_GARMEDEX_USER_REGISTER", user + "<pwd>a1</pwd>"))));
+            Assert.NotEmpty(Mx(Load(NetUtil.DoWs("SCJS_GARMEDEX_USER_YZ", user))).SelectSingleNode("/SCJS/CV").InnerText);
+            Assert.Equal("0", Code(Load(NetUtil.DoWs("SCJS_GARMEDEX_USER_REGISTER", user + "<pwd>a1</pwd>"))));
+
+            XmlDocument login = Load(NetUtil.DoWs("SCJS_GARMEDEX_USER_LOGIN", "<taxcode>" + tax + "</taxcode><pwd>a1</pwd>"));
+            Assert.Equal("0", Code(login));
+            Assert.NotEmpty(Mx(login).SelectSingleNode("/SCJS/userid").InnerText);
+            Assert.NotEqual("0", Code(Load(NetUtil.DoWs("SCJS_GARMEDEX_USER_LOGIN", "<taxcode>" + tax + "</taxcode><pwd>a2</pwd>"))));
+
+            Assert.Equal("0", Code(Load(NetUtil.DoWs("SCJS_GARMEDEX_PWD_YZM", user))));
+            Assert.Equal("0", Code(Load(NetUtil.DoWs("SCJS_GARMEDEX_PWD_UPDATE", user + "<pwd>a2</pwd>"))));
+            Assert.Equal("0", Code(Load(NetUtil.DoWs("SCJS_GARMEDEX_USER_LOGIN", "<taxcode>" + tax + "</taxcode><pwd>a2</pwd>"))));
+        }
+
+        [Fact]
+        public void PrinterSettingsBackedUpAreRestoredAndServeTheOneKeySetUp()
+        {
+            string tax = Guid.NewGuid().ToString("N");
+            Assert.Equal("-999error", XmlUtil.DoRestoreResult(WsUtil.doWs(XmlUtil.DoRestore(tax, "pt"), WsUtil.CLOUDRESTORE)).printername);
+            Assert.Equal("-999error", XmlUtil.GetHWConfigMsg("P", NetUtil.DoWs("SCJS_GARMEDEX_PRINT_CONFIG", XmlUtil.HardwareConfigXML(tax, "drv", "fp"))).printername);
+
+            string back = ServerUtil.AesDecrypt(WsUtil.doWs(XmlUtil.DoBack(tax, new Printer { printername = "HP LaserJet", dbwz = "12" }, "pt"), WsUtil.CLOUDBACKUP), ServerUtil.publicKey);
+            Assert.Equal("0", Code(Load(back)));
+            Printer restored = XmlUtil.DoRestoreResult(WsUtil.doWs(XmlUtil.DoRestore(tax, "pt"), WsUtil.CLOUDRESTORE));
+            Assert.Equal("HP LaserJet", restored.printername);
+            Assert.Equal("12", restored.dbwz);
+
+            Printer config = XmlUtil.GetHWConfigMsg("Default", NetUtil.DoWs("SCJS_GARMEDEX_PRINT_CONFIG", XmlUtil.HardwareConfigXML(tax, "drv", "fp")));
+            Assert.Equal("Default", config.printername);
+            Assert.Equal("12", config.dbwz);
+        }
+
+        [Fact]
+        public void SyncTimeReadsTheServersClock()
+        {
+            SystemTime t = XmlUtil.GetSyncTime(NetUtil.DoWs("SCJS_GARMEDEX_SYNCTIME", ""));
+            Assert.Equal(DateTime.Now.Year, t.wYear);
+            Assert.Equal(DateTime.Now.Month, t.wMonth);
+        }
+
+        [Fact]
+        public void StartCreatesTheEncryptedStoresAndRebuildsAnOutdatedTable()
+        {
+            PathInfo.DbPath = Directory.GetCurrentDirectory();
+            InitUtil.check_database();
+            InitUtil.check_table();
+            byte[] head = new byte[16];
+            using (FileStream f = File.OpenRead(Path.Combine(Directory.GetCurrentDirectory(), "garmedex.dll")))
+                f.Read(head, 0, 16);
+            Assert.NotEqual("SQLite format 3", Encoding.ASCII.GetString(head, 0, 15));
+            using (SQLiteConnection conn = new SQLiteConnection(SQLiteHelper.conn_str))
+                Assert.True(SQLiteHelper.isExistTable(conn, SQLiteHelper.USER_TABLE_NAME));
+
+            DbUtil db = DbUtil.GetInstance(SysInfo.db_name, SysInfo.db_pass, SysInfo.db_file);
+            foreach (string table in DbInfo.TableDictionary.Keys)
+                Assert.True(db.isExistTable(SysInfo.db_name, table, (List<string>)DbInfo.TableDictionary[table][DbInfo.TableColumn]));
+            Assert.False(db.isExistTable(SysInfo.db_name, DbInfo.TableNameKhd, new List<string> { "id", "extra" }));
+            Assert.False(db.isExistTable(SysInfo.db_name, DbInfo.TableNameKhd, null));
+            InitUtil.check_table();
+            Assert.True(db.isExistTable(SysInfo.db_name, DbInfo.TableNameKhd, null));
+        }
+
+        /// <summary>The start registers the tax codes of the invoicing software with the server and keeps them in t_user.</summary>
+        [Fact]
+        public void StartRegistersTheInstalledTaxCodes()
+        {
+            string tax = "92" + Guid.NewGuid().ToString("N").Substring(0, 16);
+            using (RegistryKey k = Registry.LocalMachine.CreateSubKey(SoftUtil.softMap[SoftUtil._FWSK] + "\\" + tax))
+            {
+                k.SetValue("code", tax);
+                k.SetValue("Path", "/opt/fwkp");
+            }
+            try
+            {
+                Assert.Contains(tax, SoftUtil.getTaxCode());
+                PathInfo.DbPath = Directory.GetCurrentDirectory();
+                InitUtil.check_database();
+                InitUtil.initFwsk();
+                using (SQLiteConnection conn = new SQLiteConnection(SQLiteHelper.conn_str))
+                    Assert.Equal(1, Convert.ToInt32(SQLiteHelper.ExecuteScalar(conn, "select count(*) from t_user where taxcode=@t", new[] { new SQLiteParameter("@t", tax) })));
+                Assert.Contains(tax, SoftUtil.getAllTaxcodes());
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(SoftUtil.softMap[SoftUtil._FWSK] + "\\" + tax);
+            }
+        }
+
+        [Fact]
+        public void InitRegRecordsVersionAndPath()
+        {
+            Assert.True(RegManager.initReg());
+            using (RegistryKey k = Registry.LocalMachine.OpenSubKey("SOFTWARE\\ExampleVendor\\服务云平台"))
+                Assert.Equal(Directory.GetCurrentDirectory(), k.GetValue("PATH"));
+        }
+
+        [Fact]
+        public void FindOneUrlPicksAmongTheDownloadServers()
+        {
+            HashSet<string> seen = new HashSet<string>();
+            for (int i = 0; i < 40 && seen.Count < 2; i++)
+            {
+                seen.Add(StaticUrl.FindOneUrl());
+                Thread.Sleep(20);
+            }
+            Assert.True(seen.Count > 1);
+        }
+
+        [Fact]
+        public void PluginsLoadFromTheProgramsFolderWithTheirArguments()
+        {
+            DllInfo info = new DllInfo { Id = "T1", Filename = "JsyUpdate", IsLoacl = true, Funlist = new List<string> { "webservice" } };
+            Assert.NotNull(new DllOperation().LoadDll(info).Assembly.GetType("JsyUpdate.UpdateMain"));
+            Assert.Equal("2.1", UpdateUtil.check("2.1", "u"));
+            Func<string, string, string> ws = (Func<string, string, string>)DllUtil.GetArgs(info, "<a/>")["ws"];
+            Assert.Equal("S1", Load(ws("S1", "<x/>")).DocumentElement.GetAttribute("sid"));
+            Assert.ThrowsAny<Exception>(() => new DllOperation().LoadDll(new DllInfo { Filename = "NoSuchPlugin", IsLoacl = true }));
+        }
+
+        /// <summary>Push messages come from the server: a task is stored for BackGroudUtil with status STATUS_DB.</summary>
+        [Fact]
+        public void PushedTasksAreStoredPendingAndListedByStatus()
+        {
+            InitUtil.check_table();
+            string xh = "pm" + Guid.NewGuid().ToString("N");
+            Directory.CreateDirectory(Path.Combine(StandIn.DataDir, "news"));
+            File.WriteAllText(Path.Combine(StandIn.DataDir, "news", xh + ".xml"),
+                "<SCJS><message><title>更新</title><type>upd</type><method>dll</method><dll><id>XTPJ0001</id><args><a>1</a></args></dll><way>EXE</way><opt>del</opt></message></SCJS>");
+            britenex.Utils.PushMessage.PushMessage.GetPushMessage();
+
+            britenex.pojo.Pm.Pm pm = PmUtil.GetTmessageByStatus("'" + MqUtil.STATUS_DB + "'").Find(p => p.Xh == xh);
+            Assert.Equal("upd", pm.Type);
+            Assert.Equal("XTPJ0001", pm.DllInfo._id);
+            Assert.Equal("<a>1</a>", pm.DllInfo._args);
+            Assert.Empty(PmUtil.GetTmessageByStatus("'" + MqUtil.STATUS_EXE_FINISH + "'").FindAll(p => p.Xh == xh));
+            PmUtil.DelTmessage(xh);
+            Assert.DoesNotContain(PmUtil.GetTmessageByStatus("'" + MqUtil.STATUS_DB + "'"), p => p.Xh == xh);
+        }
+    }
+}
