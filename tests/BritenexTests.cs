@@ -174,6 +174,40 @@ namespace Tests
             Assert.ThrowsAny<Exception>(() => new DllOperation().LoadDll(new DllInfo { Filename = "NoSuchPlugin", IsLoacl = true }));
         }
 
+        /// <summary>The start hands 006's watcher the request builder and jspInfo's UsbAction: the tax disk reaches jspInfo and its listeners.</summary>
+        [Fact]
+        public void TaxDiskReportsReachJspInfoAndItsListeners()
+        {
+            standIn.Server.ThreeTicketCustomers["91510100JS0001"] = new[] { "700", "" };
+            ThreeTicketInOne.pojo.WsFunc.WebService = XmlUtil.BuildReqXml;
+            ThreeTicketInOne.pojo.WsFunc.IsDebug = false;
+            ThreeTicketInOne.pojo.WsFunc.UsbAction = SysInfo.jspInfo.UsbAction;
+            List<string> seen = new List<string>();
+            JspInfo.AllInfoDelegate listener = j =>
+            {
+                lock (seen)
+                {
+                    seen.Add(j.jsp.Status + ":" + j.jsp.TaxCode + ":" + j.jsp.Fjh);
+                    Monitor.PulseAll(seen);
+                }
+            };
+            SysInfo.jspInfo.OnAllInfo += listener;
+            try
+            {
+                new UsbDisTaxId.Utils.UsbWatcher().DoCheck("91510100JS0001.3", "in");
+                lock (seen)
+                    while (seen.Count < 2 && Monitor.Wait(seen, 10000)) { }
+                Assert.Equal(new[] { "N:91510100JS0001:3", "I:91510100JS0001:3" }, seen);
+                new UsbDisTaxId.Utils.UsbWatcher().DoCheck(".", "out");
+                Assert.Equal("O", SysInfo.jspInfo.jsp.Status);
+                Assert.Equal("", SysInfo.jspInfo.jsp.TaxCode);
+            }
+            finally
+            {
+                SysInfo.jspInfo.OnAllInfo -= listener;
+            }
+        }
+
         /// <summary>Push messages come from the server: a task is stored for BackGroudUtil with status STATUS_DB.</summary>
         [Fact]
         public void PushedTasksAreStoredPendingAndListedByStatus()

@@ -1,18 +1,21 @@
 using System;
 using System.Drawing;
 using System.Reflection;
+using System.Threading;
 using System.Windows;
 using britenex.Content.pub;
 using britenex.Model;
 using britenex.Utils;
+using britenex.Utils.PushMessage;
+using britenex.Utils.Sys;
 using Hardcodet.Wpf.TaskbarNotification;
 
 namespace britenex
 {
     /// <summary>
-    /// The start: folders and the local database first, then the tray icon, then InitRead, which
-    /// runs InitUtil.check and raises OnInit; on it the main window WMSTART is shown and InitRead
-    /// hidden.
+    /// The start: folders and the local databases first, then the tray icon, then InitRead, which
+    /// runs InitUtil.check and raises OnInit; on it the main window WMSTART is shown, InitRead
+    /// hidden, and the parts that run beside the screens are started.
     /// </summary>
     public partial class App : Application
     {
@@ -37,7 +40,48 @@ namespace britenex
                 main.Closed += (sender, args) => Shutdown();
                 main.Show();
                 win.Hide();
+                StartParts();
             }));
+        }
+
+        /// <summary>
+        /// 006's tax-disk watcher (its hooks: the request builder, debug flag, and jspInfo taking its
+        /// reports), the background handling of pushed tasks, and the poll for push messages.
+        /// </summary>
+        private void StartParts()
+        {
+            ThreeTicketInOne.pojo.WsFunc.WebService = XmlUtil.BuildReqXml;
+            ThreeTicketInOne.pojo.WsFunc.IsDebug = SysInfo.isDebug;
+            ThreeTicketInOne.pojo.WsFunc.UsbAction = SysInfo.jspInfo.UsbAction;
+            UsbDisTaxId.Utils.UsbWatcher watcher = new UsbDisTaxId.Utils.UsbWatcher();
+            watcher.Load();
+            new Thread(() =>
+            {
+                try
+                {
+                    watcher.CheckInit();
+                }
+                catch (Exception e)
+                {
+                    LogUtil.e(e);
+                }
+            }) { IsBackground = true }.Start();
+            BackGroudUtil.GetInstance().DoBackGround(60000);
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    try
+                    {
+                        PushMessage.GetPushMessage();
+                    }
+                    catch (Exception e)
+                    {
+                        LogUtil.e(e);
+                    }
+                    Thread.Sleep(10000);
+                }
+            }) { IsBackground = true }.Start();
         }
 
         protected override void OnExit(ExitEventArgs e)

@@ -1,10 +1,16 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using britenex.Content.message;
 using britenex.Content.pub;
+using britenex.Model;
+using britenex.Utils;
+using Hardcodet.Wpf.TaskbarNotification;
 using MahApps.Metro.Controls;
+using ThreeTicketInOne.Pojo;
 
 namespace britenex
 {
@@ -35,6 +41,56 @@ namespace britenex
             {
                 _items[item.Header.ToString()] = item.Content as Grid;
             }
+            InitBtn();
+            InitSoftList();
+        }
+
+        /// <summary>
+        /// Model/BtnInfo 的按钮: Tag 为其 Soft，单击经 MainUtil.Open 按 softLx 打开
+        /// </summary>
+        private void InitBtn()
+        {
+            foreach (Soft soft in BtnInfo.BtnMap.Values)
+            {
+                UC_MY_BTN btn = new UC_MY_BTN { TextIn = soft.softName, ImgIn = soft.softIco, Tag = soft, ToolTip = soft.softDesc };
+                btn.PreviewMouseLeftButtonUp += (sender, e) =>
+                {
+                    if (!isRuning)
+                    {
+                        isRuning = true;
+                        MainUtil.Open(sender);
+                    }
+                    else
+                    {
+                        SysInfo.tb.ShowBalloonTip("金穗服务云平台", "请勿点击过快", BalloonIcon.Info);
+                    }
+                };
+                BtnPanel.Children.Add(btn);
+            }
+        }
+
+        /// <summary>
+        /// 税务工具列表: 已安装(GetSoftDir 的路径存在)为 E，已下载为 I，其余 D (SoftListBox 据此下载、安装或打开)
+        /// </summary>
+        private void InitSoftList()
+        {
+            List<Soft> list = new List<Soft>();
+            foreach (Soft soft in SoftUtil.softList.Values)
+            {
+                try
+                {
+                    soft.KhPath = SoftUtil.GetSoftDir(soft);
+                }
+                catch (Exception e)
+                {
+                    LogUtil.e(e);
+                    soft.KhPath = null;
+                }
+                soft.isExists = soft.KhPath != null && (Directory.Exists(soft.KhPath) || File.Exists(soft.KhPath)) ? "E"
+                    : File.Exists(soft.softDir + "\\" + soft.softFileName) ? "I" : "D";
+                list.Add(soft);
+            }
+            softListBox.SourcesIn = list;
         }
 
         private void FixHistory_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)

@@ -401,6 +401,43 @@ namespace britenex.Utils.TileManager
             w.ShowDialog();
         }
 
+        /// <summary>
+        /// 工程师操作: 打开工程师窗口(Content/Operation/W_Main)；其后的指令经推送消息(MqUtil → OperationUtils)到达
+        /// </summary>
+        public void ShowOperation()
+        {
+            new britenex.Content.Operation.W_Main().Show();
+        }
+
+        /// <summary>
+        /// 三票合一: 金税盘的税号与分机号交 005 的入口(ThreeTicketInOne.ThreeTicketMain)
+        /// </summary>
+        public void ShowThreeTicket()
+        {
+            DllInfo _dll = new DllInfo();
+            _dll.Id = "XT300001";
+            _dll.IsLoacl = true;
+            _dll.Filename = "ThreeTicketInOne";
+            _dll.NameSpace = "ThreeTicketInOne.ThreeTicketMain";
+            _dll.Method = "";
+            _dll.extlist = new List<Ext>();
+            _dll.Funlist = new List<string>();
+            string args = "<DALVARIA><taxcode>" + SysInfo.jspInfo.jsp.TaxCode + "</taxcode><kpno>" + SysInfo.jspInfo.jsp.Fjh + "</kpno></DALVARIA>";
+            new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    _dll = new DllManager.DllOperation().LoadDll(_dll);
+                    Activator.CreateInstance(_dll.Assembly.GetType(_dll.NameSpace), GetArgs(args));
+                }
+                catch (Exception e)
+                {
+                    LogUtil.e(e);
+                    DgUtil.showTip(null, "三票合一失败", DgUtil._ERROR);
+                }
+            }) { IsBackground = true }.Start();
+        }
+
         private Func<string, string, string> GetWs()
         {
             // Wraps a service id and body into request XML; the result is returned, not sent.
