@@ -6,7 +6,7 @@ using System;
 
 namespace Onlinesb.Utils
 {
-    class XmlUtil
+    public class XmlUtil
     {
         public static readonly string HEAD_UTF_8 = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>";
 
@@ -102,7 +102,7 @@ namespace Onlinesb.Utils
             {
                 XmlDocument xmlDoc = new XmlDocument();
                 xmlDoc.LoadXml(xml);
-                xmlStr = xmlDoc.SelectSingleNode("SCJS/args").InnerXml;
+                xmlStr = xmlDoc.SelectSingleNode("SCJS/args").InnerText;
                 return xmlStr;
             }
             catch (Exception ex)
