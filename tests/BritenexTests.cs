@@ -174,6 +174,30 @@ namespace Tests
             Assert.ThrowsAny<Exception>(() => new DllOperation().LoadDll(new DllInfo { Filename = "NoSuchPlugin", IsLoacl = true }));
         }
 
+        [Fact]
+        public void PluginsTheServerOffersAreDownloadedThenLoaded()
+        {
+            string name = "Plug" + Guid.NewGuid().ToString("N").Substring(0, 8), src = Path.Combine(StandIn.DataDir, "src" + name), dll = Path.Combine(StandIn.DataDir, "dll");
+            Directory.CreateDirectory(src);
+            Directory.CreateDirectory(dll);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "JsyUpdate.dll"), Path.Combine(src, name + ".dll"));
+            new ICSharpCode.SharpZipLib.Zip.FastZip().CreateZip(Path.Combine(dll, name + ".zip"), src, false, null);
+            File.WriteAllText(Path.Combine(dll, "XT" + name + ".xml"), "<dll><filename>" + name + "</filename><namespace>JsyUpdate.UpdateMain</namespace><method>DoUpdate</method>"
+                + "<version>1</version><surface>false</surface><fun>webservice</fun></dll>");
+            Assert.ThrowsAny<Exception>(() => DllUtil._GetDllInfo("XTNONE"));
+
+            DllInfo info = DllUtil._GetDllInfo("XT" + name);
+            Assert.Equal(new List<string> { "webservice" }, info.Funlist);
+            try
+            {
+                Assert.NotNull(new DllOperation().LoadDll(info).Assembly.GetType(info.NameSpace));
+            }
+            finally
+            {
+                File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name + ".dll"));
+            }
+        }
+
         /// <summary>The start hands 006's watcher the request builder and jspInfo's UsbAction: the tax disk reaches jspInfo and its listeners.</summary>
         [Fact]
         public void TaxDiskReportsReachJspInfoAndItsListeners()

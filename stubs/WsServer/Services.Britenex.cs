@@ -4,8 +4,9 @@
 // passwords and products, the SMS codes issued, the tax codes registered, orders (all unpaid), backups of
 // the invoicing software's codes and printer settings, suggestions and logs. Files for download come from
 // DataDir (served under /files/): a package <id> of SCJS_GARMEDEX_FWSK_SSBM is the one file in
-// DataDir/ssbm/<id>/ (with an optional versions.txt, one version a line); notices pushed to the program
-// are DataDir/news/<xh>.xml until a reply for that xh comes in.
+// DataDir/ssbm/<id>/ (with an optional versions.txt, one version a line); a plug-in of SCJS_GARMEDEX_DLLINFO
+// is DataDir/dll/<id>.xml with its package DataDir/dll/<filename>.zip; the messages pushed to the program
+// (notices, tasks, engineer commands) are DataDir/news/<xh>.xml until a reply for that xh comes in.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -177,15 +178,37 @@ namespace WsServer
             string file = Directory.Exists(dir) ? Directory.GetFiles(dir).FirstOrDefault(f => Path.GetFileName(f) != "versions.txt") : null;
             if (id.Contains("..") || file == null)
                 return Reply(req, "1", "未找到" + id, "");
-            string md5, name = Path.GetFileName(file), versions = Path.Combine(dir, "versions.txt");
-            using (MD5 m = MD5.Create())
-                md5 = BitConverter.ToString(m.ComputeHash(File.ReadAllBytes(file))).Replace("-", "");
+            string md5 = Md5Of(file), name = Path.GetFileName(file), versions = Path.Combine(dir, "versions.txt");
             StringBuilder v = new StringBuilder();
             if (File.Exists(versions))
                 foreach (string line in File.ReadAllLines(versions).Where(l => l.Trim() != ""))
                     v.Append("<VERSION>" + SecurityElement.Escape(line.Trim()) + "</VERSION>");
             return Reply(req, "0", "", Mx("<SCJS><URL>" + BaseUrl + "files/ssbm/" + id + "/" + Uri.EscapeDataString(name) + "</URL><MD5>" + md5 + "</MD5><VERSIONS>" + v
                 + "</VERSIONS><FILE><DIR>" + id + "</DIR><FILENAME>" + SecurityElement.Escape(name) + "</FILENAME><MD5>" + md5 + "</MD5></FILE></SCJS>"));
+        }
+
+        static string Md5Of(string file)
+        {
+            using (MD5 m = MD5.Create())
+                return BitConverter.ToString(m.ComputeHash(File.ReadAllBytes(file))).Replace("-", "");
+        }
+
+        /// <summary>A plug-in the server offers: DataDir/dll/&lt;id&gt;.xml (&lt;dll&gt; with filename, namespace, method,
+        /// version, surface, fun…), with the md5 and url of its package DataDir/dll/&lt;filename&gt;.zip added.</summary>
+        string SCJS_GARMEDEX_DLLINFO(XmlDocument req)
+        {
+            string id = Field(req, "id"), path = Path.Combine(DataDir, "dll", id + ".xml");
+            if (id.Contains("..") || !File.Exists(path))
+                return Reply(req, "1", "未找到控件" + id, "");
+            XmlDocument dll = new XmlDocument();
+            dll.Load(path);
+            string zip = dll.SelectSingleNode("dll/filename").InnerText + ".zip";
+            XmlElement md5 = dll.CreateElement("md5"), url = dll.CreateElement("url");
+            md5.InnerText = File.Exists(Path.Combine(DataDir, "dll", zip)) ? Md5Of(Path.Combine(DataDir, "dll", zip)) : "";
+            url.InnerText = BaseUrl + "files/dll/" + Uri.EscapeDataString(zip);
+            dll.DocumentElement.AppendChild(md5);
+            dll.DocumentElement.AppendChild(url);
+            return Reply(req, "0", "", dll.DocumentElement.OuterXml);
         }
 
         /// <summary>The printer settings (dbwz) last backed up by doBack for the tax code.</summary>
