@@ -53,6 +53,7 @@ namespace britenex.Content.market
                 var w = new W_Fwsk();
                 // Blocks here until the fee dialog closes.
                 w.ShowDialog();
+                WMSTART.isRuning = false;
                 return;
             }
             //气泡
