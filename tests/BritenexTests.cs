@@ -232,6 +232,19 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void PushedNoticesAreHandedOnAndAcknowledged()
+        {
+            string xh = "nt" + Guid.NewGuid().ToString("N");
+            Directory.CreateDirectory(Path.Combine(StandIn.DataDir, "news"));
+            File.WriteAllText(Path.Combine(StandIn.DataDir, "news", xh + ".xml"), "<DALVARIA><news><title>通知</title><method>txt</method><isShow>1</isShow>"
+                + "<type>tz</type><url/><handle/><restore/><name/></news></DALVARIA>");
+            Func<bool> pending = () => NetUtil.DoWs("DALVARIA_GARMEDEX_PUSHMESSAGE", "<taxcode/>").Contains(xh);
+            Assert.True(pending());
+            britenex.Utils.PushMessage.PushMessage.GetPushMessage();
+            Assert.False(pending());
+        }
+
         /// <summary>Push messages come from the server: a task is stored for BackGroudUtil with status STATUS_DB.</summary>
         [Fact]
         public void PushedTasksAreStoredPendingAndListedByStatus()
@@ -242,7 +255,9 @@ namespace Tests
             File.WriteAllText(Path.Combine(StandIn.DataDir, "news", xh + ".xml"),
                 "<SCJS><message><title>更新</title><type>upd</type><method>dll</method><dll><id>XTPJ0001</id><args><a>1</a></args></dll><way>EXE</way><opt>del</opt></message></SCJS>");
             britenex.Utils.PushMessage.PushMessage.GetPushMessage();
+            britenex.Utils.PushMessage.PushMessage.GetPushMessage();
 
+            Assert.Single(PmUtil.GetTmessageByStatus("'" + MqUtil.STATUS_DB + "'").FindAll(p => p.Xh == xh));
             britenex.pojo.Pm.Pm pm = PmUtil.GetTmessageByStatus("'" + MqUtil.STATUS_DB + "'").Find(p => p.Xh == xh);
             Assert.Equal("upd", pm.Type);
             Assert.Equal("XTPJ0001", pm.DllInfo._id);

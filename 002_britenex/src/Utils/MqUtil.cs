@@ -67,8 +67,8 @@ namespace britenex.Utils
 
         /// <summary>
         /// 接收一条推送消息(序号 xh)：新闻公告(DALVARIA/news)交 NewsManager；待办消息(SCJS/message 带 way:
-        /// title,type,method,dll,way,opt)入库 t_message，状态 STATUS_DB，由 BackGroudUtil 处理；其余是给工程师
-        /// 窗口(W_Main，标题为 xh)的指令，交 OperationUtils
+        /// title,type,method,dll,way,opt)入库 t_message(已有则不重复)，状态 STATUS_DB，由 BackGroudUtil 处理并回报；
+        /// 其余是给工程师窗口(W_Main，标题为 xh)的指令，交 OperationUtils。公告与指令交出后即回报已接收
         /// </summary>
         public static void Recevice(string xh, string xml)
         {
@@ -78,10 +78,11 @@ namespace britenex.Utils
             if (xd.SelectSingleNode("DALVARIA/news") != null)
             {
                 new NewsManager().Recevice(xh, xml);
+                PmRecevice(xh, STATUS_RECEVICE);
             }
             else if (m != null && m.SelectSingleNode("way") != null)
             {
-                string sql = "insert into " + DbInfo.TableNameMessage + " (TITLEHASH,TITLE,READ,TYPE,METHOD,DLL,STATUS,XH,WAY,OPT) values (@titlehash,@title,'N',@type,@method,@dll,@status,@xh,@way,@opt)";
+                string sql = "insert or ignore into " + DbInfo.TableNameMessage + " (TITLEHASH,TITLE,READ,TYPE,METHOD,DLL,STATUS,XH,WAY,OPT) values (@titlehash,@title,'N',@type,@method,@dll,@status,@xh,@way,@opt)";
                 DbUtil.GetInstance(SysInfo.db_name, SysInfo.db_pass, SysInfo.db_file).ExecuteNonQuery(SysInfo.db_name, sql,
                     new SQLiteParameter("@titlehash", xh), new SQLiteParameter("@title", Text(m, "title")),
                     new SQLiteParameter("@type", Text(m, "type")), new SQLiteParameter("@method", Text(m, "method")),
@@ -91,6 +92,7 @@ namespace britenex.Utils
             else
             {
                 new OperationUtils().Recevice(xh, xml);
+                PmRecevice(xh, STATUS_RECEVICE);
             }
         }
 
