@@ -1,11 +1,93 @@
+using System;
+using System.Drawing;
+using System.Reflection;
+using System.Threading;
 using System.Windows;
+using britenex.Content.pub;
+using britenex.Model;
+using britenex.Utils;
+using britenex.Utils.PushMessage;
+using britenex.Utils.Sys;
+using Hardcodet.Wpf.TaskbarNotification;
 
 namespace britenex
 {
     /// <summary>
-    /// 程序入口
+    /// The start: folders and the local databases first, then the tray icon, then InitRead, which
+    /// runs InitUtil.check and raises OnInit; on it the main window WMSTART is shown, InitRead
+    /// hidden, and the parts that run beside the screens are started.
     /// </summary>
     public partial class App : Application
     {
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            base.OnStartup(e);
+            InitUtil.check_dir();
+            InitUtil.check_database();
+            InitUtil.check_table();
+            SysInfo.tb = new TaskbarIcon { Icon = Icon.ExtractAssociatedIcon(Assembly.GetEntryAssembly().Location) };
+            InitRead.OnInit += InitRead_OnInit;
+            new InitRead();
+        }
+
+        private void InitRead_OnInit(bool isOk, Window win)
+        {
+            InitRead.OnInit -= InitRead_OnInit;
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                WMSTART main = new WMSTART();
+                MainWindow = main;
+                main.Closed += (sender, args) => Shutdown();
+                main.Show();
+                win.Hide();
+                StartParts();
+            }));
+        }
+
+        /// <summary>
+        /// 006's tax-disk watcher (its hooks: the request builder, debug flag, and jspInfo taking its
+        /// reports), the background handling of pushed tasks, and the poll for push messages.
+        /// </summary>
+        private void StartParts()
+        {
+            ThreeTicketInOne.pojo.WsFunc.WebService = XmlUtil.BuildReqXml;
+            ThreeTicketInOne.pojo.WsFunc.IsDebug = SysInfo.isDebug;
+            ThreeTicketInOne.pojo.WsFunc.UsbAction = SysInfo.jspInfo.UsbAction;
+            UsbDisTaxId.Utils.UsbWatcher watcher = new UsbDisTaxId.Utils.UsbWatcher();
+            watcher.Load();
+            new Thread(() =>
+            {
+                try
+                {
+                    watcher.CheckInit();
+                }
+                catch (Exception e)
+                {
+                    LogUtil.e(e);
+                }
+            }) { IsBackground = true }.Start();
+            BackGroudUtil.GetInstance().DoBackGround(60000);
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    try
+                    {
+                        PushMessage.GetPushMessage();
+                    }
+                    catch (Exception e)
+                    {
+                        LogUtil.e(e);
+                    }
+                    Thread.Sleep(10000);
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        protected override void OnExit(ExitEventArgs e)
+        {
+            SysInfo.tb.Dispose();
+            base.OnExit(e);
+        }
     }
 }

@@ -1,4 +1,11 @@
+using System;
+using System.Data.SQLite;
 using System.Text;
+using System.Xml;
+using britenex.Model;
+using britenex.Utils.DataBase;
+using britenex.Utils.Operation;
+using britenex.Utils.SoftManger;
 
 namespace britenex.Utils
 {
@@ -56,6 +63,43 @@ namespace britenex.Utils
             body.Append(XmlUtil.BuildElement("xh", xh));
             body.Append(XmlUtil.BuildElement("mx", "<![CDATA[" + XmlUtil.BuildElement("DALVARIA", XmlUtil.BuildElement("msg", msg.ToString())) + "]]>"));
             return NetUtil.DoWs("DALVARIA_GARMEDEX_PUSHMESSAGE_REPLY", body.ToString());
+        }
+
+        /// <summary>
+        /// 接收一条推送消息(序号 xh)：新闻公告(DALVARIA/news)交 NewsManager；待办消息(SCJS/message 带 way:
+        /// title,type,method,dll,way,opt)入库 t_message(已有则不重复)，状态 STATUS_DB，由 BackGroudUtil 处理并回报；
+        /// 其余是给工程师窗口(W_Main，标题为 xh)的指令，交 OperationUtils。公告与指令交出后即回报已接收
+        /// </summary>
+        public static void Recevice(string xh, string xml)
+        {
+            XmlDocument xd = new XmlDocument();
+            xd.LoadXml(xml);
+            XmlNode m = xd.SelectSingleNode("SCJS/message");
+            if (xd.SelectSingleNode("DALVARIA/news") != null)
+            {
+                new NewsManager().Recevice(xh, xml);
+                PmRecevice(xh, STATUS_RECEVICE);
+            }
+            else if (m != null && m.SelectSingleNode("way") != null)
+            {
+                string sql = "insert or ignore into " + DbInfo.TableNameMessage + " (TITLEHASH,TITLE,READ,TYPE,METHOD,DLL,STATUS,XH,WAY,OPT) values (@titlehash,@title,'N',@type,@method,@dll,@status,@xh,@way,@opt)";
+                DbUtil.GetInstance(SysInfo.db_name, SysInfo.db_pass, SysInfo.db_file).ExecuteNonQuery(SysInfo.db_name, sql,
+                    new SQLiteParameter("@titlehash", xh), new SQLiteParameter("@title", Text(m, "title")),
+                    new SQLiteParameter("@type", Text(m, "type")), new SQLiteParameter("@method", Text(m, "method")),
+                    new SQLiteParameter("@dll", Encoding.UTF8.GetBytes(m.SelectSingleNode("dll").OuterXml)), new SQLiteParameter("@status", STATUS_DB),
+                    new SQLiteParameter("@xh", xh), new SQLiteParameter("@way", Text(m, "way")), new SQLiteParameter("@opt", Text(m, "opt")));
+            }
+            else
+            {
+                new OperationUtils().Recevice(xh, xml);
+                PmRecevice(xh, STATUS_RECEVICE);
+            }
+        }
+
+        private static string Text(XmlNode node, string name)
+        {
+            XmlNode n = node.SelectSingleNode(name);
+            return n == null ? string.Empty : n.InnerText;
         }
     }
 }
