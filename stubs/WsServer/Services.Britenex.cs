@@ -240,7 +240,8 @@ namespace WsServer
 
         string SCJS_GARMEDEX_JSPQ_ERROR(XmlDocument req) { return Logged(req); }
 
-        /// <summary>Notices in DataDir/news not yet answered, each as sent to the program (xh = file name).</summary>
+        /// <summary>Notices in DataDir/news not yet answered, each as sent to the program (xh = file name), then the
+        /// engineer commands of Services.Operation not yet answered.</summary>
         string DALVARIA_GARMEDEX_PUSHMESSAGE(XmlDocument req)
         {
             StringBuilder b = new StringBuilder();
@@ -248,6 +249,8 @@ namespace WsServer
             if (Directory.Exists(dir))
                 foreach (string f in Directory.GetFiles(dir, "*.xml").Where(f => !bxReplies.ContainsKey(Path.GetFileNameWithoutExtension(f))))
                     b.Append("<message><xh>" + Path.GetFileNameWithoutExtension(f) + "</xh>" + Mx(File.ReadAllText(f)) + "</message>");
+            foreach (KeyValuePair<string, string> p in operationPushes.Where(p => !bxReplies.ContainsKey(p.Key)))
+                b.Append("<message><xh>" + p.Key + "</xh>" + Mx(p.Value) + "</message>");
             return Reply(req, "0", "", b.ToString());
         }
 

@@ -1,7 +1,8 @@
 // Stand-in services of the plug-ins 003 Onlinesb (product status) and 004 Operation (the engineer's
 // on-site session). State: DataDir/operation.xml (<operation> with <employee userid name/>,
 // <product taxcode proid expiry="yyyy-MM-dd"/>, <jbxx> and <DISPATCH_INFO> records keyed by their
-// <taxcode>), read on each call, and the sessions opened here.
+// <taxcode>), read on each call, and the sessions opened here. A login and a leave push the engineer window its
+// next step (DoMain, DoFinish) as britenex's push messages.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -70,9 +71,12 @@ namespace WsServer
             OperationSession session;
             if (!operationSessions.TryGetValue(Field(req, "id"), out session))
                 return Reply(req, "-1", "操作编号不存在", "");
-            if (OperationData().SelectSingleNode("operation/employee[@userid='" + Field(req, "userid").Replace("'", "") + "']") == null)
+            XmlElement employee = OperationData().SelectSingleNode("operation/employee[@userid='" + Field(req, "userid").Replace("'", "") + "']") as XmlElement;
+            if (employee == null)
                 return Reply(req, "-2", "员工号错误", "");
             session.Userid = Field(req, "userid");
+            OperationPush(Field(req, "id"), "DoMain", "<SCJS><id>" + Field(req, "id") + "</id><userid>" + session.Userid + "</userid><userName>"
+                + SecurityElement.Escape(employee.GetAttribute("name")) + "</userName><taxcode>" + session.Taxcode + "</taxcode></SCJS>");
             return Reply(req, "0", "登录成功", "");
         }
 
@@ -119,7 +123,22 @@ namespace WsServer
             if (session.Userid != Field(req, "userid"))
                 return Reply(req, "-1", "员工号错误，", "");
             session.Left = true;
+            OperationPush(Field(req, "id"), "DoFinish", "<SCJS><id>" + Field(req, "id") + "</id></SCJS>");
             return Reply(req, "0", "离开成功", "");
+        }
+
+        /// <summary>Engineer commands waiting to be pushed: session id (the push's xh) → the message.</summary>
+        readonly Dictionary<string, string> operationPushes = new Dictionary<string, string>();
+
+        /// <summary>
+        /// The engineer command that follows a login or a leave, pending until britenex replies to it: britenex hands
+        /// it to the method of the engineer window titled with the session id, with the args it reads (SCJS/dll/args).
+        /// </summary>
+        void OperationPush(string id, string method, string args)
+        {
+            string dll = "<SCJS><dll><args>" + SecurityElement.Escape(args) + "</args></dll></SCJS>";
+            operationPushes[id] = "<SCJS><message><type/><name>" + method + "</name><dll>" + SecurityElement.Escape(dll) + "</dll></message></SCJS>";
+            bxReplies.Remove(id);
         }
     }
 }
