@@ -183,7 +183,7 @@ namespace Tests
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "JsyUpdate.dll"), Path.Combine(src, name + ".dll"));
             new ICSharpCode.SharpZipLib.Zip.FastZip().CreateZip(Path.Combine(dll, name + ".zip"), src, false, null);
             File.WriteAllText(Path.Combine(dll, "XT" + name + ".xml"), "<dll><filename>" + name + "</filename><namespace>JsyUpdate.UpdateMain</namespace><method>DoUpdate</method>"
-                + "<version>1</version><surface>false</surface><fun>webservice</fun></dll>");
+                + "<version>" + System.Diagnostics.FileVersionInfo.GetVersionInfo(Path.Combine(src, name + ".dll")).FileVersion + "</version><surface>false</surface><fun>webservice</fun></dll>");
             Assert.ThrowsAny<Exception>(() => DllUtil._GetDllInfo("XTNONE"));
 
             DllInfo info = DllUtil._GetDllInfo("XT" + name);
@@ -191,6 +191,8 @@ namespace Tests
             try
             {
                 Assert.NotNull(new DllOperation().LoadDll(info).Assembly.GetType(info.NameSpace));
+                File.Delete(Path.Combine(dll, name + ".zip")); // fetched once: the same version loads again without it
+                Assert.NotNull(new DllOperation().LoadDll(DllUtil._GetDllInfo("XT" + name)).Assembly);
             }
             finally
             {

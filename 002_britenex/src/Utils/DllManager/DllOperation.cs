@@ -7,7 +7,8 @@ using ThreeTicketInOne.Utils.DownLoad;
 namespace britenex.Utils.DllManager
 {
     /// <summary>
-    /// 插件加载: 程序目录下的 Filename.dll；非本地插件在文件缺失或 MD5 不符时先下载
+    /// 插件加载: 程序目录下的 Filename.dll；非本地插件在文件缺失或版本(FileVersion)与服务端不符时先下载
+    /// (Md5 是下载包 zip 的校验值，由 DownUtils 核对)
     /// </summary>
     class DllOperation
     {
@@ -20,7 +21,7 @@ namespace britenex.Utils.DllManager
             string dir = AppDomain.CurrentDomain.BaseDirectory;
             string path = Path.Combine(dir, info.Filename + ".dll");
             if (!info.IsLoacl && !string.IsNullOrEmpty(info.Update_Url)
-                && (!File.Exists(path) || !Md5Sign.Sign.GetMd5(path).Equals(info.Md5, StringComparison.OrdinalIgnoreCase)))
+                && (!File.Exists(path) || System.Diagnostics.FileVersionInfo.GetVersionInfo(path).FileVersion != info.Version))
             {
                 DownUtils.DoDown(info.Update_Url, dir, info.Md5, "", "");
             }
