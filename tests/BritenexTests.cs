@@ -190,9 +190,9 @@ namespace Tests
             Assert.Equal(new List<string> { "webservice" }, info.Funlist);
             try
             {
-                Assert.NotNull(new DllOperation().LoadDll(info).Assembly.GetType(info.NameSpace));
+                Assert.NotNull(new DllOperation().LoadDll(new DllInfo { Id = "XT" + name }).Assembly.GetType(info.NameSpace)); // as a pushed task names it
                 File.Delete(Path.Combine(dll, name + ".zip")); // fetched once: the same version loads again without it
-                Assert.NotNull(new DllOperation().LoadDll(DllUtil._GetDllInfo("XT" + name)).Assembly);
+                Assert.NotNull(new DllOperation().LoadDll(new DllInfo { Id = "XT" + name }).Assembly);
             }
             finally
             {

@@ -18,6 +18,25 @@ namespace britenex.Utils.DllManager
             {
                 return info;
             }
+            if (!info.IsLoacl && string.IsNullOrEmpty(info.Update_Url))
+            {
+                // 非本地插件: 文件名、版本、MD5 与下载地址取自服务端(SCJS_GARMEDEX_DLLINFO)；服务端未提供时用程序目录下的
+                try
+                {
+                    DllInfo offered = Dll.DllUtil._GetDllInfo(info.Id);
+                    info.Filename = info.Filename ?? offered.Filename;
+                    info.NameSpace = info.NameSpace ?? offered.NameSpace;
+                    info.surface = info.surface ?? offered.surface;
+                    info.Funlist = info.Funlist ?? offered.Funlist;
+                    info.Version = offered.Version;
+                    info.Md5 = offered.Md5;
+                    info.Update_Url = offered.Update_Url;
+                }
+                catch (Exception e)
+                {
+                    LogUtil.e(e);
+                }
+            }
             string dir = AppDomain.CurrentDomain.BaseDirectory;
             string path = Path.Combine(dir, info.Filename + ".dll");
             if (!info.IsLoacl && !string.IsNullOrEmpty(info.Update_Url)
