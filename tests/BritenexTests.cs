@@ -143,6 +143,18 @@ namespace Tests
             }
         }
 
+        /// <summary>W_Fwsk lists the fees of the tax codes (XmlUtil.GetFwf) and W_OrderUpdate orders the chosen one.</summary>
+        [Fact]
+        public void ServiceFeesAreListedAndOrdered()
+        {
+            string tax = "93" + Guid.NewGuid().ToString("N").Substring(0, 16);
+            NetUtil.DoWs("SCJS_GARMEDEX_REGISTER", "<tcs><tc><taxcode>" + tax + "</taxcode><mc></mc><lx>1</lx><ly>0</ly></tc></tcs>");
+            List<Fwf> fees = XmlUtil.GetFwf(NetUtil.DoWs("DALVARIA_GARMEDEX_FWF", "<tcs><tc>" + XmlUtil.BuildElement("taxcode", tax) + XmlUtil.BuildElement("productId", SoftUtil._FWF_FWSK) + "</tc></tcs>"));
+            Assert.Equal(SoftUtil._FWF_FWSK, Assert.Single(fees).pro_id);
+            XmlDocument order = Load(NetUtil.DoWs("SCJS_GARMEDEX_PAY_ORDER_COMMIT", "<details><detail><id>" + fees[0].pro_id + "</id><price>" + fees[0].je + "</price><sl>" + fees[0].sl + "</sl></detail></details>"));
+            Assert.Equal(decimal.Parse(fees[0].je), decimal.Parse(Mx(order).SelectSingleNode("order/total").InnerText));
+        }
+
         [Fact]
         public void InitRegRecordsVersionAndPath()
         {

@@ -127,16 +127,28 @@ namespace WsServer
         string DALVARIA_GARMEDEX_SYNCTIME(XmlDocument req) { return SyncTime(req); }
 
         /// <summary>Service-fee periods of the tax codes and products asked for.</summary>
+        /// <summary>The yearly service fee the stand-in asks for a product.</summary>
+        public decimal BxFee = 330m;
+
+        /// <summary>The service fees of the tax codes it knows: the product asked for, or (productId empty) each
+        /// product the tax code has, due at its end date (today for a product it lacks).</summary>
         string DALVARIA_GARMEDEX_FWF(XmlDocument req)
         {
             StringBuilder b = new StringBuilder();
             foreach (XmlNode tc in req.DocumentElement.SelectNodes("body//tc"))
             {
-                BxUser u = BxUserOf(tc.SelectSingleNode("taxcode").InnerText);
-                string pid = tc.SelectSingleNode("productId").InnerText;
-                if (u != null && u.Products.ContainsKey(pid))
-                    b.Append("<fwf><taxcode>" + tc.SelectSingleNode("taxcode").InnerText + "</taxcode><pro_id>" + pid + "</pro_id><endtime>"
-                        + u.Products[pid].ToString("yyyy-MM-dd") + "</endtime></fwf>");
+                string taxcode = tc.SelectSingleNode("taxcode").InnerText, pid = tc.SelectSingleNode("productId").InnerText;
+                BxUser u = BxUserOf(taxcode);
+                if (u == null && !bxTaxcodes.ContainsKey(taxcode))
+                    continue;
+                foreach (string p in pid != "" ? new[] { pid } : u == null ? new string[0] : u.Products.Keys.ToArray())
+                {
+                    DateTime end;
+                    if (u == null || !u.Products.TryGetValue(p, out end))
+                        end = DateTime.Today;
+                    b.Append("<fwf><taxcode>" + taxcode + "</taxcode><pro_id>" + p + "</pro_id><pro_name>" + p + "</pro_name><endtime>" + end.ToString("yyyy-MM-dd")
+                        + "</endtime><je>" + BxFee.ToString(CultureInfo.InvariantCulture) + "</je><sl>1</sl><status>available</status></fwf>");
+                }
             }
             return Reply(req, "0", "", b.ToString());
         }
