@@ -103,7 +103,16 @@ namespace britenex.Utils
             }
             else if (soft.softBM == SoftUtil.JD_KFGL || soft.softBM == SoftUtil.JD_KFGL1 || soft.softBM == SoftUtil.JD_KFGL2)
             {
-                new W_JDSTART(sender, soft) { Owner = Application.Current.MainWindow }.ShowDialog();
+                // 金盾用户请登录后使用 (BtnInfo)；W_JDSTART 按 softList 的客房管理(regpath 105)启动，结束时回调关窗
+                if (string.IsNullOrEmpty(SysInfo.LoginId))
+                {
+                    C_helper.FUN_ASKFORLOGIN();
+                    if (string.IsNullOrEmpty(SysInfo.LoginId))
+                        return;
+                }
+                W_JDSTART w = new W_JDSTART(sender, local) { Owner = Application.Current.MainWindow };
+                w.onActivityResult += (s, sf, isFinish, index, wss) => wss.Dispatcher.BeginInvoke(new Action(() => wss.Close()));
+                w.ShowDialog();
             }
             else
             {
