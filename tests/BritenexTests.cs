@@ -155,6 +155,18 @@ namespace Tests
             Assert.Equal(decimal.Parse(fees[0].je), decimal.Parse(Mx(order).SelectSingleNode("order/total").InnerText));
         }
 
+        /// <summary>W_SOFTSTART's registration of the filing software (WssbUtil.DoLwzc through GetRegSrc) and W_zcm's look-up of its code.</summary>
+        [Fact]
+        public void FilingRegistrationCodesAreDownloadedAndLookedUp()
+        {
+            string tax = "94" + Guid.NewGuid().ToString("N").Substring(0, 16), dir = Path.Combine(StandIn.DataDir, "zcm" + tax);
+            Directory.CreateDirectory(dir);
+            string code = WssbUtil.DoLwzc(tax, 0, dir, "PB60JS");
+            Assert.True(File.Exists(Path.Combine(dir, code)));
+            XmlDocument found = Load(ServerUtil.AesDecrypt(WsUtil.doWs(XmlUtil.BuildElement("DALVARIA", XmlUtil.BuildElement("taxcode", tax)), WsUtil.ZCM), ServerUtil.publicKey));
+            Assert.Equal(code, found.SelectSingleNode("DALVARIA/zcm").InnerText);
+        }
+
         [Fact]
         public void InitRegRecordsVersionAndPath()
         {

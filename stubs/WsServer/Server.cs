@@ -85,22 +85,25 @@ namespace WsServer
                 if (n.LocalName == "Body")
                     call = n.SelectSingleNode("*") as XmlElement;
             XmlNode arg = call.SelectSingleNode("*");
-            string result = Operation(call.LocalName, arg == null ? "" : arg.InnerText);
+            object result = Operation(call.LocalName, arg == null ? "" : arg.InnerText);
+            // An operation answering an XmlNode (an .asmx method) puts it in <opResult>, as such a service does.
+            string ret = result is XmlNode ? "<ns:" + call.LocalName + "Result>" + ((XmlNode)result).OuterXml + "</ns:" + call.LocalName + "Result>"
+                : "<return>" + SecurityElement.Escape((string)result) + "</return>";
             string reply = "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
-                + "<ns:" + call.LocalName + "Response xmlns:ns=\"" + call.NamespaceURI + "\"><return>" + SecurityElement.Escape(result)
-                + "</return></ns:" + call.LocalName + "Response></soap:Body></soap:Envelope>";
+                + "<ns:" + call.LocalName + "Response xmlns:ns=\"" + call.NamespaceURI + "\">" + ret
+                + "</ns:" + call.LocalName + "Response></soap:Body></soap:Envelope>";
             Send(ctx, 200, "text/xml; charset=utf-8", Encoding.UTF8.GetBytes(reply));
         }
 
         /// <summary>doService, or an operation that a Services.*.cs file answers under its own name.</summary>
-        string Operation(string name, string arg)
+        object Operation(string name, string arg)
         {
             if (name == "doService")
                 return MakeResource.Utils.AesEncrypt(DoService(MakeResource.Utils.AesDecrypt(arg)));
             MethodInfo op = GetType().GetMethod("Op_" + name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
             if (op == null)
                 throw new InvalidOperationException("no operation " + name);
-            return (string)op.Invoke(this, new object[] { arg });
+            return op.Invoke(this, new object[] { arg });
         }
 
         public string DoService(string xml)

@@ -321,6 +321,32 @@ namespace WsServer
             return BxReply("0", "", "<time>" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "</time>");
         }
 
+        /// <summary>Registration codes of the filing software: tax code → code, issued by DownloadRegFile.</summary>
+        readonly Dictionary<string, string> bxZcms = new Dictionary<string, string>();
+
+        /// <summary>GetRegSrc.DownloadRegFile(taxcode, lx, mno): the tax code's registration file, named by its code
+        /// (issued on the first call), its content Base64'd.</summary>
+        public XmlNode Op_DownloadRegFile(string taxcode)
+        {
+            string code;
+            lock (this)
+                if (!bxZcms.TryGetValue(taxcode, out code))
+                    bxZcms[taxcode] = code = taxcode.Length.ToString("D2") + bxRandom.Next(10000000, 100000000);
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<r><FileName>" + code + "</FileName><FileInfo>" + Convert.ToBase64String(Encoding.UTF8.GetBytes(taxcode + "," + code)) + "</FileInfo></r>");
+            return doc.DocumentElement;
+        }
+
+        /// <summary>W_zcm's look-up (findZcm): the registration code issued for the tax code.</summary>
+        public string Op_findZcm(string arg)
+        {
+            string code;
+            lock (this)
+                if (!bxZcms.TryGetValue(BxText(BxRequest(arg), "taxcode"), out code))
+                    return MakeResource.Utils.AesEncrypt("<DALVARIA><code>1</code><msg>该税号未注册</msg></DALVARIA>");
+            return MakeResource.Utils.AesEncrypt("<DALVARIA><code>0</code><msg></msg><zcm>" + code + "</zcm></DALVARIA>");
+        }
+
         /// <summary>The CRM: gives a tax code a product until CHARGE_END_DATE. Answers in plain text, as the
         /// caller reads it: S when the product is new to the tax code, E2 when it already has it.</summary>
         public string Op_doCrmPro(string arg)
