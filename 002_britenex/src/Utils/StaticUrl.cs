@@ -14,12 +14,12 @@ namespace britenex.Utils
     class StaticUrl
     {
         //地址
-        public static string UrlStr = "http://cloud.platform-service.example:9999";
+        public static string UrlStr = System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None).AppSettings.Settings["UrlStr"].Value;
 
         //支付地址
         public static string UrlPayStr = "http://cloud.platform-service.example:9969";
 
-        private static String[] urlList = { "http://cloud.platform-service.example:9999/", "http://203.0.113.10:7001/", "http://203.0.113.131:7001/" };
+        private static String[] urlList = System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None).AppSettings.Settings["DownUrls"].Value.Split(';');
 
         public static string FileUrl = System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None).AppSettings.Settings["FileUrl"].Value;
 

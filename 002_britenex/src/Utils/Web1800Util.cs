@@ -199,7 +199,7 @@ namespace britenex.Utils
        {
            int check = 0;
 
-           string url = "http://downloads.example/soft/LoginInfo.zip";//覆盖位置
+           string url = StaticUrl.FileUrl + "/soft/LoginInfo.zip";//覆盖位置
            string md5 = "C4C3CC7F6DE0D8235626CE439DE5D3BF";//md5码
            string path = Directory.GetCurrentDirectory() + "\\soft\\tools\\ycfw";
 
