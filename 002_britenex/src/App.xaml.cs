@@ -7,6 +7,7 @@ using britenex.Content.pub;
 using britenex.Model;
 using britenex.Utils;
 using britenex.Utils.PushMessage;
+using britenex.Utils.RegManager;
 using britenex.Utils.Sys;
 using Hardcodet.Wpf.TaskbarNotification;
 
@@ -15,7 +16,7 @@ namespace britenex
     /// <summary>
     /// The start: folders and the local databases first, then the tray icon, then InitRead, which
     /// runs InitUtil.check and raises OnInit; on it the main window WMSTART is shown, InitRead
-    /// hidden, and the parts that run beside the screens are started.
+    /// hidden, and the parts that run beside the screens are started (with the registration of the installed tax codes).
     /// </summary>
     public partial class App : Application
     {
@@ -65,6 +66,19 @@ namespace britenex
                 {
                     LogUtil.e(e);
                 }
+            }) { IsBackground = true }.Start();
+            // 注册表中记下版本与路径，向服务端登记本机已装开票软件的税号(t_user)
+            new Thread(() =>
+            {
+                try
+                {
+                    RegManager.initReg();
+                }
+                catch (Exception e)
+                {
+                    LogUtil.e(e);
+                }
+                InitUtil.initFwsk();
             }) { IsBackground = true }.Start();
             BackGroudUtil.GetInstance().DoBackGround(60000);
             new Thread(() =>
