@@ -171,8 +171,7 @@ namespace Tests
         public void InitRegRecordsVersionAndPath()
         {
             Assert.True(RegManager.initReg());
-            using (RegistryKey k = Registry.LocalMachine.OpenSubKey("SOFTWARE\\ExampleVendor\\服务云平台"))
-                Assert.Equal(Directory.GetCurrentDirectory(), k.GetValue("PATH"));
+            Assert.Equal(Directory.GetCurrentDirectory(), RegUtil.GetValueFromRegedit(RegUtil.TYPE_LOCALMACHINE, "SOFTWARE\\ExampleVendor\\服务云平台", "PATH"));
         }
 
         [Fact]
