@@ -3,14 +3,16 @@
 // with the "AesKey" setting). Answers come from the request and the state kept here: users with their
 // passwords and products, the SMS codes issued, the tax codes registered, orders (all unpaid), backups of
 // the invoicing software's codes and printer settings, suggestions and logs. Files for download come from
-// DataDir (served under /files/): a package <id> of SCJS_GARMEDEX_FWSK_SSBM is the one file in
-// DataDir/ssbm/<id>/ (with an optional versions.txt, one version a line); a plug-in of SCJS_GARMEDEX_DLLINFO
-// is DataDir/dll/<id>.xml with its package DataDir/dll/<filename>.zip; the messages pushed to the program
-// (notices, tasks, engineer commands) are DataDir/news/<xh>.xml until a reply for that xh comes in.
+// DataDir (served under /files/): a package <id> of SCJS_GARMEDEX_FWSK_SSBM is the one zip in
+// DataDir/ssbm/<id>/ holding the library (with an optional versions.txt, one version a line); a plug-in
+// of SCJS_GARMEDEX_DLLINFO is DataDir/dll/<id>.xml with its package DataDir/dll/<filename>.zip; the messages
+// pushed to the program (notices, tasks, engineer commands) are DataDir/news/<xh>.xml until a reply for that
+// xh comes in. Registration codes of the filing software (GetRegSrc, findZcm) and service fees (BxFee).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Security;
 using System.Security.Cryptography;
@@ -185,13 +187,22 @@ namespace WsServer
             string file = Directory.Exists(dir) ? Directory.GetFiles(dir).FirstOrDefault(f => Path.GetFileName(f) != "versions.txt") : null;
             if (id.Contains("..") || file == null)
                 return Reply(req, "1", "未找到" + id, "");
-            string md5 = Md5Of(file), name = Path.GetFileName(file), versions = Path.Combine(dir, "versions.txt");
+            string md5 = Md5Of(file), name = Path.GetFileName(file), versions = Path.Combine(dir, "versions.txt"), lib, libMd5;
+            // FILE: the library in the package (DownUtils unzips the package into DIR and deletes it)
+            using (ZipArchive zip = new ZipArchive(File.OpenRead(file)))
+            using (MD5 m = MD5.Create())
+            {
+                ZipArchiveEntry entry = zip.Entries.First(e => e.Name != "");
+                lib = entry.FullName;
+                using (Stream st = entry.Open())
+                    libMd5 = BitConverter.ToString(m.ComputeHash(st)).Replace("-", "");
+            }
             StringBuilder v = new StringBuilder();
             if (File.Exists(versions))
                 foreach (string line in File.ReadAllLines(versions).Where(l => l.Trim() != ""))
                     v.Append("<VERSION>" + SecurityElement.Escape(line.Trim()) + "</VERSION>");
             return Reply(req, "0", "", Mx("<SCJS><URL>" + BaseUrl + "files/ssbm/" + id + "/" + Uri.EscapeDataString(name) + "</URL><MD5>" + md5 + "</MD5><VERSIONS>" + v
-                + "</VERSIONS><FILE><DIR>" + id + "</DIR><FILENAME>" + SecurityElement.Escape(name) + "</FILENAME><MD5>" + md5 + "</MD5></FILE></SCJS>"));
+                + "</VERSIONS><FILE><DIR>" + id + "</DIR><FILENAME>" + SecurityElement.Escape(lib) + "</FILENAME><MD5>" + libMd5 + "</MD5></FILE></SCJS>"));
         }
 
         static string Md5Of(string file)
