@@ -167,6 +167,24 @@ namespace Tests
             Assert.Equal(code, found.SelectSingleNode("DALVARIA/zcm").InnerText);
         }
 
+        /// <summary>A tool package (DownUtil, as U_sbtools and the driver buttons fetch it) lands where SoftUtil.FileDownFinish unpacks it.</summary>
+        [Fact]
+        public void ToolPackagesDownloadWhereFileDownFinishTakesThem()
+        {
+            ThreeTicketInOne.Pojo.Soft soft = new ThreeTicketInOne.Pojo.Soft { softUrl = "/soft/t" + Guid.NewGuid().ToString("N"), softFileName = "t.zip" };
+            Directory.CreateDirectory(StandIn.DataDir + "/garmedex" + soft.softUrl);
+            File.WriteAllText(StandIn.DataDir + "/garmedex" + soft.softUrl + "/t.zip", "pkg");
+            ManualResetEvent done = new ManualResetEvent(false);
+            object seen = null;
+            ThreeTicketInOne.Utils.DownLoad.FileQueue.ComplateDelegate onComplate = (f, u, obj, wp, s) => { if (s == soft) { seen = obj; done.Set(); } };
+            ThreeTicketInOne.Utils.DownLoad.FileQueue.OnComplate += onComplate;
+            DownUtil.GetDownloadSourceFromUtil(soft);
+            Assert.True(done.WaitOne(10000));
+            ThreeTicketInOne.Utils.DownLoad.FileQueue.OnComplate -= onComplate;
+            Assert.Equal("FROMUTIL", seen);
+            Assert.Equal("pkg", File.ReadAllText(SoftUtil._zipTmpDir + "\\" + soft.softFileName));
+        }
+
         [Fact]
         public void InitRegRecordsVersionAndPath()
         {

@@ -5,7 +5,7 @@ using ThreeTicketInOne.Utils.DownLoad;
 namespace britenex.Utils
 {
     /// <summary>
-    /// 软件下载: 排入下载队列(与 SoftListBox 相同的地址)，下载完成由 FileQueue 的处理者安装
+    /// 软件下载: 排入下载队列，下到 SoftUtil._zipTmpDir，下载完成由 SoftUtil.FileDownFinish 按 obj(按钮 / "FROMUTIL")解压安装
     /// </summary>
     class DownUtil
     {
@@ -14,8 +14,8 @@ namespace britenex.Utils
         /// </summary>
         public static void GetDownloadDriverSource(object sender, Soft soft)
         {
-            FileQueue.Queue(new FileInfo(soft.softDir + "\\" + soft.softFileName),
-                StaticUrl.FileUrl + "/garmedex" + soft.softUrl, null, sender, null, soft);
+            FileQueue.Queue(new FileInfo(SoftUtil._zipTmpDir + "\\" + soft.softFileName),
+                StaticUrl.FileUrl + "/garmedex" + soft.softUrl + "/" + soft.softFileName, null, sender, null, soft);
         }
 
         /// <summary>
@@ -23,8 +23,8 @@ namespace britenex.Utils
         /// </summary>
         public static void GetDownloadSourceFromUtil(Soft soft)
         {
-            FileQueue.Queue(new FileInfo(soft.softDir + "\\" + soft.softFileName),
-                StaticUrl.FileUrl + "/garmedex" + soft.softUrl, null, null, null, soft);
+            FileQueue.Queue(new FileInfo(SoftUtil._zipTmpDir + "\\" + soft.softFileName),
+                StaticUrl.FileUrl + "/garmedex" + soft.softUrl + "/" + soft.softFileName, null, "FROMUTIL", null, soft);
         }
     }
 }
