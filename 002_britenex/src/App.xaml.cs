@@ -10,6 +10,7 @@ using britenex.Utils.PushMessage;
 using britenex.Utils.RegManager;
 using britenex.Utils.Sys;
 using Hardcodet.Wpf.TaskbarNotification;
+using ThreeTicketInOne.Utils.DownLoad;
 
 namespace britenex
 {
@@ -51,6 +52,14 @@ namespace britenex
         /// </summary>
         private void StartParts()
         {
+            // 下载队列的完成处理: 工具/驱动包(SoftUtil.FileDownFinish)，文档(XpsViewer)
+            FileQueue.OnComplate += SoftUtil.FileDownFinish;
+            FileQueue.OnXpsComplate += XpsViewer.FileQueue_OnXpsComplate;
+            FileQueue.OnXpsError += (obj, e) =>
+            {
+                if (obj is System.Windows.Controls.DocumentViewer)
+                    XpsViewer.FileQueue_OnXpsError(obj, e);
+            };
             ThreeTicketInOne.pojo.WsFunc.WebService = XmlUtil.BuildReqXml;
             ThreeTicketInOne.pojo.WsFunc.IsDebug = SysInfo.isDebug;
             ThreeTicketInOne.pojo.WsFunc.UsbAction = SysInfo.jspInfo.UsbAction;

@@ -22,6 +22,27 @@ namespace britenex.Content.pub
         {
             InitializeComponent();
             softs = new Dictionary<int, Soft>();
+            FileQueue.OnComplate += FileQueue_OnComplate;
+        }
+
+        /// <summary>
+        /// 列表中的下载完成(obj 为该项的 StackPanel): 该软件可安装(I)
+        /// </summary>
+        private void FileQueue_OnComplate(FileInfo fi, string url, object obj, object wp, object soft)
+        {
+            var sp = obj as StackPanel;
+            if (sp == null)
+            {
+                return;
+            }
+            sp.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                softs[Int32.Parse(ControlsSearchHelper.GetChildObject<TextBlock>(sp, "regpath").Text)].isExists = "I";
+                ControlsSearchHelper.GetChildObject<ProgressBar>(sp, "pb").Visibility = Visibility.Collapsed;
+                var btn = ControlsSearchHelper.GetChildObject<Button>(sp, "");
+                btn.Content = "安装";
+                btn.IsEnabled = true;
+            }));
         }
         private static Dictionary<int, Soft> softs;
 
@@ -82,7 +103,7 @@ namespace britenex.Content.pub
                 btn.Content = "下载中";
                 btn.IsEnabled = false;
                 FileQueue.Queue(new FileInfo(soft.softDir + "\\" + soft.softFileName),
-                                         StaticUrl.FileUrl + "/garmedex" + soft.softUrl, null, sp, pb, null);
+                                         StaticUrl.FileUrl + "/garmedex" + soft.softUrl + "/" + soft.softFileName, null, sp, pb, null);
             }
             else if (soft.isExists.Equals("I") || soft.isExists.Equals("E"))//安装或打开
             {
