@@ -185,6 +185,15 @@ namespace Tests
             Assert.Equal("pkg", File.ReadAllText(SoftUtil._zipTmpDir + "\\" + soft.softFileName));
         }
 
+        /// <summary>W_Suggest's feedback and the reply it reads (XmlUtil.GetUMessage; an unreadable reply keeps the default code).</summary>
+        [Fact]
+        public void FeedbackIsSentAndItsReplyRead()
+        {
+            Assert.Equal("0", XmlUtil.GetUMessage(NetUtil.DoWs("SCJS_GARMEDEX_YJJY", "<taxcode>95</taxcode><obj>打印机不出纸</obj>"), -1).code);
+            Assert.NotEqual("0", XmlUtil.GetUMessage(NetUtil.DoWs("SCJS_GARMEDEX_YJJY", "<taxcode>95</taxcode><obj></obj>"), -1).code);
+            Assert.Equal("-1", XmlUtil.GetUMessage("", -1).code);
+        }
+
         [Fact]
         public void InitRegRecordsVersionAndPath()
         {
