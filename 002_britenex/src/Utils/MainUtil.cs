@@ -110,6 +110,13 @@ namespace britenex.Utils
                     if (string.IsNullOrEmpty(SysInfo.LoginId))
                         return;
                 }
+                if (!IsSoftExists(local))
+                {
+                    // 未安装: 如 UC_DriverButton，确认后下载(完成后由 SoftUtil.FileDownFinish 解压安装)
+                    if (DgUtil.showConfirm("下载确认", "你还未安装" + local.softName + ",是否下载？") == DgUtil.RESULT_YES)
+                        DownUtil.GetDownloadDriverSource(sender, local);
+                    return;
+                }
                 W_JDSTART w = new W_JDSTART(sender, local) { Owner = Application.Current.MainWindow };
                 w.onActivityResult += (s, sf, isFinish, index, wss) => wss.Dispatcher.BeginInvoke(new Action(() => wss.Close()));
                 w.ShowDialog();
