@@ -1156,8 +1156,8 @@ namespace britenex.Utils
             // extract into the same temp folder at once.
             lock (locker)
             {
-                //工具箱
-                if (obj.ToString().Equals("britenex.Content.pub.UC_MY_BTN"))
+                //工具箱 (by type: a UserControl's ToString is "type: content", never the bare type name)
+                if (obj is UC_MY_BTN)
                 {
                     UC_MY_BTN btn = obj as UC_MY_BTN;
                     Soft soft = _soft as Soft;
@@ -1238,7 +1238,7 @@ namespace britenex.Utils
                         DgUtil.showTip(null, "文件校验错！请点击按钮重新下载！", DgUtil._ERROR);
                         return;
                     }
-                }else if (obj.ToString().Equals("britenex.Content.jindun.UC_DriverButton"))
+                }else if (obj is UC_DriverButton)
                 {
                     UC_DriverButton btn = obj as UC_DriverButton;
                     Soft soft = _soft as Soft;
