@@ -143,12 +143,62 @@ namespace Tests
             }
         }
 
+        /// <summary>W_Fwsk lists the fees of the tax codes (XmlUtil.GetFwf) and W_OrderUpdate orders the chosen one.</summary>
+        [Fact]
+        public void ServiceFeesAreListedAndOrdered()
+        {
+            string tax = "93" + Guid.NewGuid().ToString("N").Substring(0, 16);
+            NetUtil.DoWs("SCJS_GARMEDEX_REGISTER", "<tcs><tc><taxcode>" + tax + "</taxcode><mc></mc><lx>1</lx><ly>0</ly></tc></tcs>");
+            List<Fwf> fees = XmlUtil.GetFwf(NetUtil.DoWs("DALVARIA_GARMEDEX_FWF", "<tcs><tc>" + XmlUtil.BuildElement("taxcode", tax) + XmlUtil.BuildElement("productId", SoftUtil._FWF_FWSK) + "</tc></tcs>"));
+            Assert.Equal(SoftUtil._FWF_FWSK, Assert.Single(fees).pro_id);
+            XmlDocument order = Load(NetUtil.DoWs("SCJS_GARMEDEX_PAY_ORDER_COMMIT", "<details><detail><id>" + fees[0].pro_id + "</id><price>" + fees[0].je + "</price><sl>" + fees[0].sl + "</sl></detail></details>"));
+            Assert.Equal(decimal.Parse(fees[0].je), decimal.Parse(Mx(order).SelectSingleNode("order/total").InnerText));
+        }
+
+        /// <summary>W_SOFTSTART's registration of the filing software (WssbUtil.DoLwzc through GetRegSrc) and W_zcm's look-up of its code.</summary>
+        [Fact]
+        public void FilingRegistrationCodesAreDownloadedAndLookedUp()
+        {
+            string tax = "94" + Guid.NewGuid().ToString("N").Substring(0, 16), dir = Path.Combine(StandIn.DataDir, "zcm" + tax);
+            Directory.CreateDirectory(dir);
+            string code = WssbUtil.DoLwzc(tax, 0, dir, "PB60JS");
+            Assert.True(File.Exists(Path.Combine(dir, code)));
+            XmlDocument found = Load(ServerUtil.AesDecrypt(WsUtil.doWs(XmlUtil.BuildElement("DALVARIA", XmlUtil.BuildElement("taxcode", tax)), WsUtil.ZCM), ServerUtil.publicKey));
+            Assert.Equal(code, found.SelectSingleNode("DALVARIA/zcm").InnerText);
+        }
+
+        /// <summary>A tool package (DownUtil, as U_sbtools and the driver buttons fetch it) lands where SoftUtil.FileDownFinish unpacks it.</summary>
+        [Fact]
+        public void ToolPackagesDownloadWhereFileDownFinishTakesThem()
+        {
+            ThreeTicketInOne.Pojo.Soft soft = new ThreeTicketInOne.Pojo.Soft { softUrl = "/soft/t" + Guid.NewGuid().ToString("N"), softFileName = "t.zip" };
+            Directory.CreateDirectory(StandIn.DataDir + "/garmedex" + soft.softUrl);
+            File.WriteAllText(StandIn.DataDir + "/garmedex" + soft.softUrl + "/t.zip", "pkg");
+            ManualResetEvent done = new ManualResetEvent(false);
+            object seen = null;
+            ThreeTicketInOne.Utils.DownLoad.FileQueue.ComplateDelegate onComplate = (f, u, obj, wp, s) => { if (s == soft) { seen = obj; done.Set(); } };
+            ThreeTicketInOne.Utils.DownLoad.FileQueue.OnComplate += onComplate;
+            DownUtil.GetDownloadSourceFromUtil(soft);
+            Assert.True(done.WaitOne(10000));
+            ThreeTicketInOne.Utils.DownLoad.FileQueue.OnComplate -= onComplate;
+            Assert.Equal("FROMUTIL", seen);
+            Assert.Equal("pkg", File.ReadAllText(SoftUtil._zipTmpDir + "\\" + soft.softFileName));
+        }
+
+        /// <summary>W_Suggest's feedback and the reply it reads (XmlUtil.GetUMessage; an unreadable reply keeps the default code).</summary>
+        [Fact]
+        public void FeedbackIsSentAndItsReplyRead()
+        {
+            Assert.Equal("0", XmlUtil.GetUMessage(NetUtil.DoWs("SCJS_GARMEDEX_YJJY", "<taxcode>95</taxcode><obj>打印机不出纸</obj>"), -1).code);
+            Assert.NotEqual("0", XmlUtil.GetUMessage(NetUtil.DoWs("SCJS_GARMEDEX_YJJY", "<taxcode>95</taxcode><obj></obj>"), -1).code);
+            Assert.Equal("-1", XmlUtil.GetUMessage("", -1).code);
+        }
+
         [Fact]
         public void InitRegRecordsVersionAndPath()
         {
             Assert.True(RegManager.initReg());
-            using (RegistryKey k = Registry.LocalMachine.OpenSubKey("SOFTWARE\\ExampleVendor\\服务云平台"))
-                Assert.Equal(Directory.GetCurrentDirectory(), k.GetValue("PATH"));
+            Assert.Equal(Directory.GetCurrentDirectory(), RegUtil.GetValueFromRegedit(RegUtil.TYPE_LOCALMACHINE, "SOFTWARE\\ExampleVendor\\服务云平台", "PATH"));
         }
 
         [Fact]
@@ -183,14 +233,16 @@ namespace Tests
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "JsyUpdate.dll"), Path.Combine(src, name + ".dll"));
             new ICSharpCode.SharpZipLib.Zip.FastZip().CreateZip(Path.Combine(dll, name + ".zip"), src, false, null);
             File.WriteAllText(Path.Combine(dll, "XT" + name + ".xml"), "<dll><filename>" + name + "</filename><namespace>JsyUpdate.UpdateMain</namespace><method>DoUpdate</method>"
-                + "<version>1</version><surface>false</surface><fun>webservice</fun></dll>");
+                + "<version>" + System.Diagnostics.FileVersionInfo.GetVersionInfo(Path.Combine(src, name + ".dll")).FileVersion + "</version><surface>false</surface><fun>webservice</fun></dll>");
             Assert.ThrowsAny<Exception>(() => DllUtil._GetDllInfo("XTNONE"));
 
             DllInfo info = DllUtil._GetDllInfo("XT" + name);
             Assert.Equal(new List<string> { "webservice" }, info.Funlist);
             try
             {
-                Assert.NotNull(new DllOperation().LoadDll(info).Assembly.GetType(info.NameSpace));
+                Assert.NotNull(new DllOperation().LoadDll(new DllInfo { Id = "XT" + name }).Assembly.GetType(info.NameSpace)); // as a pushed task names it
+                File.Delete(Path.Combine(dll, name + ".zip")); // fetched once: the same version loads again without it
+                Assert.NotNull(new DllOperation().LoadDll(new DllInfo { Id = "XT" + name }).Assembly);
             }
             finally
             {

@@ -7,15 +7,17 @@ using britenex.Content.pub;
 using britenex.Model;
 using britenex.Utils;
 using britenex.Utils.PushMessage;
+using britenex.Utils.RegManager;
 using britenex.Utils.Sys;
 using Hardcodet.Wpf.TaskbarNotification;
+using ThreeTicketInOne.Utils.DownLoad;
 
 namespace britenex
 {
     /// <summary>
     /// The start: folders and the local databases first, then the tray icon, then InitRead, which
     /// runs InitUtil.check and raises OnInit; on it the main window WMSTART is shown, InitRead
-    /// hidden, and the parts that run beside the screens are started.
+    /// hidden, and the parts that run beside the screens are started (with the registration of the installed tax codes).
     /// </summary>
     public partial class App : Application
     {
@@ -50,6 +52,14 @@ namespace britenex
         /// </summary>
         private void StartParts()
         {
+            // 下载队列的完成处理: 工具/驱动包(SoftUtil.FileDownFinish)，文档(XpsViewer)
+            FileQueue.OnComplate += SoftUtil.FileDownFinish;
+            FileQueue.OnXpsComplate += XpsViewer.FileQueue_OnXpsComplate;
+            FileQueue.OnXpsError += (obj, e) =>
+            {
+                if (obj is System.Windows.Controls.DocumentViewer)
+                    XpsViewer.FileQueue_OnXpsError(obj, e);
+            };
             ThreeTicketInOne.pojo.WsFunc.WebService = XmlUtil.BuildReqXml;
             ThreeTicketInOne.pojo.WsFunc.IsDebug = SysInfo.isDebug;
             ThreeTicketInOne.pojo.WsFunc.UsbAction = SysInfo.jspInfo.UsbAction;
@@ -65,6 +75,19 @@ namespace britenex
                 {
                     LogUtil.e(e);
                 }
+            }) { IsBackground = true }.Start();
+            // 注册表中记下版本与路径，向服务端登记本机已装开票软件的税号(t_user)
+            new Thread(() =>
+            {
+                try
+                {
+                    RegManager.initReg();
+                }
+                catch (Exception e)
+                {
+                    LogUtil.e(e);
+                }
+                InitUtil.initFwsk();
             }) { IsBackground = true }.Start();
             BackGroudUtil.GetInstance().DoBackGround(60000);
             new Thread(() =>

@@ -3,14 +3,16 @@
 // with the "AesKey" setting). Answers come from the request and the state kept here: users with their
 // passwords and products, the SMS codes issued, the tax codes registered, orders (all unpaid), backups of
 // the invoicing software's codes and printer settings, suggestions and logs. Files for download come from
-// DataDir (served under /files/): a package <id> of SCJS_GARMEDEX_FWSK_SSBM is the one file in
-// DataDir/ssbm/<id>/ (with an optional versions.txt, one version a line); a plug-in of SCJS_GARMEDEX_DLLINFO
-// is DataDir/dll/<id>.xml with its package DataDir/dll/<filename>.zip; the messages pushed to the program
-// (notices, tasks, engineer commands) are DataDir/news/<xh>.xml until a reply for that xh comes in.
+// DataDir (served under /files/): a package <id> of SCJS_GARMEDEX_FWSK_SSBM is the one zip in
+// DataDir/ssbm/<id>/ holding the library (with an optional versions.txt, one version a line); a plug-in
+// of SCJS_GARMEDEX_DLLINFO is DataDir/dll/<id>.xml with its package DataDir/dll/<filename>.zip; the messages
+// pushed to the program (notices, tasks, engineer commands) are DataDir/news/<xh>.xml until a reply for that
+// xh comes in. Registration codes of the filing software (GetRegSrc, findZcm) and service fees (BxFee).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Security;
 using System.Security.Cryptography;
@@ -127,16 +129,28 @@ namespace WsServer
         string DALVARIA_GARMEDEX_SYNCTIME(XmlDocument req) { return SyncTime(req); }
 
         /// <summary>Service-fee periods of the tax codes and products asked for.</summary>
+        /// <summary>The yearly service fee the stand-in asks for a product.</summary>
+        public decimal BxFee = 330m;
+
+        /// <summary>The service fees of the tax codes it knows: the product asked for, or (productId empty) each
+        /// product the tax code has, due at its end date (today for a product it lacks).</summary>
         string DALVARIA_GARMEDEX_FWF(XmlDocument req)
         {
             StringBuilder b = new StringBuilder();
             foreach (XmlNode tc in req.DocumentElement.SelectNodes("body//tc"))
             {
-                BxUser u = BxUserOf(tc.SelectSingleNode("taxcode").InnerText);
-                string pid = tc.SelectSingleNode("productId").InnerText;
-                if (u != null && u.Products.ContainsKey(pid))
-                    b.Append("<fwf><taxcode>" + tc.SelectSingleNode("taxcode").InnerText + "</taxcode><pro_id>" + pid + "</pro_id><endtime>"
-                        + u.Products[pid].ToString("yyyy-MM-dd") + "</endtime></fwf>");
+                string taxcode = tc.SelectSingleNode("taxcode").InnerText, pid = tc.SelectSingleNode("productId").InnerText;
+                BxUser u = BxUserOf(taxcode);
+                if (u == null && !bxTaxcodes.ContainsKey(taxcode))
+                    continue;
+                foreach (string p in pid != "" ? new[] { pid } : u == null ? new string[0] : u.Products.Keys.ToArray())
+                {
+                    DateTime end;
+                    if (u == null || !u.Products.TryGetValue(p, out end))
+                        end = DateTime.Today;
+                    b.Append("<fwf><taxcode>" + taxcode + "</taxcode><pro_id>" + p + "</pro_id><pro_name>" + p + "</pro_name><endtime>" + end.ToString("yyyy-MM-dd")
+                        + "</endtime><je>" + BxFee.ToString(CultureInfo.InvariantCulture) + "</je><sl>1</sl><status>available</status></fwf>");
+                }
             }
             return Reply(req, "0", "", b.ToString());
         }
@@ -173,13 +187,22 @@ namespace WsServer
             string file = Directory.Exists(dir) ? Directory.GetFiles(dir).FirstOrDefault(f => Path.GetFileName(f) != "versions.txt") : null;
             if (id.Contains("..") || file == null)
                 return Reply(req, "1", "未找到" + id, "");
-            string md5 = Md5Of(file), name = Path.GetFileName(file), versions = Path.Combine(dir, "versions.txt");
+            string md5 = Md5Of(file), name = Path.GetFileName(file), versions = Path.Combine(dir, "versions.txt"), lib, libMd5;
+            // FILE: the library in the package (DownUtils unzips the package into DIR and deletes it)
+            using (ZipArchive zip = new ZipArchive(File.OpenRead(file)))
+            using (MD5 m = MD5.Create())
+            {
+                ZipArchiveEntry entry = zip.Entries.First(e => e.Name != "");
+                lib = entry.FullName;
+                using (Stream st = entry.Open())
+                    libMd5 = BitConverter.ToString(m.ComputeHash(st)).Replace("-", "");
+            }
             StringBuilder v = new StringBuilder();
             if (File.Exists(versions))
                 foreach (string line in File.ReadAllLines(versions).Where(l => l.Trim() != ""))
                     v.Append("<VERSION>" + SecurityElement.Escape(line.Trim()) + "</VERSION>");
             return Reply(req, "0", "", Mx("<SCJS><URL>" + BaseUrl + "files/ssbm/" + id + "/" + Uri.EscapeDataString(name) + "</URL><MD5>" + md5 + "</MD5><VERSIONS>" + v
-                + "</VERSIONS><FILE><DIR>" + id + "</DIR><FILENAME>" + SecurityElement.Escape(name) + "</FILENAME><MD5>" + md5 + "</MD5></FILE></SCJS>"));
+                + "</VERSIONS><FILE><DIR>" + id + "</DIR><FILENAME>" + SecurityElement.Escape(lib) + "</FILENAME><MD5>" + libMd5 + "</MD5></FILE></SCJS>"));
         }
 
         static string Md5Of(string file)
@@ -310,6 +333,32 @@ namespace WsServer
         public string Op_syncTime(string arg)
         {
             return BxReply("0", "", "<time>" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "</time>");
+        }
+
+        /// <summary>Registration codes of the filing software: tax code → code, issued by DownloadRegFile.</summary>
+        readonly Dictionary<string, string> bxZcms = new Dictionary<string, string>();
+
+        /// <summary>GetRegSrc.DownloadRegFile(taxcode, lx, mno): the tax code's registration file, named by its code
+        /// (issued on the first call), its content Base64'd.</summary>
+        public XmlNode Op_DownloadRegFile(string taxcode)
+        {
+            string code;
+            lock (this)
+                if (!bxZcms.TryGetValue(taxcode, out code))
+                    bxZcms[taxcode] = code = taxcode.Length.ToString("D2") + bxRandom.Next(10000000, 100000000);
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<r><FileName>" + code + "</FileName><FileInfo>" + Convert.ToBase64String(Encoding.UTF8.GetBytes(taxcode + "," + code)) + "</FileInfo></r>");
+            return doc.DocumentElement;
+        }
+
+        /// <summary>W_zcm's look-up (findZcm): the registration code issued for the tax code.</summary>
+        public string Op_findZcm(string arg)
+        {
+            string code;
+            lock (this)
+                if (!bxZcms.TryGetValue(BxText(BxRequest(arg), "taxcode"), out code))
+                    return MakeResource.Utils.AesEncrypt("<DALVARIA><code>1</code><msg>该税号未注册</msg></DALVARIA>");
+            return MakeResource.Utils.AesEncrypt("<DALVARIA><code>0</code><msg></msg><zcm>" + code + "</zcm></DALVARIA>");
         }
 
         /// <summary>The CRM: gives a tax code a product until CHARGE_END_DATE. Answers in plain text, as the

@@ -103,7 +103,23 @@ namespace britenex.Utils
             }
             else if (soft.softBM == SoftUtil.JD_KFGL || soft.softBM == SoftUtil.JD_KFGL1 || soft.softBM == SoftUtil.JD_KFGL2)
             {
-                new W_JDSTART(sender, soft) { Owner = Application.Current.MainWindow }.ShowDialog();
+                // 金盾用户请登录后使用 (BtnInfo)；W_JDSTART 按 softList 的客房管理(regpath 105)启动，结束时回调关窗
+                if (string.IsNullOrEmpty(SysInfo.LoginId))
+                {
+                    C_helper.FUN_ASKFORLOGIN();
+                    if (string.IsNullOrEmpty(SysInfo.LoginId))
+                        return;
+                }
+                if (!IsSoftExists(local))
+                {
+                    // 未安装: 如 UC_DriverButton，确认后下载(完成后由 SoftUtil.FileDownFinish 解压安装)
+                    if (DgUtil.showConfirm("下载确认", "你还未安装" + local.softName + ",是否下载？") == DgUtil.RESULT_YES)
+                        DownUtil.GetDownloadDriverSource(sender, local);
+                    return;
+                }
+                W_JDSTART w = new W_JDSTART(sender, local) { Owner = Application.Current.MainWindow };
+                w.onActivityResult += (s, sf, isFinish, index, wss) => wss.Dispatcher.BeginInvoke(new Action(() => wss.Close()));
+                w.ShowDialog();
             }
             else
             {
