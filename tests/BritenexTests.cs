@@ -289,7 +289,7 @@ namespace Tests
         {
             string xh = "nt" + Guid.NewGuid().ToString("N");
             Directory.CreateDirectory(Path.Combine(StandIn.DataDir, "news"));
-            File.WriteAllText(Path.Combine(StandIn.DataDir, "news", xh + ".xml"), "<DALVARIA><news><title>通知</title><method>txt</method><isShow>1</isShow>"
+            File.WriteAllText(Path.Combine(StandIn.DataDir, "news", xh + ".xml"), "<DALVARIA><news><title>通知</title><method>txt</method><isShow>0</isShow>"
                 + "<type>tz</type><url/><handle/><restore/><name/></news></DALVARIA>");
             Func<bool> pending = () => NetUtil.DoWs("DALVARIA_GARMEDEX_PUSHMESSAGE", "<taxcode/>").Contains(xh);
             Assert.True(pending());

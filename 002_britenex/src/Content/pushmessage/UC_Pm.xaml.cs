@@ -45,9 +45,15 @@ namespace britenex.Content.pushmessage
             SysInfo.tb.CloseBalloon();
         }
 
+        // 查看详情: 关闭气泡，打开消息的内容(Tag 为打开它的 Action，见 NewsManager)
         private void TextBlock_MouseLeftButtonUp_1(object sender, MouseButtonEventArgs e)
         {
-            
+            SysInfo.tb.CloseBalloon();
+            Action open = Tag as Action;
+            if (open != null)
+            {
+                open();
+            }
         }
     }
 }

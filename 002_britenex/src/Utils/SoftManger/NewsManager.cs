@@ -2,7 +2,12 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Windows;
+using System.Windows.Controls.Primitives;
 using System.Xml;
+using britenex.Content.pub;
+using britenex.Content.pushmessage;
+using britenex.Model;
 using britenex.Utils;
 
 namespace britenex.Utils.SoftManger
@@ -50,6 +55,28 @@ namespace britenex.Utils.SoftManger
                     Directory.CreateDirectory(file_dir);
                 }
             }
+            if (isShow.Equals("1"))
+            {
+                Show(title, name, method.Equals("xps") ? restore : null, downloadUrl);
+            }
+        }
+
+        /// <summary>
+        /// 公告以托盘气泡(UC_Pm)弹出；xps 公告的"查看详情"把文档下载到 restore 目录并打开
+        /// </summary>
+        private static void Show(string title, string name, string dir, string url)
+        {
+            Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                UC_Pm pm = new UC_Pm();
+                pm.title.Text = title;
+                pm.msg.Text = name;
+                if (dir != null)
+                {
+                    pm.Tag = new Action(() => new XpsViewer(dir, name, url, true).Show());
+                }
+                SysInfo.tb.ShowCustomBalloon(pm, PopupAnimation.Slide, 10000);
+            }));
         }
         private static bool IsUnderDirectory(string baseDir, string fullPath)
         {
