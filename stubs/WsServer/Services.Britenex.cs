@@ -8,6 +8,7 @@
 // of SCJS_GARMEDEX_DLLINFO is DataDir/dll/<id>.xml with its package DataDir/dll/<filename>.zip; the messages
 // pushed to the program (notices, tasks, engineer commands) are DataDir/news/<xh>.xml until a reply for that
 // xh comes in. Registration codes of the filing software (GetRegSrc, findZcm) and service fees (BxFee).
+// Software packages (findSoftInfo, their MD5) are the files under DataDir/garmedex/, served at /files/garmedex/.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -333,6 +334,16 @@ namespace WsServer
         public string Op_syncTime(string arg)
         {
             return BxReply("0", "", "<time>" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "</time>");
+        }
+
+        /// <summary>findSoftInfo: the software served for download (DataDir/garmedex/&lt;url&gt;, as britenex's DownUtil
+        /// fetches it): the MD5 of the package the request's url names.</summary>
+        public string Op_findSoftInfo(string arg)
+        {
+            string url = BxText(BxRequest(arg), "url"), file = Path.Combine(DataDir, "garmedex", url.TrimStart('/'));
+            if (url.Contains("..") || !File.Exists(file))
+                return BxReply("1", "未找到" + url, "");
+            return BxReply("0", "", "<soft><url>" + SecurityElement.Escape(url) + "</url><md5>" + Md5Of(file) + "</md5></soft>");
         }
 
         /// <summary>Registration codes of the filing software: tax code → code, issued by DownloadRegFile.</summary>

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Xml;
 using ThreeTicketInOne.Pojo;
 using ThreeTicketInOne.Utils.DownLoad;
 
@@ -14,6 +15,7 @@ namespace britenex.Utils
         /// </summary>
         public static void GetDownloadDriverSource(object sender, Soft soft)
         {
+            FindMd5(soft);
             FileQueue.Queue(new FileInfo(SoftUtil._zipTmpDir + "\\" + soft.softFileName),
                 StaticUrl.FileUrl + "/garmedex" + soft.softUrl + "/" + soft.softFileName, null, sender, null, soft);
         }
@@ -23,8 +25,21 @@ namespace britenex.Utils
         /// </summary>
         public static void GetDownloadSourceFromUtil(Soft soft)
         {
+            FindMd5(soft);
             FileQueue.Queue(new FileInfo(SoftUtil._zipTmpDir + "\\" + soft.softFileName),
                 StaticUrl.FileUrl + "/garmedex" + soft.softUrl + "/" + soft.softFileName, null, "FROMUTIL", null, soft);
+        }
+
+        /// <summary>
+        /// 软件信息(WsUtil.SOFT, findSoftInfo): 下载包的 MD5 记入 md5value，FileDownFinish 以之校验
+        /// </summary>
+        private static void FindMd5(Soft soft)
+        {
+            string req = XmlUtil.BuildElement("DALVARIA", XmlUtil.BuildElement("url", soft.softUrl + "/" + soft.softFileName));
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(ServerUtil.AesDecrypt(WsUtil.doWs(req, WsUtil.SOFT), ServerUtil.publicKey));
+            XmlNode md5 = doc.SelectSingleNode("//md5");
+            soft.md5value = md5 == null ? null : md5.InnerText;
         }
     }
 }
