@@ -167,7 +167,7 @@ namespace Tests
             Assert.Equal(code, found.SelectSingleNode("DALVARIA/zcm").InnerText);
         }
 
-        /// <summary>A tool package (DownUtil, as U_sbtools and the driver buttons fetch it) lands where SoftUtil.FileDownFinish unpacks it.</summary>
+        /// <summary>A tool package (DownUtil, as U_sbtools and the driver buttons fetch it) lands where SoftUtil.FileDownFinish unpacks it, with the MD5 it is checked against.</summary>
         [Fact]
         public void ToolPackagesDownloadWhereFileDownFinishTakesThem()
         {
@@ -183,6 +183,7 @@ namespace Tests
             ThreeTicketInOne.Utils.DownLoad.FileQueue.OnComplate -= onComplate;
             Assert.Equal("FROMUTIL", seen);
             Assert.Equal("pkg", File.ReadAllText(SoftUtil._zipTmpDir + "\\" + soft.softFileName));
+            Assert.Equal(Md5Sign.Sign.GetMd5(SoftUtil._zipTmpDir + "\\" + soft.softFileName), soft.md5value); // as FileDownFinish checks it
         }
 
         /// <summary>W_Suggest's feedback and the reply it reads (XmlUtil.GetUMessage; an unreadable reply keeps the default code).</summary>
@@ -216,11 +217,14 @@ namespace Tests
         [Fact]
         public void PluginsLoadFromTheProgramsFolderWithTheirArguments()
         {
-            DllInfo info = new DllInfo { Id = "T1", Filename = "JsyUpdate", IsLoacl = true, Funlist = new List<string> { "webservice" } };
+            DllInfo info = new DllInfo { Id = "T1", Filename = "JsyUpdate", IsLoacl = true, Funlist = new List<string> { "webservice", "comm", "allinfo" } };
             Assert.NotNull(new DllOperation().LoadDll(info).Assembly.GetType("JsyUpdate.UpdateMain"));
             Assert.Equal("2.1", UpdateUtil.check("2.1", "u"));
             Func<string, string, string> ws = (Func<string, string, string>)DllUtil.GetArgs(info, "<a/>")["ws"];
             Assert.Equal("S1", Load(ws("S1", "<x/>")).DocumentElement.GetAttribute("sid"));
+            Func<string, string, string> comm = (Func<string, string, string>)DllUtil.GetArgs(info, "")["comm"];
+            Assert.Equal("0", Code(Load(comm("SCJS_GARMEDEX_YJJY", "<taxcode>95</taxcode><obj>x</obj>"))));
+            Assert.Same(SysInfo.jspInfo, DllUtil.GetArgs(info, "")["allinfo"]);
             Assert.ThrowsAny<Exception>(() => new DllOperation().LoadDll(new DllInfo { Filename = "NoSuchPlugin", IsLoacl = true }));
         }
 

@@ -63,7 +63,7 @@ namespace britenex
             ThreeTicketInOne.pojo.WsFunc.WebService = XmlUtil.BuildReqXml;
             ThreeTicketInOne.pojo.WsFunc.IsDebug = SysInfo.isDebug;
             ThreeTicketInOne.pojo.WsFunc.UsbAction = SysInfo.jspInfo.UsbAction;
-            UsbDisTaxId.Utils.UsbWatcher watcher = new UsbDisTaxId.Utils.UsbWatcher();
+            UsbDisTaxId.Utils.UsbWatcher watcher = usbWatcher = new UsbDisTaxId.Utils.UsbWatcher();
             watcher.Load();
             new Thread(() =>
             {
@@ -107,8 +107,17 @@ namespace britenex
             }) { IsBackground = true }.Start();
         }
 
+        /// <summary>
+        /// 006's watcher started by StartParts; the exit stops it (unLoad)
+        /// </summary>
+        private UsbDisTaxId.Utils.UsbWatcher usbWatcher;
+
         protected override void OnExit(ExitEventArgs e)
         {
+            if (usbWatcher != null)
+            {
+                usbWatcher.unLoad();
+            }
             SysInfo.tb.Dispose();
             base.OnExit(e);
         }

@@ -4,6 +4,7 @@ using System.Xml;
 using britenex.Model;
 using britenex.pojo.Dll;
 using britenex.Utils.DllManager;
+using ThreeTicketInOne.Utils.DownLoad;
 
 namespace britenex.Utils.Dll
 {
@@ -14,7 +15,9 @@ namespace britenex.Utils.Dll
     {
         /// <summary>
         /// 插件参数: args、isDebug，及其挂载点(Funlist)要的方法
-        /// (webservice: ws 组装请求报文，与 TileManager 相同；tip: 提示)
+        /// (webservice: ws 组装请求报文，与 TileManager 相同；tip: 提示；comm: 发送请求(sid, body)取回应答；
+        /// loginid: 登录用户；down: 下载(url, 目录, md5, msg, code)并解压；allinfo: 盘信息 SysInfo.jspInfo(OnAllInfo)；
+        /// dll: 加载另一插件)
         /// </summary>
         public static Dictionary<string, object> GetArgs(DllInfo info, string args)
         {
@@ -30,6 +33,26 @@ namespace britenex.Utils.Dll
                 if (info.Funlist.Contains("tip"))
                 {
                     dic.Add("tip", new Action<string>((msg) => DgUtil.showTip(null, msg, DgUtil._INFO)));
+                }
+                if (info.Funlist.Contains("comm"))
+                {
+                    dic.Add("comm", new Func<string, string, string>(NetUtil.DoWs));
+                }
+                if (info.Funlist.Contains("loginid"))
+                {
+                    dic.Add("loginid", SysInfo.LoginId);
+                }
+                if (info.Funlist.Contains("down"))
+                {
+                    dic.Add("down", new Action<string, string, string, string, string>(DownUtils.DoDown));
+                }
+                if (info.Funlist.Contains("allinfo"))
+                {
+                    dic.Add("allinfo", SysInfo.jspInfo);
+                }
+                if (info.Funlist.Contains("dll"))
+                {
+                    dic.Add("dll", new Func<DllInfo, DllInfo>(new DllOperation().LoadDll));
                 }
             }
             return dic;
