@@ -1,3 +1,4 @@
+// Part of the web-service stand-in (Server.cs): the WSDL from which britenex's NetUtil builds its proxy.
 using System;
 using System.Text;
 
