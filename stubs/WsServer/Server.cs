@@ -7,6 +7,7 @@ using System.IO;
 using System.Net;
 using System.Reflection;
 using System.Security;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Xml;
@@ -129,8 +130,27 @@ namespace WsServer
         /// <summary>The text of an element of the request's body, or "" when it has none.</summary>
         public static string Field(XmlDocument req, string name)
         {
-            XmlNode n = req.DocumentElement.SelectSingleNode("body//" + name);
-            return n == null ? "" : n.InnerText;
+            return Text(req.DocumentElement, "body//" + name);
+        }
+
+        /// <summary>The text of the node at xpath under n, or "" when there is none.</summary>
+        public static string Text(XmlNode n, string xpath)
+        {
+            XmlNode f = n.SelectSingleNode(xpath);
+            return f == null ? "" : f.InnerText;
+        }
+
+        /// <summary>The MD5 of a file or stream, 32 upper-case hex characters (as Md5Sign gives it).</summary>
+        static string Md5Of(string file)
+        {
+            using (FileStream f = File.OpenRead(file))
+                return Md5Of(f);
+        }
+
+        static string Md5Of(Stream s)
+        {
+            using (MD5 m = MD5.Create())
+                return BitConverter.ToString(m.ComputeHash(s)).Replace("-", "");
         }
 
         void ServeFile(HttpListenerContext ctx, string path)

@@ -16,7 +16,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Security;
-using System.Security.Cryptography;
 using System.Text;
 using System.Xml;
 
@@ -191,12 +190,11 @@ namespace WsServer
             string md5 = Md5Of(file), name = Path.GetFileName(file), versions = Path.Combine(dir, "versions.txt"), lib, libMd5;
             // FILE: the library in the package (DownUtils unzips the package into DIR and deletes it)
             using (ZipArchive zip = new ZipArchive(File.OpenRead(file)))
-            using (MD5 m = MD5.Create())
             {
                 ZipArchiveEntry entry = zip.Entries.First(e => e.Name != "");
                 lib = entry.FullName;
                 using (Stream st = entry.Open())
-                    libMd5 = BitConverter.ToString(m.ComputeHash(st)).Replace("-", "");
+                    libMd5 = Md5Of(st);
             }
             StringBuilder v = new StringBuilder();
             if (File.Exists(versions))
@@ -204,12 +202,6 @@ namespace WsServer
                     v.Append("<VERSION>" + SecurityElement.Escape(line.Trim()) + "</VERSION>");
             return Reply(req, "0", "", Mx("<SCJS><URL>" + BaseUrl + "files/ssbm/" + id + "/" + Uri.EscapeDataString(name) + "</URL><MD5>" + md5 + "</MD5><VERSIONS>" + v
                 + "</VERSIONS><FILE><DIR>" + id + "</DIR><FILENAME>" + SecurityElement.Escape(lib) + "</FILENAME><MD5>" + libMd5 + "</MD5></FILE></SCJS>"));
-        }
-
-        static string Md5Of(string file)
-        {
-            using (MD5 m = MD5.Create())
-                return BitConverter.ToString(m.ComputeHash(File.ReadAllBytes(file))).Replace("-", "");
         }
 
         /// <summary>A plug-in the server offers: DataDir/dll/&lt;id&gt;.xml (&lt;dll&gt; with filename, namespace, method,
@@ -299,8 +291,7 @@ namespace WsServer
 
         static string BxText(XmlDocument doc, string name)
         {
-            XmlNode n = doc.SelectSingleNode("//" + name);
-            return n == null ? "" : n.InnerText;
+            return Text(doc, "//" + name);
         }
 
         /// <summary>Backs up the invoicing software's goods (lx SP) or customers (lx KH) of a tax code.</summary>

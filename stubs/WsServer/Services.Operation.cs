@@ -38,12 +38,6 @@ namespace WsServer
             return inner;
         }
 
-        static string OperationText(XmlNode n, string xpath)
-        {
-            XmlNode f = n.SelectSingleNode(xpath);
-            return f == null ? "" : f.InnerText;
-        }
-
         /// <summary>status N while the tax code's product has not expired, E after.</summary>
         string SCJS_GARMEDEX_PRODUCT_STATUS(XmlDocument req)
         {
@@ -105,11 +99,11 @@ namespace WsServer
         {
             XmlDocument report = OperationInner(req);
             OperationSession session;
-            if (!operationSessions.TryGetValue(OperationText(report, "//id"), out session) || session.Userid == null)
+            if (!operationSessions.TryGetValue(Text(report, "//id"), out session) || session.Userid == null)
                 return Reply(req, "-1", "操作编号不存在或工程师未登录", "");
             XmlNode mx = report.SelectSingleNode("//mx");
             session.Report = mx == null ? "" : mx.InnerXml;
-            return Reply(req, "0", "", "<mx>" + SecurityElement.Escape("<SCJS><id>" + OperationText(report, "//id") + "</id><userid>" + session.Userid + "</userid></SCJS>") + "</mx>");
+            return Reply(req, "0", "", "<mx>" + SecurityElement.Escape("<SCJS><id>" + Text(report, "//id") + "</id><userid>" + session.Userid + "</userid></SCJS>") + "</mx>");
         }
 
         /// <summary>The engineer leaves a finished session by employee number: -2 once already left.</summary>

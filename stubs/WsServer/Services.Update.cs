@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security;
-using System.Security.Cryptography;
 using System.Xml;
 
 namespace WsServer
@@ -46,9 +45,7 @@ namespace WsServer
                 .OrderBy(x => new Version(x["version"])).LastOrDefault();
             if (p == null)
                 return Reply(req, "1", "no update package", "");
-            using (MD5 md5 = MD5.Create())
-            using (FileStream zip = File.OpenRead(Path.Combine(UpdateDir, p["id"] + ".zip")))
-                p["md5"] = BitConverter.ToString(md5.ComputeHash(zip)).Replace("-", "");
+            p["md5"] = Md5Of(Path.Combine(UpdateDir, p["id"] + ".zip"));
             string update = "";
             foreach (string key in new[] { "version", "id", "md5", "ef", "nef", "mainexe" })
                 update += "<" + key + ">" + SecurityElement.Escape(p[key]) + "</" + key + ">";
