@@ -25,9 +25,7 @@ namespace britenex.Utils
         /// </summary>
         public static void GetDownloadSourceFromUtil(Soft soft)
         {
-            FindMd5(soft);
-            FileQueue.Queue(new FileInfo(SoftUtil._zipTmpDir + "\\" + soft.softFileName),
-                StaticUrl.FileUrl + "/garmedex" + soft.softUrl + "/" + soft.softFileName, null, "FROMUTIL", null, soft);
+            GetDownloadDriverSource("FROMUTIL", soft);
         }
 
         /// <summary>
