@@ -69,15 +69,32 @@ namespace Tests
             Assert.Equal("0", Code(Load(NetUtil.DoWs("SCJS_GARMEDEX_USER_LOGIN", "<taxcode>" + tax + "</taxcode><pwd>a2</pwd>"))));
         }
 
+        /// <summary>The printer step of KpUtil.doBack (doBack itself names App.Current, which Mono can't JIT) for an installed
+        /// tax code, first without printer settings, then with those written to the invoicing software's PrinterManager.xml;
+        /// restore and one-key set-up read them.</summary>
         [Fact]
         public void PrinterSettingsBackedUpAreRestoredAndServeTheOneKeySetUp()
         {
-            string tax = Guid.NewGuid().ToString("N");
+            string tax = Guid.NewGuid().ToString("N"), dir = Path.Combine(StandIn.DataDir, "kp" + tax), key = SoftUtil.softMap[SoftUtil._FWSK] + "\\" + tax + ".0";
             Assert.Equal("-999error", XmlUtil.DoRestoreResult(WsUtil.doWs(XmlUtil.DoRestore(tax, "pt"), WsUtil.CLOUDRESTORE)).printername);
             Assert.Equal("-999error", XmlUtil.GetHWConfigMsg("P", NetUtil.DoWs("SCJS_GARMEDEX_PRINT_CONFIG", XmlUtil.HardwareConfigXML(tax, "drv", "fp"))).printername);
 
-            string back = ServerUtil.AesDecrypt(WsUtil.doWs(XmlUtil.DoBack(tax, new Printer { printername = "HP LaserJet", dbwz = "12" }, "pt"), WsUtil.CLOUDBACKUP), ServerUtil.publicKey);
-            Assert.Equal("0", Code(Load(back)));
+            using (RegistryKey k = Registry.LocalMachine.CreateSubKey(key))
+                k.SetValue("Path", dir);
+            Func<string> back = () => Code(Load(ServerUtil.AesDecrypt(WsUtil.doWs(XmlUtil.DoBack(tax, PrinterUtil.getPrinterParameter(SoftUtil.findFWSKCFGDIR(tax, "0")), "pt"), WsUtil.CLOUDBACKUP), ServerUtil.publicKey)));
+            try
+            {
+                Assert.Equal("0", back());
+                Assert.Equal("", XmlUtil.DoRestoreResult(WsUtil.doWs(XmlUtil.DoRestore(tax, "pt"), WsUtil.CLOUDRESTORE)).printername);
+
+                PrinterUtil.setPrinterParameter(new Printer { printername = "HP LaserJet", dbwz = "12" }, SoftUtil.findFWSKCFGDIR(tax, "0"));
+                Assert.True(File.Exists(Path.Combine(dir, "Config", "Print", "PrinterManager.xml")));
+                Assert.Equal("0", back());
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(key);
+            }
             Printer restored = XmlUtil.DoRestoreResult(WsUtil.doWs(XmlUtil.DoRestore(tax, "pt"), WsUtil.CLOUDRESTORE));
             Assert.Equal("HP LaserJet", restored.printername);
             Assert.Equal("12", restored.dbwz);

@@ -194,7 +194,7 @@ namespace britenex.Model
                     { softBM = SoftUtil._FWF_WSSB, softDesc =  "网上申报服务费", softName = "网上申报"
                         , softIco = "/britenex;component/Skin/Icon/ico_wssb.png"
                         ,softLx= _LX_SOFT_DIALOG, softUrl = "britenex.Content.tax.U_helper"
-                        , softMethod = "DoFwf_FWKP" }
+                        , softMethod = "DoFwf_WSSB" }
             },
             {
                 //开票助手

@@ -10,12 +10,10 @@ using britenex.pojo;
 namespace britenex.Utils
 {
     /// <summary>
-    /// 打印机: 本机打印机、驱动名，开票软件配置目录下的打印配置(PrintConfig.xml)，系统时间
+    /// 打印机: 本机打印机、驱动名，开票软件的打印配置文件(Config\Print\PrinterManager.xml)，系统时间
     /// </summary>
     class PrinterUtil
     {
-        private static readonly string PRINT_CONFIG_FILE = "PrintConfig.xml";
-
         [DllImport("kernel32.dll")]
         private static extern bool SetLocalTime(ref SystemTime lpSystemTime);
 
@@ -66,14 +64,12 @@ namespace britenex.Utils
         }
 
         /// <summary>
-        /// 配置目录下没有打印配置文件时建一个空的
+        /// 没有打印配置文件时建一个空的
         /// </summary>
-        public static void setPrintConfigFile(string cfgdir)
+        public static void setPrintConfigFile(string file)
         {
-            string file = Path.Combine(cfgdir, PRINT_CONFIG_FILE);
             if (!File.Exists(file))
             {
-                Directory.CreateDirectory(cfgdir);
                 Write(new Printer() { printername = string.Empty, dbwz = string.Empty }, file);
             }
         }
@@ -81,38 +77,34 @@ namespace britenex.Utils
         /// <summary>
         /// 配置中已有打印机
         /// </summary>
-        public static bool IsPrinterHasBeenConfig(string cfgdir)
+        public static bool IsPrinterHasBeenConfig(string file)
         {
-            Printer p = getPrinterParameter(cfgdir);
+            Printer p = getPrinterParameter(file);
             return p != null && !string.IsNullOrEmpty(p.printername);
         }
 
         /// <summary>
-        /// 读打印配置，没有配置文件时为 null
+        /// 读打印配置，没有配置文件或配置项时为空串
         /// </summary>
-        public static Printer getPrinterParameter(string cfgdir)
+        public static Printer getPrinterParameter(string file)
         {
-            string file = Path.Combine(cfgdir, PRINT_CONFIG_FILE);
-            if (!File.Exists(file))
+            Printer p = new Printer() { printername = string.Empty, dbwz = string.Empty };
+            if (File.Exists(file))
             {
-                return null;
+                XmlDocument doc = new XmlDocument();
+                doc.Load(file);
+                p.printername = doc.SelectSingleNode("printer/printername")?.InnerText ?? string.Empty;
+                p.dbwz = doc.SelectSingleNode("printer/dbwz")?.InnerText ?? string.Empty;
             }
-            XmlDocument doc = new XmlDocument();
-            doc.Load(file);
-            return new Printer()
-            {
-                printername = doc.SelectSingleNode("printer/printername").InnerText,
-                dbwz = doc.SelectSingleNode("printer/dbwz").InnerText
-            };
+            return p;
         }
 
         /// <summary>
         /// 写打印配置
         /// </summary>
-        public static void setPrinterParameter(Printer p, string cfgdir)
+        public static void setPrinterParameter(Printer p, string file)
         {
-            Directory.CreateDirectory(cfgdir);
-            Write(p, Path.Combine(cfgdir, PRINT_CONFIG_FILE));
+            Write(p, file);
         }
 
         /// <summary>
@@ -138,6 +130,7 @@ namespace britenex.Utils
             doc.AppendChild(root);
             root.AppendChild(doc.CreateElement("printername")).InnerText = p.printername ?? string.Empty;
             root.AppendChild(doc.CreateElement("dbwz")).InnerText = p.dbwz ?? string.Empty;
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
             doc.Save(file);
         }
     }

@@ -54,24 +54,59 @@ namespace britenex.Content.tax
         }
 
         /// <summary>
-        /// Picks the invoice printer (W_selectprinter), then sets it up from the server's settings
-        /// (W_onekey). "-999" means the choice was cancelled.
+        /// Picks the tax code (W_SELECT_TAXCODE when there are several) and the invoice printer
+        /// (W_selectprinter), then sets it up from the server's settings (W_onekey). "-999" means
+        /// the choice was cancelled.
         /// </summary>
         public void PrinterOneKeyConfig()
         {
             List<string> taxLists = SoftUtil.getTaxCode();
-            if (taxLists.Count == 0)
+            switch (taxLists.Count)
             {
-                DgUtil.showDg("提示！", "尚未安装开票软件！", 0);
-                return;
+                case 0:
+                    DgUtil.showDg("提示！", "尚未安装开票软件！", 0);
+                    break;
+                case 1:
+                    SelectPrinter(taxLists[0]);
+                    break;
+                default:
+                    W_SELECT_TAXCODE TaxValues = new W_SELECT_TAXCODE(taxLists);
+                    TaxValues.TaxValuesEvent += (sender, e) =>
+                    {
+                        TaxValues.Close();
+                        if (e.taxcode != null)
+                        {
+                            SelectPrinter(e.taxcode);
+                        }
+                    };
+                    TaxValues.ShowDialog();
+                    break;
             }
-            W_selectprinter select = new W_selectprinter(taxLists[0]);
-            select.onSelectPrinterComplete += (taxcode, printer) =>
+        }
+
+        private void SelectPrinter(string taxcode)
+        {
+            W_selectprinter select = new W_selectprinter(taxcode);
+            select.onSelectPrinterComplete += (code, printer) =>
             {
                 select.Close();
                 if (printer != "-999")
                 {
-                    new W_onekey(taxcode, printer) { Owner = Application.Current.MainWindow }.ShowDialog();
+                    W_onekey onekey = new W_onekey(code, printer) { Owner = Application.Current.MainWindow };
+                    // W_onekey raises this from its own thread: show the result on the UI thread.
+                    onekey.onSetParamComplete += (isComplete, dangban) => onekey.Dispatcher.BeginInvoke(new System.Action(() =>
+                    {
+                        onekey.Close();
+                        if (isComplete == 1)
+                        {
+                            DgUtil.showDg("打印机设置完成", "请将挡板调整至" + dangban + "处", 0);
+                        }
+                        else
+                        {
+                            DgUtil.showDg("提示！", "打印机设置失败！", 0);
+                        }
+                    }));
+                    onekey.ShowDialog();
                 }
             };
             select.Owner = Application.Current.MainWindow;
@@ -106,6 +141,11 @@ namespace britenex.Content.tax
         public void DoFwf_FWKP()
         {
             tile.PayFwfFwsk();
+        }
+
+        public void DoFwf_WSSB()
+        {
+            tile.PayFwfWssb();
         }
 
         public void DoFwf_QDZS()
