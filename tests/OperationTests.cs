@@ -113,8 +113,12 @@ namespace Tests
             {
                 conn.Open();
                 new SQLiteCommand("delete from " + OperationSQLiteHelper.ENGINEROPERATION_TABLE_NAME, conn).ExecuteNonQuery();
-                SQLiteCommand insert = new SQLiteCommand("insert into " + OperationSQLiteHelper.ENGINEROPERATION_TABLE_NAME + " (COLLECT) values (@c)", conn);
-                insert.Parameters.AddWithValue("@c", Encoding.UTF8.GetBytes(collect));
+                // LocalSqliteOperation's insert as UC_Main's commit handler calls it (the method itself names WPF types).
+                SQLiteCommand insert = new SQLiteCommand("insert into " + OperationSQLiteHelper.ENGINEROPERATION_TABLE_NAME + " (BH,TAXCODE,USERID,COLLECT) values (@bh,@taxcode,@userid,@collect)", conn);
+                insert.Parameters.AddWithValue("@bh", "OP000001");
+                insert.Parameters.AddWithValue("@taxcode", "510100000000001");
+                insert.Parameters.AddWithValue("@userid", "1001");
+                insert.Parameters.AddWithValue("@collect", Encoding.UTF8.GetBytes(collect));
                 insert.ExecuteNonQuery();
             }
             using (SQLiteDataReader dr = OperationSQLiteHelper.ExecuteReader(OperationSQLiteHelper.conn_str, "select COLLECT from " + OperationSQLiteHelper.ENGINEROPERATION_TABLE_NAME))

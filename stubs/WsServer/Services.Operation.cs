@@ -1,7 +1,7 @@
 // Stand-in services of the plug-ins 003 Onlinesb (product status) and 004 Operation (the engineer's
 // on-site session). State: DataDir/operation.xml (<operation> with <employee userid name/>,
 // <product taxcode proid expiry="yyyy-MM-dd"/>, <jbxx> and <DISPATCH_INFO> records keyed by their
-// <taxcode>), read on each call, and the sessions opened here. A login and a leave push the engineer window its
+// <taxcode>), read on each call, and the sessions opened here with what their commits collected. A login and a leave push the engineer window its
 // next step (DoMain, DoFinish) as britenex's push messages.
 using System;
 using System.Collections.Generic;
@@ -15,7 +15,7 @@ namespace WsServer
     {
         class OperationSession
         {
-            public string Taxcode, Userid, Report;
+            public string Taxcode, Userid, Report, Collected;
             public bool Left;
         }
 
@@ -104,6 +104,16 @@ namespace WsServer
             XmlNode mx = report.SelectSingleNode("//mx");
             session.Report = mx == null ? "" : mx.InnerXml;
             return Reply(req, "0", "", "<mx>" + SecurityElement.Escape("<SCJS><id>" + Text(report, "//id") + "</id><userid>" + session.Userid + "</userid></SCJS>") + "</mx>");
+        }
+
+        /// <summary>The engineer's commit (UC_Main): keeps what was collected (mx) with the session it names.</summary>
+        string DALVARIA_GARMEDEX_GCS_SJCJ(XmlDocument req)
+        {
+            OperationSession session;
+            if (!operationSessions.TryGetValue(Field(req, "id"), out session))
+                return Reply(req, "-1", "操作编号不存在", "");
+            session.Collected = req.SelectSingleNode("SCJS/body/mx").InnerXml;
+            return Reply(req, "0", "", "");
         }
 
         /// <summary>The engineer leaves a finished session by employee number: -2 once already left.</summary>

@@ -14,6 +14,7 @@ namespace Operation.Content
 
         private void button_Commit_Click(object sender, RoutedEventArgs e)
         {
+            CommitEvent();
             // Sends the results XML wrapped in an SCJS element; does nothing while no finish
             // action is set.
             if (pojo.WsFunc.FinishAction != null)
