@@ -76,6 +76,9 @@ namespace Operation
             // This is reset on every construction so a value left from an earlier session is not
             // sent again.
             pojo.SendInfo.passvieservice = string.Empty;
+            foreach (Type t in new[] { typeof(pojo.CheckDetails), typeof(pojo.ColAttributes) })
+                foreach (System.Reflection.PropertyInfo p in t.GetProperties())
+                    p.SetValue(null, null);
 
             try
             {

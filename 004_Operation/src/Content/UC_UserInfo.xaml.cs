@@ -23,6 +23,9 @@ namespace Operation.Content
         public UC_UserInfo()
         {
             InitializeComponent();
+            BaseInformation.taxcode = "";
+            BaseInformation.bankName = "";
+            BaseInformation.bankCode = "";
             BaseInformation.mc = "";
             BaseInformation.khhjzh = "";
             BaseInformation.smAddr = "";

@@ -4,7 +4,7 @@ namespace Operation.pojo
 {
     /// <summary>
     /// Static holder for the check results, one flag, solution and suggestion per check area;
-    /// values persist for the whole process.
+    /// UC_Main empties them when a session starts.
     /// </summary>
     class CheckDetails
     {
