@@ -322,5 +322,49 @@ namespace Tests
             PmUtil.DelTmessage(xh);
             Assert.DoesNotContain(PmUtil.GetTmessageByStatus("'" + MqUtil.STATUS_DB + "'"), p => p.Xh == xh);
         }
+
+        /// <summary>A pushed task without a window runs the plug-in the server offers as BackGroudUtil.DoDll joins them
+        /// (LoadDll of the task's id, then DllUtil.ExeDll); the plug-in's own failure comes back as its own status.</summary>
+        [Fact]
+        public void PushedTasksWithoutAWindowRunTheOfferedPluginAndReportItsOwnFailure()
+        {
+            string id = "XT" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Directory.CreateDirectory(Path.Combine(StandIn.DataDir, "dll"));
+            File.WriteAllText(Path.Combine(StandIn.DataDir, "dll", id + ".xml"), "<dll><filename>Tests</filename><namespace>Tests.HeadlessPlugin</namespace><method>Run</method><version>"
+                + System.Diagnostics.FileVersionInfo.GetVersionInfo(typeof(HeadlessPlugin).Assembly.Location).FileVersion + "</version><surface>false</surface></dll>");
+            DllInfo info = new DllOperation().LoadDll(new DllInfo { Id = id, IsLoacl = SysInfo.isDebug });
+            Assert.Equal("false", info.surface);
+            Assert.Equal("ok", DllUtil.ExeDll(info, DllUtil.GetArgs(info, "ok")));
+            Assert.Equal(HeadlessPlugin.Failed, Assert.ThrowsAny<Exception>(() => DllUtil.ExeDll(info, DllUtil.GetArgs(info, "fail"))).Message);
+            info.Method = "None";
+            Assert.Equal("执行dll错", Assert.ThrowsAny<Exception>(() => DllUtil.ExeDll(info, DllUtil.GetArgs(info, "ok"))).Message);
+        }
+
+        /// <summary>Remote help's client id (SoftUtil.findID): with none stored yet, the one in khd_xx.</summary>
+        [Fact]
+        public void ClientIdIsLookedUpInKhdXx()
+        {
+            PathInfo.DbPath = Directory.GetCurrentDirectory();
+            InitUtil.check_database();
+            InitUtil.check_table();
+            DbUtil.GetInstance(SysInfo.db_name, SysInfo.db_pass, SysInfo.db_file).ExecuteNonQuery(SysInfo.db_name, "delete from " + DbInfo.TableNameKhd);
+            SQLiteHelper.ExecuteNonQuery(SQLiteHelper.conn_str, "delete from khd_xx");
+            SQLiteHelper.ExecuteNonQuery(SQLiteHelper.conn_str, "insert into khd_xx (id) values (@id)", new SQLiteParameter("@id", "KHD000000042"));
+            Assert.Equal("KHD000000042", SoftUtil.findID());
+        }
+    }
+
+    /// <summary>A plug-in without a window as the server offers one: DllUtil.ExeDll calls Run with the loader's arguments;
+    /// it answers its args, and given "fail" it fails with its own status.</summary>
+    public class HeadlessPlugin
+    {
+        public const string Failed = "24";
+
+        public object Run(Dictionary<string, object> args)
+        {
+            if ((string)args["args"] == "fail")
+                throw new Exception(Failed);
+            return args["args"];
+        }
     }
 }

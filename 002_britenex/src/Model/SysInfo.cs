@@ -31,7 +31,7 @@ namespace britenex.Model
         /// <summary>
         /// 客户端编号
         /// </summary>
-        public static string id;
+        public static string id = string.Empty;
 
         public static string Ip;
 

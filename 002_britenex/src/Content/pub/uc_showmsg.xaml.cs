@@ -126,6 +126,7 @@ namespace britenex.Content.pub
         {
             type = Labeltype.Content.ToString();
             listbox_message.ItemsSource = NewsSource;
+            Refresh();
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Xml;
 using britenex.Model;
 using britenex.pojo.Dll;
@@ -59,7 +60,7 @@ namespace britenex.Utils.Dll
         }
 
         /// <summary>
-        /// 执行无界面插件: 创建 NameSpace 类型的实例并调用 Method
+        /// 执行无界面插件: 创建 NameSpace 类型的实例并调用 Method；插件自身的异常以其消息抛出
         /// </summary>
         public static object ExeDll(DllInfo info, Dictionary<string, object> args)
         {
@@ -68,6 +69,11 @@ namespace britenex.Utils.Dll
                 Type type = info.Assembly.GetType(info.NameSpace, true);
                 object o = Activator.CreateInstance(type);
                 return type.GetMethod(info.Method).Invoke(o, new object[] { args });
+            }
+            catch (TargetInvocationException e)
+            {
+                LogUtil.e(e);
+                throw new Exception(e.InnerException.Message);
             }
             catch (Exception e)
             {

@@ -26,6 +26,7 @@ namespace britenex.Utils.DllManager
                     DllInfo offered = Dll.DllUtil._GetDllInfo(info.Id);
                     info.Filename = info.Filename ?? offered.Filename;
                     info.NameSpace = info.NameSpace ?? offered.NameSpace;
+                    info.Method = info.Method ?? offered.Method;
                     info.surface = info.surface ?? offered.surface;
                     info.Funlist = info.Funlist ?? offered.Funlist;
                     info.Version = offered.Version;
