@@ -96,6 +96,16 @@ namespace MahApps.Metro.Controls
     {
         public static readonly DependencyProperty TitleProperty = DependencyProperty.Register("Title", typeof(string), typeof(Tile));
 
+        /// <summary>MahApps' default size, 140×140; the Title under the content.</summary>
+        public Tile()
+        {
+            Width = 140;
+            Height = 140;
+            Template = (ControlTemplate)XamlReader.Parse("<ControlTemplate xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' TargetType='Button'>"
+                + "<Border Background='{TemplateBinding Background}'><DockPanel><TextBlock DockPanel.Dock='Bottom' Margin='6'"
+                + " Text='{Binding Title, RelativeSource={RelativeSource TemplatedParent}}' /><ContentPresenter /></DockPanel></Border></ControlTemplate>");
+        }
+
         public string Title
         {
             get { return (string)GetValue(TitleProperty); }
