@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SQLite;
 using System.IO;
 using System.Threading;
 using System.Xml;
 using ICSharpCode.SharpZipLib.Zip;
 using Md5Sign;
+using Microsoft.Win32;
 using ThreeTicketInOne;
 using ThreeTicketInOne.Model;
 using ThreeTicketInOne.pojo;
@@ -112,6 +114,62 @@ namespace Tests
             Assert.Same(ws, WsFunc.WebService);
             Assert.Equal("91510100TT0001", SysInfo.Taxcode);
             Assert.Equal("510100OLD0001", SysInfo.OldTaxcode);
+        }
+
+        /// <summary>Runs SQL on an install's invoicing database, by the name DataTrans gives it, and gives the number of its invoices (XXFP).
+        /// Under Mono a connection turns the name's '\' into '/', an ATTACH doesn't: the attached (old) one is made as ATTACH reads it.</summary>
+        static long Kp(string dir, string code, string sql, bool attached = false)
+        {
+            using (var conn = new SQLiteConnection("Data Source=" + dir + "\\" + code + ".0\\bin\\cc3268.dll;ToFullPath=" + !attached + ";Password=YOUR_DB_PASSWORD;"))
+            {
+                conn.Open();
+                new SQLiteCommand(sql, conn).ExecuteNonQuery();
+                return (long)new SQLiteCommand("select count(*) from XXFP", conn).ExecuteScalar();
+            }
+        }
+
+        [Fact]
+        public void TheOldTaxcodesDataMovesOnlyOnce()
+        {
+            const string fwkp = "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\App Paths\\fwkp.exe\\";
+            const string mx = "FPZL,FPDM,FPHM,FPMXXH,XSDJBH,FPHXZ,JE,SLV,SE,SPMC,SPSM,GGXH,JLDW,SL,DJ,HSJBZ,SPBH,DJMXXH";
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")), code = "915101" + Guid.NewGuid().ToString("N").Substring(0, 8), old = "510100" + code.Substring(6); // Mono keeps registry names in lower case
+            string tables = "create table BM_KH(BM,MC,JM,SJBM,KJM,SH,DZDH,JWBZ,YHZH,YJDZ,BZ,YSKM,DQBM,DQMC,DQKM,SFZJY,WJ);"
+                + "create table BM_SP(BM,MC,JM,SJBM,KJM,SLV,SPSM,GGXH,JLDW,DJ,HSJBZ,XSSRKM,YJZZSKM,XSTHKM,HYSY,SPZL,WJ,SPSX,XTHASH,ISHIDE,XTCODE);"
+                + "create table QX_YHXX(DM,MM,CJSJ,CJYH,ZSXM,LXDH,BZ,ISADMIN);create table XTSWXX(QYBH,QYMC,ZCLX,KPXE,BSRQ,BSRPHF,YHZH,FRDB,YYDZ,DHHM,JYZS,KJZG);"
+                + "create table XXFP(FPZL,FPDM,FPHM,KPJH,XSDJBH,SLV,SPSM,GFMC,GFSH,GFDZDH,GFYHZH,XFMC,XFSH,XFDZDH,XFYHZH,XSBM,SPBH,YDXS,JMBBH,MW,KPRQ,SSYF,HJJE,HJSE,ZYSPMC,JZPZHM,BZ,KPR,SKR,FHR,DYBZ,QDBZ,GFBH,HZTZDH,ZFBZ,BSBZ,XFBZ,JYM,BSQ,XZBZ,PZLB,PZHM,PZYWH,PZZT,PZRQ,HXM,SYH,SBBZ,YYSBZ,WKBZ,DJBZ,CM,DLGRQ,KHYHMC,KHYHZH,TYDH,QYD,ZHD,XHD,MDD,YYZZH,HYBM,XFDZ,XFDH,JQBH,SCCJMC,YSHWXX,BSZT,SIGN,ZFRQ,WSPZHM,LZDMHM,BSCS,PZWLYWH,BSRZ,DZSYH,KPSXH);"
+                + "create table XXFP_MX(" + mx + ");create table XXFP_XHQD(" + mx + ",MXXH,MXYH);";
+            foreach (string c in new[] { code, old })
+            {
+                Directory.CreateDirectory(Path.Combine(dir, c + ".0", "bin")); // cc3268.dll's, as DataTrans names it
+                Directory.CreateDirectory(Path.Combine(dir, c + ".0", "Bin")); // AQJRDZ.txt's, as MakeConfigXml names it (a case-sensitive file system)
+                Directory.CreateDirectory(Path.Combine(dir, c + ".0", "Config", "Common"));
+                using (RegistryKey k = Registry.LocalMachine.CreateSubKey(fwkp + c + ".0"))
+                    k.SetValue("Path", dir + "\\" + c + ".0");
+            }
+            Kp(dir, old, tables + "insert into XXFP(FPHM) values('1');", true);
+            Kp(dir, code, tables + "create table SYS_CONFIG(NAME,VALUE);");
+            standIn.Server.ThreeTicketCustomers[code] = new[] { "743", old };
+            Func<string, string, string> ws = (sid, body) => "<SCJS sid=\"" + sid + "\"><head/><body>" + body + "</body></SCJS>";
+            var args = new Dictionary<string, object> { { "ws", ws }, { "isDebug", "False" }, { "args", "<DALVARIA><taxcode>" + code + "</taxcode><kpno>0</kpno></DALVARIA>" } };
+            try
+            {
+                SysInfo.IsThreeInOne = 0;
+                new ThreeTicketMain(args);
+                Assert.Equal(2, Kp(dir, code, "insert into XXFP(FPHM) values('2');")); // the moved invoice and one issued since
+
+                new ThreeTicketMain(args);
+                Assert.Equal(2, Kp(dir, code, "select 1;"));
+                SysInfo.IsThreeInOne = 0; // the next run: the mark in the new install's Config.xml
+                new ThreeTicketMain(args);
+                Assert.Equal(2, Kp(dir, code, "select 1;"));
+            }
+            finally
+            {
+                SysInfo.IsThreeInOne = 0;
+                Registry.LocalMachine.DeleteSubKeyTree(fwkp + code + ".0", false);
+                Registry.LocalMachine.DeleteSubKeyTree(fwkp + old + ".0", false);
+            }
         }
 
         [Fact]

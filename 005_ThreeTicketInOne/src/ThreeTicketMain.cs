@@ -10,7 +10,7 @@ namespace ThreeTicketInOne
     /// <summary>
     /// The entry the host creates with its arguments, as 004's controls take them: "ws" (the
     /// request builder), "isDebug" ("True"/"False") and "args" (&lt;DALVARIA&gt;&lt;taxcode/&gt;&lt;kpno/&gt;&lt;/DALVARIA&gt;).
-    /// When the tax code is eligible and installed, the old tax code's data moves to it.
+    /// When the tax code is eligible and installed, the old tax code's data moves to it, once.
     /// </summary>
     public class ThreeTicketMain
     {
@@ -32,7 +32,8 @@ namespace ThreeTicketInOne
                 SysInfo.Kpno = xml.SelectSingleNode("*/kpno").InnerText;
             }
 
-            if (CheckUtil.GetCustLevel(SysInfo.Taxcode) == 1
+            if (SysInfo.IsThreeInOne == 0
+                && CheckUtil.GetCustLevel(SysInfo.Taxcode) == 1
                 && CheckUtil.FindCurrentTaxcodeHasInstalledFwkp(SysInfo.Taxcode, SysInfo.Kpno))
             {
                 CheckUtil.DataTrans();

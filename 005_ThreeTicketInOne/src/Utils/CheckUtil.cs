@@ -129,6 +129,13 @@ namespace ThreeTicketInOne.Utils
                 var keyPath = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\App Paths\\fwkp.exe\\" + SysInfo.OldTaxcode + "." + SysInfo.Kpno, true);
 
                 var key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\App Paths\\fwkp.exe\\" + SysInfo.Taxcode + "." + SysInfo.Kpno, true);
+                // 新正程序的 Config.xml 已有 MakeConfigXml 写入的迁移成功标记：之前的运行已完成迁移
+                var configXml = (key.GetValue("Path", "") as string) + "\\Config\\Common\\Config.xml";
+                if (File.Exists(configXml) && File.ReadAllText(configXml).Contains("<SjqySuccess value=\"MQA=\" />"))
+                {
+                    SysInfo.IsThreeInOne = 1;
+                    return;
+                }
                 var value1 = keyPath.GetSubKeyNames();
                 var value = key.GetSubKeyNames();
 
@@ -202,6 +209,7 @@ namespace ThreeTicketInOne.Utils
                 }
 
                 // Reached only on success, because an exception skips these lines.
+                SysInfo.IsThreeInOne = 1;
                 key.Close();
                 keyPath.Close();
             }
