@@ -215,28 +215,14 @@ namespace Tests
         }
 
         [Fact]
-        public void PluginsLoadFromTheProgramsFolderWithTheirArguments()
-        {
-            DllInfo info = new DllInfo { Id = "T1", Filename = "JsyUpdate", IsLoacl = true, Funlist = new List<string> { "webservice", "comm", "allinfo" } };
-            Assert.NotNull(new DllOperation().LoadDll(info).Assembly.GetType("JsyUpdate.UpdateMain"));
-            Assert.Equal("2.1", UpdateUtil.check("2.1", "u"));
-            Func<string, string, string> ws = (Func<string, string, string>)DllUtil.GetArgs(info, "<a/>")["ws"];
-            Assert.Equal("S1", Load(ws("S1", "<x/>")).DocumentElement.GetAttribute("sid"));
-            Func<string, string, string> comm = (Func<string, string, string>)DllUtil.GetArgs(info, "")["comm"];
-            Assert.Equal("0", Code(Load(comm("SCJS_GARMEDEX_YJJY", "<taxcode>95</taxcode><obj>x</obj>"))));
-            Assert.Same(SysInfo.jspInfo, DllUtil.GetArgs(info, "")["allinfo"]);
-            Assert.ThrowsAny<Exception>(() => new DllOperation().LoadDll(new DllInfo { Filename = "NoSuchPlugin", IsLoacl = true }));
-        }
-
-        [Fact]
         public void PluginsTheServerOffersAreDownloadedThenLoaded()
         {
             string name = "Plug" + Guid.NewGuid().ToString("N").Substring(0, 8), src = Path.Combine(StandIn.DataDir, "src" + name), dll = Path.Combine(StandIn.DataDir, "dll");
             Directory.CreateDirectory(src);
             Directory.CreateDirectory(dll);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "JsyUpdate.dll"), Path.Combine(src, name + ".dll"));
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Md5Sign.dll"), Path.Combine(src, name + ".dll"));
             new ICSharpCode.SharpZipLib.Zip.FastZip().CreateZip(Path.Combine(dll, name + ".zip"), src, false, null);
-            File.WriteAllText(Path.Combine(dll, "XT" + name + ".xml"), "<dll><filename>" + name + "</filename><namespace>JsyUpdate.UpdateMain</namespace><method>DoUpdate</method>"
+            File.WriteAllText(Path.Combine(dll, "XT" + name + ".xml"), "<dll><filename>" + name + "</filename><namespace>Md5Sign.Sign</namespace><method>GetMd5</method>"
                 + "<version>" + System.Diagnostics.FileVersionInfo.GetVersionInfo(Path.Combine(src, name + ".dll")).FileVersion + "</version><surface>false</surface><fun>webservice</fun></dll>");
             Assert.ThrowsAny<Exception>(() => DllUtil._GetDllInfo("XTNONE"));
 

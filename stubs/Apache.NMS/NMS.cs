@@ -1,8 +1,7 @@
-// Stand-in for Apache.NMS / Apache.NMS.ActiveMQ (not served): a plain in-process broker. A
-// connection factory names a broker by its URI; consumers on a destination get each text message
-// that a session of the same broker sends there. Only the members britenex calls, plus Send.
+// Stand-in for Apache.NMS / Apache.NMS.ActiveMQ (not served): only the types and members that
+// britenex's InitUtil.testMQ names, so it compiles; nothing calls testMQ. There is no broker:
+// creating a connection fails.
 using System;
-using System.Collections.Generic;
 
 namespace Apache.NMS
 {
@@ -19,7 +18,6 @@ namespace Apache.NMS
 
     public interface IDestination
     {
-        string PhysicalName { get; }
     }
 
     public interface IMessageConsumer
@@ -30,7 +28,6 @@ namespace Apache.NMS
     public interface ISession
     {
         IMessageConsumer CreateConsumer(IDestination destination);
-        void Send(IDestination destination, string text);
     }
 
     public interface IConnection
@@ -48,104 +45,15 @@ namespace Apache.NMS
 
 namespace Apache.NMS.ActiveMQ
 {
-    using Apache.NMS.ActiveMQ.Commands;
-
     public class ConnectionFactory : IConnectionFactory
     {
-        static readonly Dictionary<string, Broker> brokers = new Dictionary<string, Broker>();
-        readonly Broker broker;
-
         public ConnectionFactory(string brokerUri)
         {
-            lock (brokers)
-            {
-                if (!brokers.TryGetValue(brokerUri, out broker))
-                    brokers[brokerUri] = broker = new Broker();
-            }
         }
 
         public IConnection CreateConnection()
         {
-            return new Connection(broker);
-        }
-    }
-
-    class Broker
-    {
-        public readonly List<KeyValuePair<string, Consumer>> Consumers = new List<KeyValuePair<string, Consumer>>();
-    }
-
-    class Connection : IConnection
-    {
-        readonly Broker broker;
-        bool started;
-
-        public Connection(Broker broker)
-        {
-            this.broker = broker;
-        }
-
-        public string ClientId { get; set; }
-
-        public void Start()
-        {
-            started = true;
-        }
-
-        public ISession CreateSession()
-        {
-            return new Session(broker, this);
-        }
-
-        public bool Started { get { return started; } }
-    }
-
-    class Session : ISession
-    {
-        readonly Broker broker;
-        readonly Connection connection;
-
-        public Session(Broker broker, Connection connection)
-        {
-            this.broker = broker;
-            this.connection = connection;
-        }
-
-        public IMessageConsumer CreateConsumer(IDestination destination)
-        {
-            Consumer c = new Consumer(connection);
-            lock (broker.Consumers)
-                broker.Consumers.Add(new KeyValuePair<string, Consumer>(destination.PhysicalName, c));
-            return c;
-        }
-
-        public void Send(IDestination destination, string text)
-        {
-            List<Consumer> targets = new List<Consumer>();
-            lock (broker.Consumers)
-                foreach (var c in broker.Consumers)
-                    if (c.Key == destination.PhysicalName)
-                        targets.Add(c.Value);
-            foreach (Consumer c in targets)
-                c.Deliver(new ActiveMQTextMessage { Text = text });
-        }
-    }
-
-    class Consumer : IMessageConsumer
-    {
-        readonly Connection connection;
-
-        public Consumer(Connection connection)
-        {
-            this.connection = connection;
-        }
-
-        public event MessageListener Listener;
-
-        public void Deliver(IMessage message)
-        {
-            if (connection.Started && Listener != null)
-                Listener(message);
+            throw new NotSupportedException("No ActiveMQ broker can be reached.");
         }
     }
 }
@@ -156,14 +64,6 @@ namespace Apache.NMS.ActiveMQ.Commands
     {
         public ActiveMQTopic(string name)
         {
-            PhysicalName = name;
         }
-
-        public string PhysicalName { get; private set; }
-    }
-
-    public class ActiveMQTextMessage : ITextMessage
-    {
-        public string Text { get; set; }
     }
 }
