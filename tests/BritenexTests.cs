@@ -327,17 +327,21 @@ namespace Tests
         }
 
         /// <summary>A pushed task without a window runs the plug-in the server offers as BackGroudUtil.DoDll joins them
-        /// (LoadDll of the task's id, then DllUtil.ExeDll); the plug-in's own failure comes back as its own status.</summary>
+        /// (LoadDll of the task's id, then DllUtil.ExeDll with the hooks it names); the plug-in's own failure comes back as its own status.</summary>
         [Fact]
         public void PushedTasksWithoutAWindowRunTheOfferedPluginAndReportItsOwnFailure()
         {
             string id = "XT" + Guid.NewGuid().ToString("N").Substring(0, 8);
             Directory.CreateDirectory(Path.Combine(StandIn.DataDir, "dll"));
             File.WriteAllText(Path.Combine(StandIn.DataDir, "dll", id + ".xml"), "<dll><filename>Tests</filename><namespace>Tests.HeadlessPlugin</namespace><method>Run</method><version>"
-                + System.Diagnostics.FileVersionInfo.GetVersionInfo(typeof(HeadlessPlugin).Assembly.Location).FileVersion + "</version><surface>false</surface></dll>");
+                + System.Diagnostics.FileVersionInfo.GetVersionInfo(typeof(HeadlessPlugin).Assembly.Location).FileVersion + "</version><surface>false</surface><fun>webservice</fun><fun>comm</fun><fun>allinfo</fun></dll>");
             DllInfo info = new DllOperation().LoadDll(new DllInfo { Id = id, IsLoacl = SysInfo.isDebug });
             Assert.Equal("false", info.surface);
-            Assert.Equal("ok", DllUtil.ExeDll(info, DllUtil.GetArgs(info, "ok")));
+            Dictionary<string, object> args = DllUtil.GetArgs(info, "ok"); // the hooks the offer names
+            Assert.Equal("S1", Load(((Func<string, string, string>)args["ws"])("S1", "<x/>")).DocumentElement.GetAttribute("sid"));
+            Assert.Equal("0", Code(Load(((Func<string, string, string>)args["comm"])("SCJS_GARMEDEX_YJJY", "<taxcode>95</taxcode><obj>x</obj>"))));
+            Assert.Same(SysInfo.jspInfo, args["allinfo"]);
+            Assert.Equal("ok", DllUtil.ExeDll(info, args));
             Assert.Equal(HeadlessPlugin.Failed, Assert.ThrowsAny<Exception>(() => DllUtil.ExeDll(info, DllUtil.GetArgs(info, "fail"))).Message);
             info.Method = "None";
             Assert.Equal("执行dll错", Assert.ThrowsAny<Exception>(() => DllUtil.ExeDll(info, DllUtil.GetArgs(info, "ok"))).Message);
