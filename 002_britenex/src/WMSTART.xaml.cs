@@ -70,7 +70,7 @@ namespace britenex
         }
 
         /// <summary>
-        /// 税务工具列表(SoftListBox 能安装的 register 与 dll 项): 已安装(GetSoftDir 的路径存在，dll 项为复制到程序目录的 openfile)为 E，
+        /// 税务工具列表(SoftListBox 能安装的 register 与 dll 项): 已安装(GetSoftDir 的路径存在)为 E，
         /// 已下载为 I，其余 D (SoftListBox 据此下载、安装或打开)
         /// </summary>
         private void InitSoftList()
@@ -84,8 +84,7 @@ namespace britenex
                 }
                 try
                 {
-                    soft.KhPath = soft.softEx.Equals("dll") ? (File.Exists(Directory.GetCurrentDirectory() + "\\" + soft.openfile) ? Directory.GetCurrentDirectory() : null)
-                        : SoftUtil.GetSoftDir(soft);
+                    soft.KhPath = SoftUtil.GetSoftDir(soft);
                 }
                 catch (Exception e)
                 {

@@ -342,8 +342,7 @@ namespace britenex.Utils
         /// <returns></returns>
         public static String GetSoftDir(Soft soft)
         {
-            // Only "register" and "zip" entries resolve to a path. Any other softEx, e.g. "dll",
-            // returns null.
+            // "register", "zip" and "dll" entries resolve to a path. Any other softEx returns null.
             String dir = null;
             if (soft.softEx.Equals("register"))
             {
@@ -353,6 +352,11 @@ namespace britenex.Utils
             {
                 // For zip entries the result is the full path of openfile, not just the folder.
                 dir = Directory.GetCurrentDirectory() + "\\" + soft.softDir + "\\" + soft.openfile;
+            }
+            else if (soft.softEx.Equals("dll"))
+            {
+                // The install copies the unpacked files into the program folder.
+                dir = Directory.GetCurrentDirectory() + "\\" + soft.openfile;
             }
             return dir;
         }
