@@ -70,7 +70,7 @@ namespace britenex.Utils
         {
             if (!File.Exists(file))
             {
-                Write(new Printer() { printername = string.Empty, dbwz = string.Empty }, file);
+                setPrinterParameter(new Printer() { printername = string.Empty, dbwz = string.Empty }, file);
             }
         }
 
@@ -79,8 +79,7 @@ namespace britenex.Utils
         /// </summary>
         public static bool IsPrinterHasBeenConfig(string file)
         {
-            Printer p = getPrinterParameter(file);
-            return p != null && !string.IsNullOrEmpty(p.printername);
+            return !string.IsNullOrEmpty(getPrinterParameter(file).printername);
         }
 
         /// <summary>
@@ -104,7 +103,13 @@ namespace britenex.Utils
         /// </summary>
         public static void setPrinterParameter(Printer p, string file)
         {
-            Write(p, file);
+            XmlDocument doc = new XmlDocument();
+            XmlElement root = doc.CreateElement("printer");
+            doc.AppendChild(root);
+            root.AppendChild(doc.CreateElement("printername")).InnerText = p.printername ?? string.Empty;
+            root.AppendChild(doc.CreateElement("dbwz")).InnerText = p.dbwz ?? string.Empty;
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            doc.Save(file);
         }
 
         /// <summary>
@@ -121,17 +126,6 @@ namespace britenex.Utils
                 LogUtil.e(e);
                 return false;
             }
-        }
-
-        private static void Write(Printer p, string file)
-        {
-            XmlDocument doc = new XmlDocument();
-            XmlElement root = doc.CreateElement("printer");
-            doc.AppendChild(root);
-            root.AppendChild(doc.CreateElement("printername")).InnerText = p.printername ?? string.Empty;
-            root.AppendChild(doc.CreateElement("dbwz")).InnerText = p.dbwz ?? string.Empty;
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            doc.Save(file);
         }
     }
 }

@@ -29,36 +29,22 @@ namespace britenex.Content.tax
         /// </summary>
         public void KpRestore()
         {
-            List<string> taxLists = SoftUtil.getTaxCode();
-            switch (taxLists.Count)
-            {
-                case 0:
-                    DgUtil.showDg("提示！", "尚未安装开票软件！", 0);
-                    break;
-                case 1:
-                    SoftUtil.KpRestore(taxLists[0]);
-                    break;
-                default:
-                    W_SELECT_TAXCODE TaxValues = new W_SELECT_TAXCODE(taxLists);
-                    TaxValues.TaxValuesEvent += (sender, e) =>
-                    {
-                        TaxValues.Close();
-                        if (e.taxcode != null)
-                        {
-                            SoftUtil.KpRestore(e.taxcode);
-                        }
-                    };
-                    TaxValues.ShowDialog();
-                    break;
-            }
+            ForTaxCode(SoftUtil.KpRestore);
         }
 
         /// <summary>
-        /// Picks the tax code (W_SELECT_TAXCODE when there are several) and the invoice printer
-        /// (W_selectprinter), then sets it up from the server's settings (W_onekey). "-999" means
-        /// the choice was cancelled.
+        /// Picks the tax code and the invoice printer (W_selectprinter), then sets it up from the
+        /// server's settings (W_onekey). "-999" means the choice was cancelled.
         /// </summary>
         public void PrinterOneKeyConfig()
+        {
+            ForTaxCode(SelectPrinter);
+        }
+
+        /// <summary>
+        /// Runs act for the installed tax code, asking with W_SELECT_TAXCODE when there are several.
+        /// </summary>
+        private void ForTaxCode(System.Action<string> act)
         {
             List<string> taxLists = SoftUtil.getTaxCode();
             switch (taxLists.Count)
@@ -67,7 +53,7 @@ namespace britenex.Content.tax
                     DgUtil.showDg("提示！", "尚未安装开票软件！", 0);
                     break;
                 case 1:
-                    SelectPrinter(taxLists[0]);
+                    act(taxLists[0]);
                     break;
                 default:
                     W_SELECT_TAXCODE TaxValues = new W_SELECT_TAXCODE(taxLists);
@@ -76,7 +62,7 @@ namespace britenex.Content.tax
                         TaxValues.Close();
                         if (e.taxcode != null)
                         {
-                            SelectPrinter(e.taxcode);
+                            act(e.taxcode);
                         }
                     };
                     TaxValues.ShowDialog();
