@@ -218,35 +218,11 @@ namespace britenex.Content.pub
                 }
                 else if (soft.softEx.Equals("dll") && int.Parse(soft.regpath) == SoftUtil._FPGL)
                 {
-                    var list = SoftUtil.getTaxCode();
-                    //获取到安装的纳税人识别号，如果多余一个，则弹出选择框进行选择
-                    if (list.Count > 1)
-                    {
-                        W_SELECT_TAXCODE sw = new W_SELECT_TAXCODE(list);
-                        sw.TaxValuesEvent += new W_SELECT_TAXCODE.TaxValuesHandler(SoftList_TaxValuesEvent);
-                        sw.Owner = System.Windows.Application.Current.MainWindow;
-                        sw.ShowActivated = true;
-                        sw.ShowDialog();
-                    }
-                    else if (list.Count == 1)
-                    {
-                        SoftUtil.openFGPL(list[0]);
-                    }
-                    else DgUtil.showDg("提示！", "尚未安装开票软件！");
+                    SoftUtil.openDll(soft);
 
                 }
             }
 
-        }
-
-        void SoftList_TaxValuesEvent(object sender, TaxValuesEventArgs e)
-        {
-            W_SELECT_TAXCODE sw = sender as W_SELECT_TAXCODE;
-            sw.Close();
-            if (e.taxcode != null)
-            {
-                SoftUtil.openFGPL(e.taxcode);
-            }
         }
 
         private static void checkFile(ListBox lb)
