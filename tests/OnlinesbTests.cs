@@ -2,6 +2,7 @@ using System.IO;
 using System.Xml;
 using GarmedexCommunication;
 using Onlinesb.Utils;
+using Onlinesb.pojo;
 using Xunit;
 
 namespace Tests
@@ -37,6 +38,13 @@ namespace Tests
         {
             Assert.Equal("<a/>", XmlUtil.GetInfo("<SCJS><code>0</code><msg/><body><mx>&lt;a/&gt;</mx></body></SCJS>"));
             Assert.Equal("", XmlUtil.GetInfo("<SCJS><code>-1</code><msg>x</msg><body><mx>&lt;a/&gt;</mx></body></SCJS>"));
+        }
+
+        [Fact]
+        public void SupplementCarriesTheQuestionContent()
+        {
+            Details d = new Details { question_content = "打印机卡纸", question_answer = "更换驱动" };
+            Assert.Contains("<question_content>打印机卡纸</question_content>", XmlUtil.BuildSupplementXml(d));
         }
     }
 }

@@ -41,7 +41,8 @@ namespace Onlinesb
 
             RegistryKey rk = Registry.CurrentUser;
             RegistryKey ds = rk.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Internet Settings\Zones\3", true);
-            ds.SetValue("1201", 0);
+            //未标记为安全的ActiveX控件：提示(1)，不静默启用
+            ds.SetValue("1201", 1);
 
             string fileName = Directory.GetCurrentDirectory() + @"\WssbHepler_js3q.exe";
 

@@ -101,7 +101,7 @@ namespace Onlinesb.Content
 
         private void Button_again_Click(object sender, RoutedEventArgs e)
         {
-            FuncThread(xml,taxcode);
+            new System.Threading.Thread(() => FuncThread(xml,taxcode)) { IsBackground = true }.Start();
         }
 
     }

@@ -58,7 +58,7 @@ namespace Onlinesb.Utils
             strbd.Append("<taxcode>").Append(_details.taxcode).Append("</taxcode>");
             strbd.Append("<cust_name>").Append(_details.cust_name).Append("</cust_name>");
             strbd.Append("<product_name>").Append(_details.product_name).Append("</product_name>");
-            strbd.Append("<question_content>").Append(_details.question_answer).Append("</question_content>");
+            strbd.Append("<question_content>").Append(_details.question_content).Append("</question_content>");
             strbd.Append("<question_supplement>").Append(_details.question_supplement).Append("</question_supplement>");
             return strbd.ToString();
         }
