@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Security;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
@@ -184,36 +185,36 @@ namespace Operation.Content
             ctLogText.Append("<CHECKINFO>");
             ctLogText.Append("<Computer>");
             // An untouched check becomes -1. Otherwise the stored text goes out verbatim, for
-            // example 正常 gives <IsNormal>正常</IsNormal>. The tag, solution and suggestion strings
-            // are appended as they are, and a null appends nothing.
+            // example 正常 gives <IsNormal>正常</IsNormal>. The tag is appended as it is, the typed
+            // solution and suggestion strings escaped, and a null appends nothing.
             ctLogText.Append("<IsNormal>").Append(CheckDetails.Computer == "请选择" ? "-1" : CheckDetails.Computer).Append("</IsNormal>");
             ctLogText.Append("<IsProblemSolved>").Append(CheckDetails.CompuerTag).Append("</IsProblemSolved>");
-            ctLogText.Append("<SolutionContent>").Append(CheckDetails.ComputerSolution).Append("</SolutionContent>");
-            ctLogText.Append("<SuggestionContent>").Append(CheckDetails.ComputerSuggestion).Append("</SuggestionContent>");
+            ctLogText.Append("<SolutionContent>").Append(SecurityElement.Escape(CheckDetails.ComputerSolution)).Append("</SolutionContent>");
+            ctLogText.Append("<SuggestionContent>").Append(SecurityElement.Escape(CheckDetails.ComputerSuggestion)).Append("</SuggestionContent>");
             ctLogText.Append("</Computer>");
 
             ctLogText.Append("<Printer>");
             // Same rule as the computer section: 请选择 maps to -1, other text is copied.
             ctLogText.Append("<IsNormal>").Append(CheckDetails.Printer == "请选择" ? "-1" : CheckDetails.Printer).Append("</IsNormal>");
             ctLogText.Append("<IsProblemSolved>").Append(CheckDetails.PrinterTag).Append("</IsProblemSolved>");
-            ctLogText.Append("<SolutionContent>").Append(CheckDetails.PrinterSolution).Append("</SolutionContent>");
-            ctLogText.Append("<SuggestionContent>").Append(CheckDetails.PrinterSuggestion).Append("</SuggestionContent>");
+            ctLogText.Append("<SolutionContent>").Append(SecurityElement.Escape(CheckDetails.PrinterSolution)).Append("</SolutionContent>");
+            ctLogText.Append("<SuggestionContent>").Append(SecurityElement.Escape(CheckDetails.PrinterSuggestion)).Append("</SuggestionContent>");
             ctLogText.Append("</Printer>");
 
             ctLogText.Append("<Connection>");
             // Same rule as the computer section: 请选择 maps to -1, other text is copied.
             ctLogText.Append("<IsNormal>").Append(CheckDetails.Connection == "请选择" ? "-1" : CheckDetails.Connection).Append("</IsNormal>");
             ctLogText.Append("<IsProblemSolved>").Append(CheckDetails.ConnectionTag).Append("</IsProblemSolved>");
-            ctLogText.Append("<SolutionContent>").Append(CheckDetails.ConnectionSolution).Append("</SolutionContent>");
-            ctLogText.Append("<SuggestionContent>").Append(CheckDetails.ConnectionSuggestion).Append("</SuggestionContent>");
+            ctLogText.Append("<SolutionContent>").Append(SecurityElement.Escape(CheckDetails.ConnectionSolution)).Append("</SolutionContent>");
+            ctLogText.Append("<SuggestionContent>").Append(SecurityElement.Escape(CheckDetails.ConnectionSuggestion)).Append("</SuggestionContent>");
             ctLogText.Append("</Connection>");
 
             ctLogText.Append("<Osrunning>");
             // Same rule as the computer section: 请选择 maps to -1, other text is copied.
             ctLogText.Append("<IsNormal>").Append(CheckDetails.Osrunning == "请选择" ? "-1" : CheckDetails.Osrunning).Append("</IsNormal>");
             ctLogText.Append("<IsProblemSolved>").Append(CheckDetails.OsrunningTag).Append("</IsProblemSolved>");
-            ctLogText.Append("<SolutionContent>").Append(CheckDetails.OSRunningSolution).Append("</SolutionContent>");
-            ctLogText.Append("<SuggestionContent>").Append(CheckDetails.OSRunningSuggestion).Append("</SuggestionContent>");
+            ctLogText.Append("<SolutionContent>").Append(SecurityElement.Escape(CheckDetails.OSRunningSolution)).Append("</SolutionContent>");
+            ctLogText.Append("<SuggestionContent>").Append(SecurityElement.Escape(CheckDetails.OSRunningSuggestion)).Append("</SuggestionContent>");
             ctLogText.Append("</Osrunning>");
             ctLogText.Append("</CHECKINFO>");
 

@@ -7,6 +7,7 @@ using System.Windows.Input;
 using Operation.Utils;
 using Operation.pojo;
 using System.Data.SQLite;
+using System.Security;
 using MakeResource;
 
 namespace Operation.Content
@@ -110,8 +111,7 @@ namespace Operation.Content
             // real answer; other values go out as the visible Chinese text.
             sbr_SendPosInfoModular.Append("<IsPosUser>").Append(ColAttributes.IsPOSUser == "请选择" ? "-1" : ColAttributes.IsPOSUser).Append("</IsPosUser>");
             sbr_SendPosInfoModular.Append("<IsMyPos>").Append(ColAttributes.IsExistPOS == "请选择" ? "-1" : ColAttributes.IsExistPOS).Append("</IsMyPos>");
-            // Detail text is appended without XML escaping, so characters such as < or & in it
-            // break the document; the same holds for the product names and typed brands.
+            // Detail text comes as XML from W_ColInfo (XmlUtil.BuildPosInfo) and is appended as is.
             sbr_SendPosInfoModular.Append("<PosContent>").Append(ColAttributes.IsExistPOSTag).Append("</PosContent>");
             sbr_SendPosInfoModular.Append("</PosInfo>");
 
@@ -126,7 +126,7 @@ namespace Operation.Content
         private void combobox_ItSericeWay_DropDownClosed(object sender, EventArgs e)
         {
             // ITSericeWay is set here for every choice; for "外包服务" the tips dialog then adds its
-            // answer only to the combo's Tag, not to what is sent.
+            // answer to it and to the combo's Tag.
             ColAttributes.ITSericeWay = combobox_ItSericeWay.Text;
 
             switch (combobox_ItSericeWay.Text)
@@ -147,10 +147,9 @@ namespace Operation.Content
 
         void wt_JudgeEvent(string str)
         {
-            ColAttributes.ITSericeWay = combobox_ItSericeWay.Text;
-            // Tag gets the outsourcing detail prefixed by the label; ITSericeWay is rewritten with
-            // the plain combo text, unchanged by the dialog's answer.
-            combobox_ItSericeWay.Tag = "外包服务：" + str;
+            ColAttributes.ITSericeWay = "外包服务：" + str;
+            // Tag and ITSericeWay both get the outsourcing detail prefixed by the label.
+            combobox_ItSericeWay.Tag = ColAttributes.ITSericeWay;
         }
         #endregion
 
@@ -435,9 +434,9 @@ namespace Operation.Content
             StringBuilder str_SendBasicInformaitionModular = new StringBuilder();
 
             str_SendBasicInformaitionModular.Append("<Basicinformation>");
-            str_SendBasicInformaitionModular.Append("<Productone>").Append(ColAttributes.ProductOne).Append("</Productone>");
-            str_SendBasicInformaitionModular.Append("<Producttwo>").Append(ColAttributes.ProductTwo).Append("</Producttwo>");
-            str_SendBasicInformaitionModular.Append("<Productthree>").Append(ColAttributes.ProductThree).Append("</Productthree>");
+            str_SendBasicInformaitionModular.Append("<Productone>").Append(SecurityElement.Escape(ColAttributes.ProductOne)).Append("</Productone>");
+            str_SendBasicInformaitionModular.Append("<Producttwo>").Append(SecurityElement.Escape(ColAttributes.ProductTwo)).Append("</Producttwo>");
+            str_SendBasicInformaitionModular.Append("<Productthree>").Append(SecurityElement.Escape(ColAttributes.ProductThree)).Append("</Productthree>");
             str_SendBasicInformaitionModular.Append("<GotoworkTime>").Append(ColAttributes.GotoWork).Append("</GotoworkTime>");
             str_SendBasicInformaitionModular.Append("<GobackTime>").Append(ColAttributes.AfterWork).Append("</GobackTime>");
             str_SendBasicInformaitionModular.Append("<JudgeOutSource>").Append(ColAttributes.ITSericeWay == "请选择" ? "-1" : ColAttributes.ITSericeWay).Append("</JudgeOutSource>");//默认为-1

@@ -220,13 +220,11 @@ namespace Operation.Content
         }
 
         /// <summary>
-        /// Escapes only angle brackets. '&amp;' is left as typed, so "a&amp;b" would make the saved
-        /// record unparseable later in readMem.
+        /// Escapes the text for XML, so readMem reads it back as typed.
         /// </summary>
         public string toreplace(string str)
         {
-            str = str.Replace("<", "&lt;");
-            str = str.Replace(">", "&gt;");
+            str = System.Security.SecurityElement.Escape(str);
             return str;
         }
 

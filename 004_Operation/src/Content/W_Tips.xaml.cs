@@ -95,14 +95,13 @@ namespace Operation.Content
         }
 
         /// <summary>
-        /// Escapes angle brackets the same way as W_PassiveService.toreplace, and likewise requires
+        /// Escapes the text for XML the same way as W_PassiveService.toreplace, and likewise requires
         /// an InputEvent subscriber.
         /// </summary>
         private void button_ok_Click(object sender, RoutedEventArgs e)
         {
             string str = "";
-            str = textbox_brandnameinput.Text.Replace("<", "&lt;");
-            str = str.Replace(">", "&gt;");
+            str = System.Security.SecurityElement.Escape(textbox_brandnameinput.Text);
             inputHandler(str, Comboboxsender);
             Close();
         }
