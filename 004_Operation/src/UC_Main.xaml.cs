@@ -106,9 +106,9 @@ namespace Operation
             }
             catch (Exception ex)
             {
-                // A failure part-way through leaves only the controls added before the exception
-                // on the panel.
+                // A failure part-way through goes on to the host, which tells the user.
                 Console.WriteLine("初始化UC_Main时出错，出错信息为： " + ex.StackTrace);
+                throw;
             }
         }
 

@@ -34,7 +34,7 @@ namespace Operation.Content
             }
             catch (Exception)
             {
-                return 0;
+                return 0.0;
             }
         }
     }

@@ -127,26 +127,24 @@ namespace Operation.Content
 
         private void Func(W_waiting w_wait)
         {
-            // This runs on the worker thread; the windows are UI objects, so all work on them is
-            // queued to the dispatcher.
+            // This runs on the worker thread, and so does the request; the windows are UI objects,
+            // so all work on them is handed to the dispatcher.
             Thread.Sleep(TimeSpan.FromSeconds(1));
+            WorkSheet ws = this.Dispatcher.Invoke(() => new WorkSheet());
+            try
+            {
+                Rcvxml(sid, _xml, ws);
+            }
+            catch (Exception e)
+            {
+                // On any failure the wait window still closes and the work sheet still opens,
+                // so the user is never left at the spinner.
+                Console.WriteLine(e.StackTrace);
+            }
             this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)delegate
             {
-                WorkSheet ws = new WorkSheet();
-                try
-                {
-                    Rcvxml(sid, _xml, ws);
-                    w_wait.Close();
-                    ws.ShowDialog();
-                }
-                catch (Exception e)
-                {
-                    // On any failure the wait window still closes and the work sheet still opens,
-                    // so the user is never left at the spinner.
-                    w_wait.Close();
-                    ws.ShowDialog();
-                    Console.WriteLine(e.StackTrace);
-                }
+                w_wait.Close();
+                ws.ShowDialog();
             });
         }
 
@@ -197,13 +195,18 @@ namespace Operation.Content
                 // dispatch.
                 dispatchDoc.LoadXml(message);
 
-                ws.w_worksheet_no.Text = dispatchDoc.SelectSingleNode("SCJS/DISPATCH_INFO/dispatch_id").InnerText;
-                ws.w_worksheet_name.Text = dispatchDoc.SelectSingleNode("SCJS/DISPATCH_INFO/cust_name").InnerText;
-                ws.w_worksheet_taxcode.Text = dispatchDoc.SelectSingleNode("SCJS/DISPATCH_INFO/taxcode").InnerText;
-                ws.w_worksheet_govern_person.Text = dispatchDoc.SelectSingleNode("SCJS/DISPATCH_INFO/govern_person").InnerText;
-                ws.w_worksheet_service_person.Text = dispatchDoc.SelectSingleNode("SCJS/DISPATCH_INFO/service_person").InnerText;
-                ws.w_worksheet_question_content.Text = dispatchDoc.SelectSingleNode("SCJS/DISPATCH_INFO/question_content").InnerText;
-                ws.w_worksheet_question_answer.Text = dispatchDoc.SelectSingleNode("SCJS/DISPATCH_INFO/question_answer").InnerText;
+                // The work sheet's fields are filled on its dispatcher; a failure there comes back
+                // to the caller.
+                ws.Dispatcher.Invoke(() =>
+                {
+                    ws.w_worksheet_no.Text = dispatchDoc.SelectSingleNode("SCJS/DISPATCH_INFO/dispatch_id").InnerText;
+                    ws.w_worksheet_name.Text = dispatchDoc.SelectSingleNode("SCJS/DISPATCH_INFO/cust_name").InnerText;
+                    ws.w_worksheet_taxcode.Text = dispatchDoc.SelectSingleNode("SCJS/DISPATCH_INFO/taxcode").InnerText;
+                    ws.w_worksheet_govern_person.Text = dispatchDoc.SelectSingleNode("SCJS/DISPATCH_INFO/govern_person").InnerText;
+                    ws.w_worksheet_service_person.Text = dispatchDoc.SelectSingleNode("SCJS/DISPATCH_INFO/service_person").InnerText;
+                    ws.w_worksheet_question_content.Text = dispatchDoc.SelectSingleNode("SCJS/DISPATCH_INFO/question_content").InnerText;
+                    ws.w_worksheet_question_answer.Text = dispatchDoc.SelectSingleNode("SCJS/DISPATCH_INFO/question_answer").InnerText;
+                });
 
 
             }
