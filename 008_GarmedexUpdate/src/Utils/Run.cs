@@ -241,8 +241,10 @@ namespace GarmedexUpdate.Utils {
           if(isDebug) {
             DgUtil.showTip(null, "下载完成", DgUtil._INFO);
           }
-          UZip(_dir_z, _file);
+          bool _unzipped=UZip(_dir_z, _file);
           File.Delete(_file);
+          if(!_unzipped)
+            return;
           Clone(_dir_z, updateInfo);
           if(isDebug) {
             DgUtil.showTip(null, "升级完成", DgUtil._INFO);
@@ -296,6 +298,10 @@ namespace GarmedexUpdate.Utils {
             }
             string _target=Path.GetFullPath(path+"\\"+zepp.Name);
             if(!_target.StartsWith(_base, StringComparison.OrdinalIgnoreCase)) {
+              continue;
+            }
+            Directory.CreateDirectory(Path.GetDirectoryName(_target));
+            if(zepp.IsDirectory) {
               continue;
             }
             using(FileStream streamWriter=File.Create(_target)) {
