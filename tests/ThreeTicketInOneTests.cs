@@ -144,19 +144,28 @@ namespace Tests
                 Directory.CreateDirectory(Path.Combine(dir, c + ".0", "bin")); // cc3268.dll's, as DataTrans names it
                 Directory.CreateDirectory(Path.Combine(dir, c + ".0", "Bin")); // AQJRDZ.txt's, as MakeConfigXml names it (a case-sensitive file system)
                 Directory.CreateDirectory(Path.Combine(dir, c + ".0", "Config", "Common"));
+                Directory.CreateDirectory(Path.Combine(dir, c + ".0", "Config", "Print"));
+                File.WriteAllText(Path.Combine(dir, c + ".0", "Config", "Print", "PrinterManager.xml"), c); // the new install has its own
                 using (RegistryKey k = Registry.LocalMachine.CreateSubKey(fwkp + c + ".0"))
                     k.SetValue("Path", dir + "\\" + c + ".0");
             }
-            Kp(dir, old, tables + "insert into XXFP(FPHM) values('1');", true);
-            Kp(dir, code, tables + "create table SYS_CONFIG(NAME,VALUE);");
+            Kp(dir, old, tables.Replace("SFZJY,WJ)", "SFZJY)") + "insert into XXFP(FPHM) values('1');", true); // BM_KH without WJ: the copy fails
+            Kp(dir, code, tables + "create table SYS_CONFIG(NAME,VALUE);insert into XXFP(FPHM) values('0');");
+            File.WriteAllText("DZDZ.Configure.XML", "dzdz");
+            File.WriteAllText(Path.Combine(dir, code + ".0", "Config", "Common", "DZDZ.Configure.XML"), "");
             standIn.Server.ThreeTicketCustomers[code] = new[] { "743", old };
             Func<string, string, string> ws = (sid, body) => "<SCJS sid=\"" + sid + "\"><head/><body>" + body + "</body></SCJS>";
             var args = new Dictionary<string, object> { { "ws", ws }, { "isDebug", "False" }, { "args", "<DALVARIA><taxcode>" + code + "</taxcode><kpno>0</kpno></DALVARIA>" } };
             try
             {
                 SysInfo.IsThreeInOne = 0;
+                Assert.ThrowsAny<Exception>(() => new ThreeTicketMain(args));
+                Assert.Equal(1, Kp(dir, code, "select 1;")); // the new install's invoice stays
+                Kp(dir, old, "alter table BM_KH add WJ;", true);
                 new ThreeTicketMain(args);
                 Assert.Equal(2, Kp(dir, code, "insert into XXFP(FPHM) values('2');")); // the moved invoice and one issued since
+                Assert.Equal(old, File.ReadAllText(Path.Combine(dir, code + ".0", "Config", "Print", "PrinterManager.xml")));
+                Assert.Equal("dzdz", File.ReadAllText(Path.Combine(dir, code + ".0", "Config", "Common", "DZDZ.Configure.XML")));
 
                 new ThreeTicketMain(args);
                 Assert.Equal(2, Kp(dir, code, "select 1;"));
@@ -167,6 +176,7 @@ namespace Tests
             finally
             {
                 SysInfo.IsThreeInOne = 0;
+                File.Delete("DZDZ.Configure.XML");
                 Registry.LocalMachine.DeleteSubKeyTree(fwkp + code + ".0", false);
                 Registry.LocalMachine.DeleteSubKeyTree(fwkp + old + ".0", false);
             }

@@ -125,7 +125,7 @@ namespace ThreeTicketInOne.Utils
             try
             {
                 // Requires OldTaxcode, Taxcode and Kpno to be set and both installs to exist. A
-                // null key throws and only a log entry remains.
+                // null key throws, is logged and passed on.
                 var keyPath = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\App Paths\\fwkp.exe\\" + SysInfo.OldTaxcode + "." + SysInfo.Kpno, true);
 
                 var key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\App Paths\\fwkp.exe\\" + SysInfo.Taxcode + "." + SysInfo.Kpno, true);
@@ -162,11 +162,13 @@ namespace ThreeTicketInOne.Utils
                     var attach_sql = string.Format("attach database '{0}' AS AliasDB key 'YOUR_DB_PASSWORD';", path_old.Replace("'", "''"));
                     var detach_sql = "DETACH DATABASE 'AliasDB';";
                     // All statements run in one ExecuteNonQuery. ATTACH comes first, the target
-                    // tables are emptied before copying, and DETACH comes last. With no explicit
-                    // transaction, statements before a failing one stay applied. Column lists must
+                    // tables are emptied before copying, and DETACH comes last. Emptying and copying
+                    // run in one transaction, so a failing statement leaves the tables as they were
+                    // (ATTACH and DETACH can't run inside a transaction). Column lists must
                     // exist in both schemas. The QYBH update runs after the copy so the imported
                     // company row carries the new code.
                     var sql = attach_sql
+                        + "begin;"
                         + "delete from BM_KH;"
                         + "delete from BM_SP;"
                         + "delete from QX_YHXX;"
@@ -183,6 +185,7 @@ namespace ThreeTicketInOne.Utils
                         + "insert into XXFP_XHQD(FPZL,FPDM,FPHM,FPMXXH,XSDJBH,FPHXZ,JE,SLV,SE,SPMC,SPSM,GGXH,JLDW,SL,DJ,HSJBZ,SPBH,DJMXXH,MXXH,MXYH) select FPZL,FPDM,FPHM,FPMXXH,XSDJBH,FPHXZ,JE,SLV,SE,SPMC,SPSM,GGXH,JLDW,SL,DJ,HSJBZ,SPBH,DJMXXH,MXXH,MXYH from AliasDB.XXFP_XHQD;"
                         + "insert into SYS_CONFIG(NAME,VALUE) values('DB_VER','161');"
                         + "update XTSWXX set QYBH=@newTaxcode where QYBH=@oldTaxcode;"
+                        + "commit;"
                         + detach_sql;
 
                     var cmd = new System.Data.SQLite.SQLiteCommand(sql, connection);
@@ -215,8 +218,9 @@ namespace ThreeTicketInOne.Utils
             }
             catch (Exception ex)
             {
-                // Errors are logged and swallowed, and DataTrans returns normally either way.
+                // Errors are logged and passed on to the caller.
                 LogUtil.Log(ex.ToString());
+                throw;
             }
         }
     }

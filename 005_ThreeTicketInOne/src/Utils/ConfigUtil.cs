@@ -82,13 +82,12 @@ namespace ThreeTicketInOne.Utils
         /// </summary>
         public static void CopyConfigFile(JspInfo jspInfo)
         {
-            // File.Copy without overwrite throws if the target exists, which skips the remaining
-            // copies.
+            // Existing targets are overwritten.
             if (File.Exists(Directory.GetCurrentDirectory() + "\\DZDZ.Configure.XML"))
-                File.Copy(Directory.GetCurrentDirectory() + "\\DZDZ.Configure.XML", jspInfo.path + "\\Config\\Common\\DZDZ.Configure.XML");
+                File.Copy(Directory.GetCurrentDirectory() + "\\DZDZ.Configure.XML", jspInfo.path + "\\Config\\Common\\DZDZ.Configure.XML", true);
 
             if (File.Exists(Directory.GetCurrentDirectory() + "\\Kzyf.Configure.XML"))
-                File.Copy(Directory.GetCurrentDirectory() + "\\Kzyf.Configure.XML", jspInfo.path + "\\Config\\Common\\Kzyf.Configure.XML");
+                File.Copy(Directory.GetCurrentDirectory() + "\\Kzyf.Configure.XML", jspInfo.path + "\\Config\\Common\\Kzyf.Configure.XML", true);
 
             //迁移缓存中的打印机设置文件
             var newPath = jspInfo.path.Substring(0,jspInfo.path.LastIndexOf("\\"));
@@ -100,7 +99,7 @@ namespace ThreeTicketInOne.Utils
 
             if (File.Exists(path_old))
             {
-                File.Copy(path_old,path_new);
+                File.Copy(path_old,path_new, true);
             }
         }
 
