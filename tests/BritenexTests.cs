@@ -69,9 +69,9 @@ namespace Tests
             Assert.Equal("0", Code(Load(NetUtil.DoWs("SCJS_GARMEDEX_USER_LOGIN", "<taxcode>" + tax + "</taxcode><pwd>a2</pwd>"))));
         }
 
-        /// <summary>The printer step of KpUtil.doBack (doBack itself names App.Current, which Mono can't JIT) for an installed
-        /// tax code, first without printer settings, then with those written to the invoicing software's PrinterManager.xml;
-        /// restore and one-key set-up read them.</summary>
+        /// <summary>The goods and printer steps of KpUtil.doBack (doBack itself names App.Current, which Mono can't JIT) for an
+        /// installed tax code: a goods name with markup characters; printer settings first without any, then with those
+        /// written to the invoicing software's PrinterManager.xml; restore and one-key set-up read them.</summary>
         [Fact]
         public void PrinterSettingsBackedUpAreRestoredAndServeTheOneKeySetUp()
         {
@@ -102,6 +102,16 @@ namespace Tests
             Printer config = XmlUtil.GetHWConfigMsg("Default", NetUtil.DoWs("SCJS_GARMEDEX_PRINT_CONFIG", XmlUtil.HardwareConfigXML(tax, "drv", "fp")));
             Assert.Equal("Default", config.printername);
             Assert.Equal("12", config.dbwz);
+
+            string copy = Path.Combine(StandIn.DataDir, "cc" + tax + ".dll");
+            using (SQLiteConnection c = new SQLiteConnection("Data Source=" + copy + ";Password=YOUR_DB_PASSWORD;"))
+            {
+                c.Open();
+                new SQLiteCommand("create table bm_sp(bm,mc,jm,slv,sjbm,kjm,spsm,ggxh,jldw,dj,hsjbz,xssrkm,yjzzskm,xsthkm,hysy,spzl,spsx,wj,xthash,ishide,xtcode);"
+                    + "insert into bm_sp(mc) values('A&B <1>')", c).ExecuteNonQuery();
+            }
+            string obj = ServerUtil.AesDecrypt(Load(KpUtil.getBM_SP(tax, copy)).SelectSingleNode("DALVARIA/service").InnerText, ServerUtil.publicKey);
+            Assert.Equal("A&B <1>", Load(obj).SelectSingleNode("obj/sp/mc").InnerText);
         }
 
         [Fact]

@@ -8,6 +8,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Xml;
 using System.Data.SQLite;
+using System.Security;
 
 namespace britenex.Utils
 {
@@ -374,11 +375,10 @@ namespace britenex.Utils
         /// <returns></returns>
         public static string getBM_SP(string taxcode, string path)
         {
-            // Field values are appended without XML escaping, so a value containing '<' or '&'
-            // makes the payload malformed. The <obj> part is AES-encrypted as one string and
+            // Field values are XML-escaped. The <obj> part is AES-encrypted as one string and
             // placed inside <service>.
             StringBuilder sb = new StringBuilder();
-            using (SQLiteConnection connect = new SQLiteConnection("Data Source=" + path + ";Pooling=true;Password=YOUR_DB_PASSWORD;"))
+            using (SQLiteConnection connect = new SQLiteConnection("Data Source=" + path + ";Pooling=false;Password=YOUR_DB_PASSWORD;"))
             {
                 connect.Open();
                 string sql = "select bm,mc,jm,slv,sjbm,kjm,spsm,ggxh,jldw,dj,hsjbz,xssrkm,yjzzskm,xsthkm,hysy,spzl,spsx,wj,xthash,ishide,xtcode from bm_sp";
@@ -402,27 +402,27 @@ namespace britenex.Utils
                     {
 
                         sb1.Append("<sp>");
-                        sb1.Append("<bm>").Append(reader["bm"].ToString()).Append("</bm>");
-                        sb1.Append("<mc>").Append(reader["mc"].ToString()).Append("</mc>");
-                        sb1.Append("<jm>").Append(reader["jm"].ToString()).Append("</jm>");
-                        sb1.Append("<slv>").Append(reader["slv"].ToString()).Append("</slv>");
-                        sb1.Append("<sjbm>").Append(reader["sjbm"].ToString()).Append("</sjbm>");
-                        sb1.Append("<kjm>").Append(reader["kjm"].ToString()).Append("</kjm>");
-                        sb1.Append("<spsm>").Append(reader["spsm"].ToString()).Append("</spsm>");
-                        sb1.Append("<ggxh>").Append(reader["ggxh"].ToString()).Append("</ggxh>");
-                        sb1.Append("<jldw>").Append(reader["jldw"].ToString()).Append("</jldw>");
-                        sb1.Append("<dj>").Append(reader["dj"].ToString()).Append("</dj>");
-                        sb1.Append("<hsjbz>").Append(reader["hsjbz"].ToString()).Append("</hsjbz>");
-                        sb1.Append("<xssrkm>").Append(reader["xssrkm"].ToString()).Append("</xssrkm>");
-                        sb1.Append("<yjzzskm>").Append(reader["yjzzskm"].ToString()).Append("</yjzzskm>");
-                        sb1.Append("<xsthkm>").Append(reader["xsthkm"].ToString()).Append("</xsthkm>");
-                        sb1.Append("<hysy>").Append(reader["hysy"].ToString()).Append("</hysy>");
-                        sb1.Append("<spzl>").Append(reader["spzl"].ToString()).Append("</spzl>");
-                        sb1.Append("<spsx>").Append(reader["spsx"].ToString()).Append("</spsx>");
-                        sb1.Append("<wj>").Append(reader["wj"].ToString()).Append("</wj>");
-                        sb1.Append("<xthash>").Append(reader["xthash"].ToString()).Append("</xthash>");
-                        sb1.Append("<ishide>").Append(reader["ishide"].ToString()).Append("</ishide>");
-                        sb1.Append("<xtcode>").Append(reader["xtcode"].ToString()).Append("</xtcode>");
+                        sb1.Append("<bm>").Append(SecurityElement.Escape(reader["bm"].ToString())).Append("</bm>");
+                        sb1.Append("<mc>").Append(SecurityElement.Escape(reader["mc"].ToString())).Append("</mc>");
+                        sb1.Append("<jm>").Append(SecurityElement.Escape(reader["jm"].ToString())).Append("</jm>");
+                        sb1.Append("<slv>").Append(SecurityElement.Escape(reader["slv"].ToString())).Append("</slv>");
+                        sb1.Append("<sjbm>").Append(SecurityElement.Escape(reader["sjbm"].ToString())).Append("</sjbm>");
+                        sb1.Append("<kjm>").Append(SecurityElement.Escape(reader["kjm"].ToString())).Append("</kjm>");
+                        sb1.Append("<spsm>").Append(SecurityElement.Escape(reader["spsm"].ToString())).Append("</spsm>");
+                        sb1.Append("<ggxh>").Append(SecurityElement.Escape(reader["ggxh"].ToString())).Append("</ggxh>");
+                        sb1.Append("<jldw>").Append(SecurityElement.Escape(reader["jldw"].ToString())).Append("</jldw>");
+                        sb1.Append("<dj>").Append(SecurityElement.Escape(reader["dj"].ToString())).Append("</dj>");
+                        sb1.Append("<hsjbz>").Append(SecurityElement.Escape(reader["hsjbz"].ToString())).Append("</hsjbz>");
+                        sb1.Append("<xssrkm>").Append(SecurityElement.Escape(reader["xssrkm"].ToString())).Append("</xssrkm>");
+                        sb1.Append("<yjzzskm>").Append(SecurityElement.Escape(reader["yjzzskm"].ToString())).Append("</yjzzskm>");
+                        sb1.Append("<xsthkm>").Append(SecurityElement.Escape(reader["xsthkm"].ToString())).Append("</xsthkm>");
+                        sb1.Append("<hysy>").Append(SecurityElement.Escape(reader["hysy"].ToString())).Append("</hysy>");
+                        sb1.Append("<spzl>").Append(SecurityElement.Escape(reader["spzl"].ToString())).Append("</spzl>");
+                        sb1.Append("<spsx>").Append(SecurityElement.Escape(reader["spsx"].ToString())).Append("</spsx>");
+                        sb1.Append("<wj>").Append(SecurityElement.Escape(reader["wj"].ToString())).Append("</wj>");
+                        sb1.Append("<xthash>").Append(SecurityElement.Escape(reader["xthash"].ToString())).Append("</xthash>");
+                        sb1.Append("<ishide>").Append(SecurityElement.Escape(reader["ishide"].ToString())).Append("</ishide>");
+                        sb1.Append("<xtcode>").Append(SecurityElement.Escape(reader["xtcode"].ToString())).Append("</xtcode>");
                         sb1.Append("</sp>");
 
                     }
@@ -447,7 +447,7 @@ namespace britenex.Utils
             // Same envelope layout as getBM_SP, with lx = "KH" and one <kh> element for each bm_kh
             // row.
             StringBuilder sb = new StringBuilder();
-            using (SQLiteConnection connect = new SQLiteConnection("Data Source="+path+";Pooling=true;Password=YOUR_DB_PASSWORD;"))
+            using (SQLiteConnection connect = new SQLiteConnection("Data Source="+path+";Pooling=false;Password=YOUR_DB_PASSWORD;"))
             {
                 
                 connect.Open();
@@ -466,23 +466,23 @@ namespace britenex.Utils
                       while (reader.Read())
                       {
                           sb1.Append("<kh>");
-                          sb1.Append("<bm>").Append(reader["bm"].ToString()).Append("</bm>");
-                          sb1.Append("<mc>").Append(reader["mc"].ToString()).Append("</mc>");
-                          sb1.Append("<jm>").Append(reader["jm"].ToString()).Append("</jm>");
-                          sb1.Append("<sjbm>").Append(reader["sjbm"].ToString()).Append("</sjbm>");
-                          sb1.Append("<kjm>").Append(reader["kjm"].ToString()).Append("</kjm>");
-                          sb1.Append("<sh>").Append(reader["sh"].ToString()).Append("</sh>");
-                          sb1.Append("<dzdh>").Append(reader["dzdh"].ToString()).Append("</dzdh>");
-                          sb1.Append("<jwbz>").Append(reader["jwbz"].ToString()).Append("</jwbz>");
-                          sb1.Append("<yhzh>").Append(reader["yhzh"].ToString()).Append("</yhzh>");
-                          sb1.Append("<yjdz>").Append(reader["yjdz"].ToString()).Append("</yjdz>");
-                          sb1.Append("<bz>").Append(reader["bz"].ToString()).Append("</bz>");
-                          sb1.Append("<yskm>").Append(reader["yskm"].ToString()).Append("</yskm>");
-                          sb1.Append("<dqbm>").Append(reader["dqbm"].ToString()).Append("</dqbm>");
-                          sb1.Append("<dqmc>").Append(reader["dqmc"].ToString()).Append("</dqmc>");
-                          sb1.Append("<dqkm>").Append(reader["dqkm"].ToString()).Append("</dqkm>");
-                          sb1.Append("<sfzjy>").Append(reader["sfzjy"].ToString()).Append("</sfzjy>");
-                          sb1.Append("<wj>").Append(reader["wj"].ToString()).Append("</wj>");
+                          sb1.Append("<bm>").Append(SecurityElement.Escape(reader["bm"].ToString())).Append("</bm>");
+                          sb1.Append("<mc>").Append(SecurityElement.Escape(reader["mc"].ToString())).Append("</mc>");
+                          sb1.Append("<jm>").Append(SecurityElement.Escape(reader["jm"].ToString())).Append("</jm>");
+                          sb1.Append("<sjbm>").Append(SecurityElement.Escape(reader["sjbm"].ToString())).Append("</sjbm>");
+                          sb1.Append("<kjm>").Append(SecurityElement.Escape(reader["kjm"].ToString())).Append("</kjm>");
+                          sb1.Append("<sh>").Append(SecurityElement.Escape(reader["sh"].ToString())).Append("</sh>");
+                          sb1.Append("<dzdh>").Append(SecurityElement.Escape(reader["dzdh"].ToString())).Append("</dzdh>");
+                          sb1.Append("<jwbz>").Append(SecurityElement.Escape(reader["jwbz"].ToString())).Append("</jwbz>");
+                          sb1.Append("<yhzh>").Append(SecurityElement.Escape(reader["yhzh"].ToString())).Append("</yhzh>");
+                          sb1.Append("<yjdz>").Append(SecurityElement.Escape(reader["yjdz"].ToString())).Append("</yjdz>");
+                          sb1.Append("<bz>").Append(SecurityElement.Escape(reader["bz"].ToString())).Append("</bz>");
+                          sb1.Append("<yskm>").Append(SecurityElement.Escape(reader["yskm"].ToString())).Append("</yskm>");
+                          sb1.Append("<dqbm>").Append(SecurityElement.Escape(reader["dqbm"].ToString())).Append("</dqbm>");
+                          sb1.Append("<dqmc>").Append(SecurityElement.Escape(reader["dqmc"].ToString())).Append("</dqmc>");
+                          sb1.Append("<dqkm>").Append(SecurityElement.Escape(reader["dqkm"].ToString())).Append("</dqkm>");
+                          sb1.Append("<sfzjy>").Append(SecurityElement.Escape(reader["sfzjy"].ToString())).Append("</sfzjy>");
+                          sb1.Append("<wj>").Append(SecurityElement.Escape(reader["wj"].ToString())).Append("</wj>");
                           sb1.Append("</kh>");
                       }
                       sb1.Append("</obj>");
