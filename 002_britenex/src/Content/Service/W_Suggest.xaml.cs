@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
@@ -121,8 +122,8 @@ namespace britenex.Content.Service
             StringBuilder sb = new StringBuilder();
             // The payload is a bare XML fragment with a taxcode element followed by an obj
             // element.
-            sb.Append("<taxcode>").Append(_tx).Append("</taxcode>");
-            sb.Append("<obj>").Append(_nr).Append("</obj>");
+            sb.Append("<taxcode>").Append(SecurityElement.Escape(_tx)).Append("</taxcode>");
+            sb.Append("<obj>").Append(SecurityElement.Escape(_nr)).Append("</obj>");
             UMessage umessage = XmlUtil.GetUMessage(NetUtil.DoWs(_sid, sb.ToString()), -1);
             // Controls can only be touched on the UI thread, so the result is marshalled back
             // through the Dispatcher. A code of "0" means success, and any other code shows a

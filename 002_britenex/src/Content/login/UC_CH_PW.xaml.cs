@@ -4,6 +4,7 @@ using Path = System.Windows.Shapes.Path;
 using System;
 using System.Data.SQLite;
 using System.Linq;
+using System.Security;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows;
@@ -117,7 +118,7 @@ namespace britenex.Content.login
                 SD("数据校验", "两次输入的密码不一致");
                 return;
             }
-            if (RevCode != _revCode)
+            if (string.IsNullOrEmpty(RevCode) || RevCode != _revCode)
             {
                 SD("数据校验", "验证码不正确");
                 return;
@@ -149,7 +150,7 @@ namespace britenex.Content.login
                 try
                 {
                     StringBuilder paramBuilder = new StringBuilder();
-                    paramBuilder.Append("<taxcode>").Append(TaxCode).Append("</taxcode>");
+                    paramBuilder.Append("<taxcode>").Append(SecurityElement.Escape(TaxCode)).Append("</taxcode>");
                     paramBuilder.Append("<phone>").Append(Phone).Append("</phone>");
 
                     string resul = NetUtil.DoWs(this.SidSendCode, paramBuilder.ToString());
@@ -273,9 +274,9 @@ namespace britenex.Content.login
                 try
                 {
                     StringBuilder paramBuilder = new StringBuilder();
-                    paramBuilder.Append("<taxcode>").Append(TaxCode).Append("</taxcode>");
+                    paramBuilder.Append("<taxcode>").Append(SecurityElement.Escape(TaxCode)).Append("</taxcode>");
                     paramBuilder.Append("<phone>").Append(Phone).Append("</phone>");
-                    paramBuilder.Append("<pwd>").Append(Pwd).Append("</pwd>");
+                    paramBuilder.Append("<pwd>").Append(SecurityElement.Escape(Pwd)).Append("</pwd>");
                     string resul = NetUtil.DoWs(this.SidRegisterUser, paramBuilder.ToString());
 
                     XmlDocument xmlDocument = new XmlDocument();

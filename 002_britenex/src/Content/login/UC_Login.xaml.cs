@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Linq;
+using System.Security;
 using System.Text;
 using System.Threading;
 using System.Windows;
@@ -132,8 +133,8 @@ namespace britenex.Content.login
                 {
 
                     StringBuilder paramBuilder = new StringBuilder();
-                    paramBuilder.Append("<taxcode>").Append(TaxCode).Append("</taxcode>");
-                    paramBuilder.Append("<pwd>").Append(Pwd).Append("</pwd>");
+                    paramBuilder.Append("<taxcode>").Append(SecurityElement.Escape(TaxCode)).Append("</taxcode>");
+                    paramBuilder.Append("<pwd>").Append(SecurityElement.Escape(Pwd)).Append("</pwd>");
                     string resul = NetUtil.DoWs(SidLogin, paramBuilder.ToString());
 
                     XmlDocument xmlDocument = new XmlDocument();
@@ -229,7 +230,7 @@ namespace britenex.Content.login
 
         public void SetLoginUser(string taxcode)
         {
-            if (threadReadTaxCode != null && threadReadTaxCode.ThreadState == ThreadState.Running)
+            if (threadReadTaxCode != null && threadReadTaxCode.IsAlive)
             {
                 threadReadTaxCode.Abort();
             }
@@ -242,7 +243,7 @@ namespace britenex.Content.login
         public void SetLoginUser(User user)
         {
 
-            if (threadReadTaxCode != null && threadReadTaxCode.ThreadState == ThreadState.Running)
+            if (threadReadTaxCode != null && threadReadTaxCode.IsAlive)
             {
                 threadReadTaxCode.Abort();
             }

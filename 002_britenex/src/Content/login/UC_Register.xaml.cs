@@ -1,6 +1,7 @@
 using britenex.Utils;
 using System;
 using System.Linq;
+using System.Security;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
@@ -113,7 +114,7 @@ namespace britenex.Content.login
                 SD("数据校验", "两次输入的密码不一致");
                 return;
             }
-            if (RevCode != recCode)
+            if (string.IsNullOrEmpty(RevCode) || RevCode != recCode)
             {
                 SD("数据校验", "验证码不正确");
                 return;
@@ -151,7 +152,7 @@ namespace britenex.Content.login
                     { 
              
                         StringBuilder reqBody = new StringBuilder();
-                        reqBody.Append("<taxcode>").Append(TaxCode).Append("</taxcode>");
+                        reqBody.Append("<taxcode>").Append(SecurityElement.Escape(TaxCode)).Append("</taxcode>");
                         reqBody.Append("<phone>").Append(Phone).Append("</phone>");
 
                         string req = NetUtil.DoWs(SidSendCode, reqBody.ToString());
@@ -261,9 +262,9 @@ namespace britenex.Content.login
                     {
 
                         StringBuilder reqBody = new StringBuilder();
-                        reqBody.Append("<taxcode>").Append(TaxCode).Append("</taxcode>");
+                        reqBody.Append("<taxcode>").Append(SecurityElement.Escape(TaxCode)).Append("</taxcode>");
                         reqBody.Append("<phone>").Append(Phone).Append("</phone>");
-                        reqBody.Append("<pwd>").Append(Pwd).Append("</pwd>");
+                        reqBody.Append("<pwd>").Append(SecurityElement.Escape(Pwd)).Append("</pwd>");
 
                         string req = NetUtil.DoWs(SidRegisterUser, reqBody.ToString());
                         XmlDocument xmlDocument = new XmlDocument();

@@ -137,7 +137,7 @@ namespace britenex.Content.login
                 try
                 {
                     var SR = new System.Text.StringBuilder();
-                    SR.Append("<taxcode>").Append(TaxCode).Append("</taxcode>");
+                    SR.Append("<taxcode>").Append(System.Security.SecurityElement.Escape(TaxCode)).Append("</taxcode>");
                     SR.Append("<phone>").Append(Phone).Append("</phone>");
                     var result = NetUtil.DoWs(SidSendCode, SR.ToString());
                     var xd = new System.Xml.XmlDocument();
@@ -182,6 +182,7 @@ namespace britenex.Content.login
                         GridSendCodeLoading.Visibility = Visibility.Hidden;
                         GridSendCodeError.Visibility = Visibility.Visible;
                         GridRegisterUser.Visibility = Visibility.Hidden;
+                        isLoad = false;
 
                         Label lb = ControlsSearchHelper.GetChildObject<Label>(GridSendCodeError, "");
                         if (lb != null)
@@ -206,7 +207,7 @@ namespace britenex.Content.login
             var pass = PasswordBox.Password;
             var passq = PasswordBoxQ.Password;
 
-            if (recCode != this.RevCode)
+            if (string.IsNullOrEmpty(this.RevCode) || recCode != this.RevCode)
             {
                 DialogManager.ShowMessageAsync(this, MESSAGEERROR, "验证码不正确");
                 return;
