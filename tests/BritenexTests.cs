@@ -132,6 +132,33 @@ namespace Tests
             Assert.False(db.isExistTable(SysInfo.db_name, DbInfo.TableNameKhd, null));
             InitUtil.check_table();
             Assert.True(db.isExistTable(SysInfo.db_name, DbInfo.TableNameKhd, null));
+
+            SQLiteDataReader first = db.ExecuteReader(SysInfo.db_name, "select 1"), second = db.ExecuteReader(SysInfo.db_name, "select 2");
+            first.Close(); // one list done while another is still read
+            Assert.True(second.Read());
+            second.Close();
+        }
+
+        /// <summary>SQLiteHelper.GetPageSql's pages, newest id first, run by SQLite.</summary>
+        [Fact]
+        public void PageSqlGivesThePagesNewestFirst()
+        {
+            using (SQLiteConnection conn = new SQLiteConnection("Data Source=:memory:"))
+            {
+                conn.Open();
+                new SQLiteCommand("create table t (id integer primary key, v text); insert into t (v) values ('a'), ('b'), ('c'), ('d'), ('e')", conn).ExecuteNonQuery();
+                Func<string, int, string> page = (where, n) =>
+                {
+                    List<string> ids = new List<string>();
+                    using (SQLiteDataReader r = new SQLiteCommand(SQLiteHelper.GetPageSql("t", "id", where, n, 2), conn).ExecuteReader())
+                        while (r.Read())
+                            ids.Add(r[0].ToString());
+                    return string.Join(",", ids);
+                };
+                Assert.Equal("5,4", page("", 1));
+                Assert.Equal("3,2", page(null, 2));
+                Assert.Equal("2,1", page("v <> 'd'", 2));
+            }
         }
 
         /// <summary>The start registers the tax codes of the invoicing software with the server and keeps them in t_user.</summary>

@@ -300,7 +300,7 @@ namespace britenex.Utils
         {
             StringBuilder builder = new StringBuilder();
 
-            builder.Append("select TOP " + pagesize + " ");
+            builder.Append("select ");
             builder.Append(content + " from " + table_name);
             builder.Append(" where ");
             if (where == null || where.Equals(""))
@@ -316,11 +316,11 @@ namespace britenex.Utils
             {
                 builder.Append(" and id < (");
                 //分页公式：（N-1）* 查询条数
-                builder.Append("select min(id) from (select top " + (page - 1) * pagesize);
-                builder.Append(" id from " + table_name +" order by id desc ))");
+                builder.Append("select min(id) from (select id from " + table_name + " where " + (where == null || where.Equals("") ? "1=1" : where));
+                builder.Append(" order by id desc limit " + (page - 1) * pagesize + "))");
             }
 
-            builder.Append("order by id desc");
+            builder.Append(" order by id desc limit " + pagesize);
 
             return builder.ToString();
 

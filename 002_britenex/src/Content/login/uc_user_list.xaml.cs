@@ -70,18 +70,20 @@ namespace britenex.Content.login
                 }));
 
                 DbUtil dbUtil = DbUtil.GetInstance(SysInfo.db_name, SysInfo.db_pass, SysInfo.db_file);
-                SQLiteDataReader dr = dbUtil.ExecuteReader(SysInfo.db_name, _sqlQueryUser, null);
-                if (dr.HasRows)
+                using (SQLiteDataReader dr = dbUtil.ExecuteReader(SysInfo.db_name, _sqlQueryUser, null))
                 {
-                    while (dr.Read())
+                    if (dr.HasRows)
                     {
-                        string _taxcode = dr["taxcode"].ToString();
-                        string _pass = dr["pass"].ToString();
-                        string _rem = dr["rem"].ToString();
-                        this.Dispatcher.BeginInvoke(new Action(() =>
+                        while (dr.Read())
                         {
-                            Items.Add(new User() { taxcode = _taxcode, password = _pass,rem=_rem });
-                        }));
+                            string _taxcode = dr["taxcode"].ToString();
+                            string _pass = dr["pass"].ToString();
+                            string _rem = dr["rem"].ToString();
+                            this.Dispatcher.BeginInvoke(new Action(() =>
+                            {
+                                Items.Add(new User() { taxcode = _taxcode, password = _pass,rem=_rem });
+                            }));
+                        }
                     }
                 }
             }

@@ -100,19 +100,21 @@ namespace britenex.Content.pub
             try
             {
                 SQLiteParameter[] @params = { new SQLiteParameter("@type", type) };
-                SQLiteDataReader rdr = dbUtil.ExecuteReader(SysInfo.db_name, sql, @params);
-                if (rdr.HasRows)
+                using (SQLiteDataReader rdr = dbUtil.ExecuteReader(SysInfo.db_name, sql, @params))
                 {
-                    while (rdr.Read())
+                    if (rdr.HasRows)
                     {
-                        var _news = new News();
-                        _news.id = rdr[0].ToString();
-                        _news.title = rdr[1].ToString();
-                        _news.read = rdr[2].ToString();
-                        this.Dispatcher.BeginInvoke(new Action(() =>
-                                                                {
-                                                                    NewsSource.Add(_news);
-                                                                }));
+                        while (rdr.Read())
+                        {
+                            var _news = new News();
+                            _news.id = rdr[0].ToString();
+                            _news.title = rdr[1].ToString();
+                            _news.read = rdr[2].ToString();
+                            this.Dispatcher.BeginInvoke(new Action(() =>
+                                                                    {
+                                                                        NewsSource.Add(_news);
+                                                                    }));
+                        }
                     }
                 }
             }

@@ -304,8 +304,7 @@ namespace britenex.Utils.DataBase
         /// <param name="cmdParms"></param>
         private void PrepareCommand(SQLiteCommand cmd, SQLiteConnection conn, SQLiteTransaction trans, string cmdText, SQLiteParameter[] cmdParms)
         {
-            // Reopens the shared connection when it was closed, for example after a reader from
-            // ExecuteReader was closed.
+            // Reopens the shared connection when it was closed.
             if ((conn.State != ConnectionState.Open))
                 conn.Open();
             cmd.Connection = conn;
@@ -337,9 +336,8 @@ namespace britenex.Utils.DataBase
                     {
                         SQLiteCommand cmd = new SQLiteCommand();
                         PrepareCommand(cmd, connPool[dbname], null, cmdText, commandParameters);
-                        // CloseConnection means closing the returned reader also closes the pooled
-                        // connection for this store. The next call reopens it in PrepareCommand.
-                        SQLiteDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                        // Closing the returned reader leaves the store's shared connection open.
+                        SQLiteDataReader dr = cmd.ExecuteReader();
                         cmd.Parameters.Clear();
                         return dr;
                     }
