@@ -207,6 +207,7 @@ namespace Tests
             Directory.CreateDirectory(dir);
             string code = WssbUtil.DoLwzc(tax, 0, dir, "PB60JS");
             Assert.True(File.Exists(Path.Combine(dir, code)));
+            Assert.Null(WssbUtil.DoLwzc(tax, 0, Path.Combine(dir, "none"), "PB60JS")); // not saved where asked
             XmlDocument found = Load(ServerUtil.AesDecrypt(WsUtil.doWs(XmlUtil.BuildElement("DALVARIA", XmlUtil.BuildElement("taxcode", tax)), WsUtil.ZCM), ServerUtil.publicKey));
             Assert.Equal(code, found.SelectSingleNode("DALVARIA/zcm").InnerText);
         }
@@ -244,6 +245,7 @@ namespace Tests
         {
             Assert.True(RegManager.initReg());
             Assert.Equal(Directory.GetCurrentDirectory(), RegUtil.GetValueFromRegedit(RegUtil.TYPE_LOCALMACHINE, "SOFTWARE\\ExampleVendor\\服务云平台", "PATH"));
+            Assert.Equal("", RegUtil.GetValueFromRegedit(RegUtil.TYPE_LOCALMACHINE, "SOFTWARE\\ExampleVendor\\服务云平台", "")); // as U_sbtools reads an unset default
         }
 
         [Fact]

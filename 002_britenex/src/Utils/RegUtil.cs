@@ -19,7 +19,7 @@ namespace britenex.Utils
                     {
                         if (reg != null)
                         {
-                            keyValue = reg.GetValue(keyName).ToString();
+                            keyValue = reg.GetValue(keyName, "").ToString();
                         }
                         else
                             keyValue = "";
@@ -30,7 +30,7 @@ namespace britenex.Utils
                     {
                         if (reg != null)
                         {
-                            keyValue = reg.GetValue(keyName).ToString();
+                            keyValue = reg.GetValue(keyName, "").ToString();
                         }
                         else
                             keyValue = "";

@@ -77,7 +77,7 @@ namespace britenex.Utils
             catch (Exception e)
             {
                 LogUtil.e(e);
-                return filename;
+                return null;
             }
         }
 
