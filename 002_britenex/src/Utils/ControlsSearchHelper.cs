@@ -86,7 +86,7 @@ namespace britenex.Utils
                     }
                 }
 
-                childList.AddRange(GetChildObjects<T>(child, ""));
+                childList.AddRange(GetChildObjects<T>(child, name));
             }
 
             return childList;

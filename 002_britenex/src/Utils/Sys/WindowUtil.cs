@@ -243,10 +243,9 @@ namespace britenex.Utils.Sys
         }
 
         /// <summary>
-        /// The callback returns void, so native code never receives a stop signal from it and
-        /// enumeration runs over every top-level window.
+        /// The callback always returns true, so enumeration runs over every top-level window.
         /// </summary>
-        private void EnumWindowsCallback(IntPtr handle, IntPtr extraParameter)
+        private bool EnumWindowsCallback(IntPtr handle, IntPtr extraParameter)
         {
             int processId;
             // The HandleRef wraps this instance only to keep it alive for the call; the raw handle
@@ -274,13 +273,14 @@ namespace britenex.Utils.Sys
                 }
 
             }
+            return true;
         }
 
         /// <summary>
         /// Called once per child window; the order Windows reports them in decides which controls
         /// receive text.
         /// </summary>
-        private void EnumChildWindowsCallback(IntPtr handle, IntPtr extraParameter)
+        private bool EnumChildWindowsCallback(IntPtr handle, IntPtr extraParameter)
         {
 
             int wextlen = GetWindowTextLength(handle);
@@ -319,12 +319,13 @@ namespace britenex.Utils.Sys
                 }
             }
 
+            return true;
         }
 
         /// <summary>
-        /// Signature used for both EnumWindows and EnumChildWindows callbacks; native callers
-        /// expect a BOOL return, which this delegate does not give.
+        /// Signature used for both EnumWindows and EnumChildWindows callbacks; returning false stops
+        /// the enumeration.
         /// </summary>
-        public delegate void EnumThreadWindowsCallback(IntPtr hWnd, IntPtr lParam);
+        public delegate bool EnumThreadWindowsCallback(IntPtr hWnd, IntPtr lParam);
     }
 }

@@ -24,8 +24,8 @@ namespace britenex.Utils.system
             {
                 //new一个TcpClient类，这个类有个成员变量Client， 用Client调用connect，连接指定IP和端口，网络不正常，就会抛出异常，  
                 //然后catch到这个异常，就说明连接失败。  
-                TcpClient tcpClient = new TcpClient();
-                tcpClient.Connect(ipEndpoint);
+                using (TcpClient tcpClient = new TcpClient())
+                    tcpClient.Connect(ipEndpoint);
             }
             catch (Exception)
             {
