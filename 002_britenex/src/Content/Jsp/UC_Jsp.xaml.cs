@@ -114,12 +114,14 @@ namespace britenex.Content.Jsp
                Type type = qptjcdll.Assembly.GetType("JspQ.Content.UC_Q");
             // "win" is added on the UI thread, while "Path" is added here on the worker thread.
             var p = DllUtil.GetArgs(dll, "");
-            // Application.Current.MainWindow can only be read on the UI thread.
-            Dispatcher.BeginInvoke(new Action(() => {
+            // Application.Current.MainWindow can only be read on the UI thread; Invoke waits, so
+            // the two adds never run at once.
+            Dispatcher.Invoke(new Action(() => {
                           p.Add("win", Application.Current.MainWindow);
                               }));
             p.Add("Path", _Path);
-            Dispatcher.BeginInvoke(new Action(() => {
+            // Invoke brings an error of the control's creation back to the catch below.
+            Dispatcher.Invoke(new Action(() => {
             // The type gets the argument collection as its single constructor argument, and it
             // must derive from UserControl to appear in the grid.
             var menu = Activator.CreateInstance(type, new object[] { p });
