@@ -37,14 +37,20 @@ namespace britenex.Content.pub
             }
             sp.Dispatcher.BeginInvoke(new Action(() =>
             {
-                softs[Int32.Parse(ControlsSearchHelper.GetChildObject<TextBlock>(sp, "regpath").Text)].isExists = "I";
+                int key = Int32.Parse(ControlsSearchHelper.GetChildObject<TextBlock>(sp, "regpath").Text);
+                // 每个列表都收到完成事件，只处理本列表中的项
+                if (!softs.ContainsKey(key))
+                {
+                    return;
+                }
+                softs[key].isExists = "I";
                 ControlsSearchHelper.GetChildObject<ProgressBar>(sp, "pb").Visibility = Visibility.Collapsed;
                 var btn = ControlsSearchHelper.GetChildObject<Button>(sp, "");
                 btn.Content = "安装";
                 btn.IsEnabled = true;
             }));
         }
-        private static Dictionary<int, Soft> softs;
+        private Dictionary<int, Soft> softs;
 
         public List<Soft> SourcesIn
         {
@@ -61,10 +67,10 @@ namespace britenex.Content.pub
             var obj1 = obj as SoftListBox;
 
             var ss = e.NewValue as List<Soft>;
-            softs.Clear();
+            obj1.softs.Clear();
             foreach (var soft in ss)
             {
-                softs.Add(Int32.Parse(soft.regpath), soft);
+                obj1.softs.Add(Int32.Parse(soft.regpath), soft);
             }
             obj1.qbxx.ItemsSource = ss;
         }
@@ -172,7 +178,7 @@ namespace britenex.Content.pub
                         {
                             try
                             {
-                                File.Copy(soft.KhPath + "\\" + fi, Directory.GetCurrentDirectory() + "\\" + fi);
+                                File.Copy(soft.KhPath + "\\" + fi, Directory.GetCurrentDirectory() + "\\" + fi, true);
                             }
                             catch
                             {
