@@ -19,6 +19,9 @@ namespace britenex.Content.pub
         private Thread wsThread = null;
         private string id;
         private string lx;
+        // The shown document; the viewer reads its pages as needed, so it is closed only when the
+        // window closes or another document replaces it.
+        private XpsDocument xpsDoc;
 
         public XpsViewer()
         {
@@ -82,18 +85,21 @@ namespace britenex.Content.pub
 		    try
 		    {
 			    //XPS文档					
-			    Dispatcher.BeginInvoke(new Action(() =>
+			    Dispatcher.Invoke(new Action(() =>
 			    {
-                    using (XpsDocument doc = new XpsDocument(file, FileAccess.Read))
-				    {
-                        wp.Stop();
-					    XpsViewerx.Document = doc.GetFixedDocumentSequence();
-                        this.XpsViewerx.FitToWidth();
-				    }
+                    xpsDoc = new XpsDocument(file, FileAccess.Read);
+                    wp.Stop();
+                    XpsViewerx.Document = xpsDoc.GetFixedDocumentSequence();
+                    this.XpsViewerx.FitToWidth();
 			    }));
 		    }
 		    catch 
 		    {
+			    if (xpsDoc != null)
+			    {
+				    xpsDoc.Close();
+				    xpsDoc = null;
+			    }
 			    // After the delete, the retry finds no file and takes the download branch, so it
 			    // recurses only once.
 			    File.Delete(file);
@@ -102,24 +108,28 @@ namespace britenex.Content.pub
 	    }
 
         /// <summary>
-        /// obj must be a DocumentViewer whose direct parent is a Grid. Otherwise viewer or g is
-        /// null and the following lines throw.
+        /// obj must be a DocumentViewer whose direct parent is a Grid, the root of an XpsViewer.
+        /// Otherwise viewer, g or v is null and the following lines throw.
         /// </summary>
         public static void FileQueue_OnXpsComplate(FileInfo fi, string url, Object obj, Object _wp)
         {
             DocumentViewer viewer = obj as DocumentViewer;
             Grid g = viewer.Parent as Grid;
-            viewer.Dispatcher.BeginInvoke(new Action(() =>
+            // Invoke lets FileQueue pass a failure to open the file on to OnXpsError.
+            viewer.Dispatcher.Invoke(new Action(() =>
             {
                 // stop wait progress
                 WaitingProgress cp = ControlsSearchHelper.GetChildObject<WaitingProgress>(g, "");
                 cp.Stop();
                 // bring it in 
-                using (XpsDocument doc = new XpsDocument(fi.FullName, FileAccess.Read))
+                XpsViewer v = g.Parent as XpsViewer;
+                if (v.xpsDoc != null)
                 {
-                    viewer.Document = doc.GetFixedDocumentSequence();
-                    viewer.FitToWidth();
-                }               
+                    v.xpsDoc.Close();
+                }
+                v.xpsDoc = new XpsDocument(fi.FullName, FileAccess.Read);
+                viewer.Document = v.xpsDoc.GetFixedDocumentSequence();
+                viewer.FitToWidth();
             }));
         }
 
@@ -153,6 +163,15 @@ namespace britenex.Content.pub
         private void Button_Click(object sender, RoutedEventArgs e)
         {
             this.Close();
+        }
+
+        protected override void OnClosed(EventArgs e)
+        {
+            base.OnClosed(e);
+            if (xpsDoc != null)
+            {
+                xpsDoc.Close();
+            }
         }
 
         private void DazzleButton_Click(object sender, RoutedEventArgs e)
