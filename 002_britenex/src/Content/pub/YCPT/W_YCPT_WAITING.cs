@@ -33,9 +33,25 @@ namespace britenex.Content.pub.YCPT
 
             InitializeComponent();
 
-            // The lookup runs on a background thread so the constructor returns at once.
-            // TaxValuesEvent is therefore raised on that thread, not the UI thread.
-            new Thread(GetGID) { IsBackground = true }.Start();
+            // The lookup runs on a background thread, started once the window is shown, so the
+            // caller's TaxValuesEvent handler (attached before ShowDialog) is there to hear it.
+            // TaxValuesEvent is therefore raised on that thread, not the UI thread. A reply that
+            // cannot be read closes the window with an error tip.
+            Loaded += (sender, e) => new Thread(() =>
+            {
+                try
+                {
+                    GetGID();
+                }
+                catch (Exception ex)
+                {
+                    Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        Close();
+                        DgUtil.showTip(null, "启动远程服务失败！" + ex.Message, DgUtil._ERROR);
+                    }));
+                }
+            }) { IsBackground = true }.Start();
         }
 
         private void GetGpID()

@@ -31,8 +31,8 @@ namespace britenex.Content.tax.onekey
         }
 
         /// <summary>
-        /// Starts fetching the configuration as soon as the window is built. Subscribers to
-        /// onSetParamComplete must already be attached, or the call from the thread can fail.
+        /// Starts fetching the configuration once the window is shown, so subscribers to
+        /// onSetParamComplete attached before ShowDialog hear the result.
         /// </summary>
         public W_onekey(string taxcode, string mainPrinter)
         {
@@ -41,7 +41,7 @@ namespace britenex.Content.tax.onekey
             _mainPrinter = mainPrinter;
             Thread t2 = new Thread(doit);
             t2.IsBackground = true;
-            t2.Start();
+            Loaded += (sender, e) => t2.Start();
         }
 
         /// <summary>
