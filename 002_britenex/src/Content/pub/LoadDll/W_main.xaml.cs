@@ -39,6 +39,8 @@ namespace britenex.Content.pub.LoadDll {
             onComplateDelegate = _onComplateDelegate;
             taxcode = _TaxCode;
             InitializeComponent();
+            // A window closed while initTax still waits for a tax code stops listening to OnAllInfo.
+            Closed += (sender, e) => SysInfo.jspInfo.OnAllInfo -= jspInfo_OnUpdate;
         }
 
         private void W_main_OnLoaded(object sender, RoutedEventArgs e) {

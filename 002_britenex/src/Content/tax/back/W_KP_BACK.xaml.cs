@@ -24,10 +24,16 @@ namespace britenex.Content.tax.back
             this.taxcode = _taxcode;
 
             // Handlers are attached before doit starts the backup, so no progress or completion
-            // report can arrive unheard. They go on static events and are never removed here.
+            // report can arrive unheard. They go on static events and are removed when the window
+            // closes.
             Utils.KpUtil.OnBackComplate += new Utils.KpUtil.BackComplateDelegate(KpUtil_OnBackComplate);
 
             Utils.KpUtil.OnBackError += new Utils.KpUtil.BACKErrorDelegate(KpUtil_OnBackError);
+            Closed += (sender, e) =>
+            {
+                Utils.KpUtil.OnBackComplate -= KpUtil_OnBackComplate;
+                Utils.KpUtil.OnBackError -= KpUtil_OnBackError;
+            };
 
             this.init();
 

@@ -22,10 +22,14 @@ namespace britenex.Content.tax.restore
         {
             InitializeComponent();
             this._taxcode = taxcode;
-            // Subscribed before doit so the result is not missed; the static events keep this
-            // handler attached after the window closes.
+            // Subscribed before doit so the result is not missed; removed when the window closes.
             Utils.KpUtil.OnRestoreComplate += new Utils.KpUtil.RestoreComplateDelegate(KpUtil_OnRestoreComplate);
             Utils.KpUtil.OnRestoreError += new Utils.KpUtil.RestoreErrorDelegate(KpUtil_OnRestoreError);
+            Closed += (sender, e) =>
+            {
+                Utils.KpUtil.OnRestoreComplate -= KpUtil_OnRestoreComplate;
+                Utils.KpUtil.OnRestoreError -= KpUtil_OnRestoreError;
+            };
             this.doit();
         }
 
