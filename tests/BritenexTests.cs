@@ -359,6 +359,15 @@ namespace Tests
             SQLiteHelper.ExecuteNonQuery(SQLiteHelper.conn_str, "insert into khd_xx (id) values (@id)", new SQLiteParameter("@id", "KHD000000042"));
             Assert.Equal("KHD000000042", SoftUtil.findID());
         }
+
+        /// <summary>WMSTART's buttons (BtnInfo, opened by MainUtil.Open): the disabled 检测与修复 asks for the login as the
+        /// disabled 旅客登记 does, and 服务评价 runs the service-rating plug-in, not the purchase cart.</summary>
+        [Fact]
+        public void DisabledButtonsAskForTheLoginAndServiceRatingRunsItsPlugin()
+        {
+            Assert.Equal(BtnInfo.BtnMap[SoftUtil.JD_KFGL_DISABLE].softMethod, BtnInfo.BtnMap[SoftUtil.JD_JCXF_DISABLE].softMethod);
+            Assert.Equal("ServiceRate", BtnInfo.BtnMap[SoftUtil._FWPJ].dllname);
+        }
     }
 
     /// <summary>A plug-in without a window as the server offers one: DllUtil.ExeDll calls Run with the loader's arguments;

@@ -24,8 +24,8 @@ namespace britenex.Model
         public static readonly int _LX_SOFT_DIALOG = 1;
         /// <summary>
         /// A DLL entry also sets dllname, and here softUrl and softMethod point at the runner type
-        /// and its entry method rather than at the feature itself. Only the ServiceEstimate entry
-        /// uses this kind.
+        /// and its entry method rather than at the feature itself. Only the ServiceEstimate and
+        /// ServiceRate entries use this kind.
         /// </summary>
         public static readonly int _LX_SOFT_DLL = 2;
 
@@ -238,7 +238,7 @@ namespace britenex.Model
                 SoftUtil._FWPJ,
                 new Soft
                     { softBM = SoftUtil._FWPJ, softDesc ="服务评价", softName = "服务评价", softIco = "/britenex;component/Skin/Icon/ico_ServiceEvaluation.png",
-                        softLx = _LX_SOFT_DIALOG, softUrl = "britenex.Content.tax.U_helper", softMethod = "Do_ShoppingCart" }
+                        softLx = _LX_SOFT_DLL, softUrl = "britenex.SoftManger.SoftRun", softMethod = "Open", dllname = "ServiceRate" }
             },
             {
                 SoftUtil.JD_KFGL,
@@ -297,7 +297,7 @@ namespace britenex.Model
                     new Soft
                     { softBM = SoftUtil.JD_JCXF_DISABLE, softDesc = "金盾用户请登录后使用", softName = "检测与修复", softIco = "/britenex;component/Skin/Icon/ico_set_disable.png",
                     softLx= _LX_SOFT_DIALOG
-                    , softUrl = "britenex.Content.jindun.C_helper", softMethod = "FUN_JCXF" }
+                    , softUrl = "britenex.Content.jindun.C_helper", softMethod = "FUN_ASKFORLOGIN" }
                
             }
         };
