@@ -102,11 +102,11 @@ namespace britenex.Content.pay.order
         /// </summary>
         private void DoOrder()
         {
-            // The previous worker is aborted only while it is Running. A new worker is started
+            // The previous worker is aborted while it is still alive. A new worker is started
             // either way.
             if (thread != null)
             {
-                if(thread.ThreadState == ThreadState.Running)
+                if(thread.IsAlive)
                 {
                     thread.Abort();
                     thread = null;
@@ -130,58 +130,71 @@ namespace britenex.Content.pay.order
         {
             // This runs on the background thread, so every visibility change below goes through
             // the Dispatcher.
-            string post = GetOrderXml(_list);
-            string result = NetUtil.DoWs(_sid, post);
-            var xdoc = new XmlDocument();
-            xdoc.LoadXml(result);
-            var code = xdoc.SelectSingleNode("SCJS/code").InnerText;
-            if (code == "0")
+            try
             {
-                // The mx node's text is itself an XML document, so it is parsed a second time into
-                // the same XmlDocument.
-                var sbody = xdoc.SelectSingleNode("SCJS/body/mx").InnerText;
-                xdoc.LoadXml(sbody);
-                string id = xdoc.SelectSingleNode("order/id").InnerText;
-                string je = xdoc.SelectSingleNode("order/total").InnerText;
-                // The notify address is read from the url attribute of the order element, not from
-                // a child node.
-                string url = xdoc.SelectSingleNode("order").Attributes["url"].Value;
-                Console.WriteLine(id);
-                Console.WriteLine(je);
-                Console.WriteLine(url);
+                string post = GetOrderXml(_list);
+                string result = NetUtil.DoWs(_sid, post);
+                var xdoc = new XmlDocument();
+                xdoc.LoadXml(result);
+                var code = xdoc.SelectSingleNode("SCJS/code").InnerText;
+                if (code == "0")
+                {
+                    // The mx node's text is itself an XML document, so it is parsed a second time into
+                    // the same XmlDocument.
+                    var sbody = xdoc.SelectSingleNode("SCJS/body/mx").InnerText;
+                    xdoc.LoadXml(sbody);
+                    string id = xdoc.SelectSingleNode("order/id").InnerText;
+                    string je = xdoc.SelectSingleNode("order/total").InnerText;
+                    // The notify address is read from the url attribute of the order element, not from
+                    // a child node.
+                    string url = xdoc.SelectSingleNode("order").Attributes["url"].Value;
+                    Console.WriteLine(id);
+                    Console.WriteLine(je);
+                    Console.WriteLine(url);
 
-                //重组参数
-                payDictionary = DllUtil.GetArgs(_tmp, "");
-                payDictionary.Add("id", id);
-                payDictionary.Add("je", je);
-                payDictionary.Add("url", url);
-                payDictionary.Add("taxcode", taxcode);
-                //加载页面
-                LoadDll();
+                    //重组参数
+                    payDictionary = DllUtil.GetArgs(_tmp, "");
+                    payDictionary.Add("id", id);
+                    payDictionary.Add("je", je);
+                    payDictionary.Add("url", url);
+                    payDictionary.Add("taxcode", taxcode);
+                    //加载页面
+                    LoadDll();
+                }
+                else
+                {
+                    Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        GridDll.Visibility = Visibility.Hidden;
+                        GridOrderUpdate.Visibility = Visibility.Hidden;
+                        GridOrder.Visibility = Visibility.Visible;
+                        GridOrderError.Visibility = Visibility.Visible;
+                    }));
+                    Console.WriteLine(result);
+
+                }
             }
-            else
+            catch (Exception e) when (!(e is ThreadAbortException))
             {
+                // An unreadable or incomplete reply shows the order error panel, as a failed code does.
+                Console.WriteLine(e);
                 Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    GridDll.Visibility = Visibility.Hidden;
                     GridOrderUpdate.Visibility = Visibility.Hidden;
-                    GridOrder.Visibility = Visibility.Visible;
                     GridOrderError.Visibility = Visibility.Visible;
                 }));
-                Console.WriteLine(result);
-
             }
         }
 
         /// <summary>
-        /// Only a Running worker is aborted here. A worker that has already reached LoadDll may
+        /// Only a live worker is aborted here. A worker that has already reached LoadDll may
         /// still queue a window after the unload.
         /// </summary>
         private void W_OrderUpdate_OnUnloaded(object sender, RoutedEventArgs e)
         {
             if (thread != null)
             {
-                if (thread.ThreadState == ThreadState.Running)
+                if (thread.IsAlive)
                 {
                     thread.Abort();
                 }
