@@ -56,25 +56,33 @@ namespace britenex.Utils.Sys
                 {
                     while (true)
                     {
-                        // Pending means stored (STATUS_DB) or failed on the network
-                        // (STATUS_DLL_NETWORK); the codes are quoted and joined into an IN list.
-                        List<Pm> list = PmUtil.GetTmessageByStatus("'" + MqUtil.STATUS_DB + "','" + MqUtil.STATUS_DLL_NETWORK + "'");
-                        Console.WriteLine("当前后他队列数：" + list.Count);
-                        foreach (Pm pm in list)
+                        // A failed pass (database or server) is skipped; polling goes on.
+                        try
                         {
-                            // Only "EXE" messages run in the background; "SHOW" messages wait
-                            // until the user opens them through ExeShow.
-                            if (pm.Way == "EXE")
+                            // Pending means stored (STATUS_DB) or failed on the network
+                            // (STATUS_DLL_NETWORK); the codes are quoted and joined into an IN list.
+                            List<Pm> list = PmUtil.GetTmessageByStatus("'" + MqUtil.STATUS_DB + "','" + MqUtil.STATUS_DLL_NETWORK + "'");
+                            Console.WriteLine("当前后他队列数：" + list.Count);
+                            foreach (Pm pm in list)
                             {
-                                DoExe(pm);
+                                // Only "EXE" messages run in the background; "SHOW" messages wait
+                                // until the user opens them through ExeShow.
+                                if (pm.Way == "EXE")
+                                {
+                                    DoExe(pm);
+                                }
+                            }
+
+                            // Types whose displayed list needs refreshing after this pass.
+                            List<string> type = PmUtil.GetTmessageByShow();
+                            foreach (string t in type)
+                            {
+                                DoShow(t);
                             }
                         }
-
-                        // Types whose displayed list needs refreshing after this pass.
-                        List<string> type = PmUtil.GetTmessageByShow();
-                        foreach (string t in type)
+                        catch (Exception ex)
                         {
-                            DoShow(t);
+                            Console.WriteLine(ex);
                         }
                         // The poll interval is fixed at 60 s; the waittime argument is not used.
                         Thread.Sleep(60000);
@@ -231,7 +239,16 @@ namespace britenex.Utils.Sys
                         //反射调用主类
                         Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {
-                            Window win = Activator.CreateInstance(dlltype, new object[] { DllUtil.GetArgs(dllinfo, info._args) }) as Window;
+                            // A type not found or a constructor that throws is reported as no instance below.
+                            Window win = null;
+                            try
+                            {
+                                win = Activator.CreateInstance(dlltype, new object[] { DllUtil.GetArgs(dllinfo, info._args) }) as Window;
+                            }
+                            catch (Exception ex)
+                            {
+                                Console.WriteLine(ex);
+                            }
                             if (win != null)
                             {
                                 win.Owner = Application.Current.MainWindow;
