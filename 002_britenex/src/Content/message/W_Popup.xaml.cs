@@ -48,7 +48,7 @@ namespace britenex.Content.message
             showAni.KeyFrames.Add(showStart);
             _storyboardShow.Children.Add(showAni);
             Storyboard.SetTarget(showAni, this);
-            Storyboard.SetTargetProperty(showAni, new PropertyPath("(Canvas.Left)"));
+            Storyboard.SetTargetProperty(showAni, new PropertyPath(Window.LeftProperty));
 
             _storyboardHide = new Storyboard();
             DoubleAnimationUsingKeyFrames hideAni = new DoubleAnimationUsingKeyFrames();
@@ -57,7 +57,7 @@ namespace britenex.Content.message
             hideAni.KeyFrames.Add(hideStart);
             _storyboardHide.Children.Add(hideAni);
             Storyboard.SetTarget(hideAni, this);
-            Storyboard.SetTargetProperty(hideAni, new PropertyPath("(Canvas.Left)"));
+            Storyboard.SetTargetProperty(hideAni, new PropertyPath(Window.LeftProperty));
         }
 
         private void Button_Click(object sender, RoutedEventArgs e)

@@ -107,6 +107,7 @@ namespace britenex.Content.yjcz
                     if(Model.SysInfo.isDebug)
                     DgUtil.showTip(null, "与服务器通信异常", DgUtil._ERROR);
                 LogUtil.e(ex);
+                this.Dispatcher.BeginInvoke(new Action(() => { GridCheck.Visibility = Visibility.Hidden; GridError.Visibility = Visibility.Visible; }));
             }
         }
 

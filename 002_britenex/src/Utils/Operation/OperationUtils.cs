@@ -37,8 +37,11 @@ namespace britenex.Utils.Operation
                                {
                                    Type type = ((Window)item).GetType();
                                    var mi = type.GetMethod(_method);
-                                   mi.Invoke(((Window)item), new object[] { _args });
-                                   havedo = true;
+                                   if (mi != null)
+                                   {
+                                       mi.Invoke(((Window)item), new object[] { _args });
+                                       havedo = true;
+                                   }
                                }
                            }
                            if (!havedo)
