@@ -120,17 +120,17 @@ namespace britenex.Content.Tile
             DllOperation dllOper = new DllOperation();
             DllInfo info = dllOper.LoadDll(dllInfo);
 
-            //关闭窗口
-            this.Dispatcher.BeginInvoke(new Action(() => this.Close()));
-
             //进入主页面
             if (OnComplate != null)
             {
                 // Runs on the background thread, not the UI thread, so handlers must marshal any
                 // UI work through a Dispatcher. An exception thrown here is caught in init and
-                // shows the error view, even though the close is already queued.
+                // shows the error view, before the close below is queued.
                 OnComplate(info);
             }
+
+            //关闭窗口
+            this.Dispatcher.BeginInvoke(new Action(() => this.Close()));
         }
 
     }

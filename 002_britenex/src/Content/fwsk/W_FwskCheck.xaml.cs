@@ -148,11 +148,12 @@ namespace britenex.Content.fwsk
         private void jspInfo_OnUpdate(JspInfo jspInfo)
         {
             // Acts only on status "I" with both identifiers present; other updates are ignored and
-            // the subscription stays until Check removes it.
+            // the subscription stays. The first complete event unsubscribes, so it starts one check.
             if (jspInfo.jsp.Status == "I" &&
                 !string.IsNullOrEmpty(jspInfo.jsp.TaxCode)
                  && !string.IsNullOrEmpty(jspInfo.jsp.Fjh))
             {
+                britenex.Model.SysInfo.jspInfo.OnAllInfo -= jspInfo_OnUpdate;
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
 
