@@ -410,7 +410,7 @@ namespace britenex.Utils.TileManager
         }
 
         /// <summary>
-        /// 三票合一: 金税盘的税号与分机号交 005 的入口(ThreeTicketInOne.ThreeTicketMain)
+        /// 三票合一: 金税盘的税号与分机号交 ThreeTicketInOne 的入口(ThreeTicketInOne.ThreeTicketMain)
         /// </summary>
         public void ShowThreeTicket()
         {

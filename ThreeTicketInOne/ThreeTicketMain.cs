@@ -8,7 +8,7 @@ using ThreeTicketInOne.Utils;
 namespace ThreeTicketInOne
 {
     /// <summary>
-    /// The entry the host creates with its arguments, as 004's controls take them: "ws" (the
+    /// The entry the host creates with its arguments, as Operation's controls take them: "ws" (the
     /// request builder), "isDebug" ("True"/"False") and "args" (&lt;DALVARIA&gt;&lt;taxcode/&gt;&lt;kpno/&gt;&lt;/DALVARIA&gt;).
     /// When the tax code is eligible and installed, the old tax code's data moves to it, once.
     /// </summary>
