@@ -296,7 +296,7 @@ namespace Tests
             }
         }
 
-        /// <summary>The start hands 006's watcher the request builder and jspInfo's UsbAction: the tax disk reaches jspInfo and its listeners.</summary>
+        /// <summary>The start hands UsbDisTaxId's watcher the request builder and jspInfo's UsbAction: the tax disk reaches jspInfo and its listeners.</summary>
         [Fact]
         public void TaxDiskReportsReachJspInfoAndItsListeners()
         {

@@ -47,7 +47,7 @@ namespace britenex
         }
 
         /// <summary>
-        /// 006's tax-disk watcher (its hooks: the request builder, debug flag, and jspInfo taking its
+        /// UsbDisTaxId's tax-disk watcher (its hooks: the request builder, debug flag, and jspInfo taking its
         /// reports), the background handling of pushed tasks, and the poll for push messages.
         /// </summary>
         private void StartParts()
@@ -108,7 +108,7 @@ namespace britenex
         }
 
         /// <summary>
-        /// 006's watcher started by StartParts; the exit stops it (unLoad)
+        /// UsbDisTaxId's watcher started by StartParts; the exit stops it (unLoad)
         /// </summary>
         private UsbDisTaxId.Utils.UsbWatcher usbWatcher;
 

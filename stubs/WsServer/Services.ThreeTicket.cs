@@ -1,4 +1,4 @@
-// Stand-in services of ThreeTicketInOne and 006_UsbDisTaxId, answered from the customers this
+// Stand-in services of ThreeTicketInOne and UsbDisTaxId, answered from the customers this
 // server knows: SCJS_GARMEDEX_CRM_THREE_TICKET gives a tax code's customer level and old tax code,
 // SCJS_GARMEDEX_JSP_INFO whether a tax disk's tax code is known. The customers are read on first
 // use from DataDir/threeticket.txt, one "taxcode,level,old_taxcode" a line, or set through

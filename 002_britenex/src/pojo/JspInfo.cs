@@ -34,7 +34,7 @@ namespace britenex.pojo
         }
 
         /// <summary>
-        /// 006 的 UsbWatcher 报告金税盘(WsFunc.UsbAction): state 2 服务端已确认(I)，1 未确认(N)，0 已拔出(O，
+        /// UsbDisTaxId 的 UsbWatcher 报告金税盘(WsFunc.UsbAction): state 2 服务端已确认(I)，1 未确认(N)，0 已拔出(O，
         /// 税号、分机号清空)；更新 jsp 后触发 OnAllInfo
         /// </summary>
         public void UsbAction(int state, string taxcode, string fjh)
