@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// 004's jobs as their requests go out (XmlUtil.BuildReqXml is the host's "ws") and as the controls
+    /// Operation's jobs as their requests go out (XmlUtil.BuildReqXml is the host's "ws") and as the controls
     /// read the replies.
     /// </summary>
     [Collection("StandIn")]

@@ -1,4 +1,4 @@
-// Stand-in for Gma.QrCodeNet (not served): the encoder and the System.Drawing renderer that 004's QR
+// Stand-in for Gma.QrCodeNet (not served): the encoder and the System.Drawing renderer that Operation's QR
 // codes use, handing the encoding on to QRCoder.
 using System.Drawing;
 using System.Drawing.Imaging;

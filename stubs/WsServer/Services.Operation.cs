@@ -1,4 +1,4 @@
-// Stand-in services of the plug-ins Onlinesb (product status) and 004 Operation (the engineer's
+// Stand-in services of the plug-ins Onlinesb (product status) and Operation (the engineer's
 // on-site session). State: DataDir/operation.xml (<operation> with <employee userid name/>,
 // <product taxcode proid expiry="yyyy-MM-dd"/>, <jbxx> and <DISPATCH_INFO> records keyed by their
 // <taxcode>), read on each call, and the sessions opened here with what their commits collected. A login and a leave push the engineer window its
