@@ -12,7 +12,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// 008's update job against the stand-in, through the private steps of GarmedexUpdate.Utils.Run that
+    /// GarmedexUpdate's update job against the stand-in, through the private steps of GarmedexUpdate.Utils.Run that
     /// Mono can compile: a method that names DgUtil (tray tips, WPF) can't, so FindUpdateInfo's reading
     /// and UZip are followed here by hand. The program's folder is a temporary current directory.
     /// </summary>

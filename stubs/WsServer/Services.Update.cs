@@ -1,4 +1,4 @@
-// Stand-in for the company's update service (DALVARIA_GARMEDEX_UPDATE_INFO/_REQ/_FINISH), as 008's Run
+// Stand-in for the company's update service (DALVARIA_GARMEDEX_UPDATE_INFO/_REQ/_FINISH), as GarmedexUpdate's Run
 // calls it. A package lies in DataDir/update/ as NAME.zip beside NAME.txt, whose key=value lines give
 // version, ef, nef and mainexe; NAME is its id. UPDATE_INFO answers the highest version, with the zip's
 // MD5; UPDATE_REQ hands out "reqid;url" (url: the zip under /files/) while fewer than UpdateSlots
