@@ -1,4 +1,4 @@
-// Stand-in for the britenex (002) side of the company's web service: the SCJS_*/DALVARIA_* services that
+// Stand-in for the britenex side of the company's web service: the SCJS_*/DALVARIA_* services that
 // britenex sends through NetUtil.DoWs, and the operations of its WsUtil (Op_*, argument and return AES'd
 // with the "AesKey" setting). Answers come from the request and the state kept here: users with their
 // passwords and products, the SMS codes issued, the tax codes registered, orders (all unpaid), backups of
