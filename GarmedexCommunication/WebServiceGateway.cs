@@ -12,17 +12,17 @@ namespace GarmedexCommunication
             "<DALVARIA><code>-999</code><msg>网络异常,请检查网络环境！</msg><services/></DALVARIA>";
         public static string Ws(string xml, bool isDebug)
         {
-            string tmpXml = MakeResource.Utils.AesEncrypt(xml);
+            string encryptedXml = MakeResource.Utils.AesEncrypt(xml);
             string returnXml = "";
             try
             {
                 if (isDebug)
                 {
-                    returnXml = WsTest(tmpXml);
+                    returnXml = WsTest(encryptedXml);
                 }
                 else
                 {
-                    returnXml = WsFormal(tmpXml);
+                    returnXml = WsFormal(encryptedXml);
                 }
                 // Decryption sits inside the try, so a reply that fails to decrypt also yields the
                 // error XML.
