@@ -218,7 +218,7 @@ namespace GarmedexUpdate.Utils {
       Dictionary<string, object> _obj=new Dictionary<string, object>();
       _obj.Add("xml", _request.ToString());
 
-      DownLoadUtil.ComplateDelegate complac=new DownLoadUtil.ComplateDelegate(
+      DownLoadUtil.ComplateDelegate complete=new DownLoadUtil.ComplateDelegate(
         (Dictionary<string, object> obj) => {
           DoRemove(updateInfo.reqid);
 
@@ -254,14 +254,14 @@ namespace GarmedexUpdate.Utils {
         }
         );
 
-      DownLoadUtil.ErrorDelegate errServ=new DownLoadUtil.ErrorDelegate(
+      DownLoadUtil.ErrorDelegate error=new DownLoadUtil.ErrorDelegate(
         (Dictionary<string, object> obj, Exception e) => {
           DoRemove(updateInfo.reqid);
         }
         );
 
-      _obj.Add("complete", complac);
-      _obj.Add("error", errServ);
+      _obj.Add("complete", complete);
+      _obj.Add("error", error);
 
       try {
         _download.DoDown(_obj);
