@@ -291,17 +291,17 @@ namespace GarmedexUpdate.Utils {
       try {
         string _base=Path.GetFullPath(path+"\\");
         using(ZipInputStream zipstream=new ZipInputStream(File.OpenRead(locfile))) {
-          ZipEntry zepp;
-          while((zepp=zipstream.GetNextEntry())!=null) {
-            if(zepp.Name==String.Empty) {
+          ZipEntry entry;
+          while((entry=zipstream.GetNextEntry())!=null) {
+            if(entry.Name==String.Empty) {
               continue;
             }
-            string _target=Path.GetFullPath(path+"\\"+zepp.Name);
+            string _target=Path.GetFullPath(path+"\\"+entry.Name);
             if(!_target.StartsWith(_base, StringComparison.OrdinalIgnoreCase)) {
               continue;
             }
             Directory.CreateDirectory(Path.GetDirectoryName(_target));
-            if(zepp.IsDirectory) {
+            if(entry.IsDirectory) {
               continue;
             }
             using(FileStream streamWriter=File.Create(_target)) {
