@@ -284,7 +284,7 @@ namespace GarmedexUpdate.Utils {
     }
 
     private void DoRemove(string id) {
-      string _recvXml=Do.Ws(GetRequestXml("DALVARIA_GARMEDEX_UPDATE_FINISH", "<id>"+id+"</id>"), isDebug);
+      Do.Ws(GetRequestXml("DALVARIA_GARMEDEX_UPDATE_FINISH", "<id>"+id+"</id>"), isDebug);
     }
 
     private bool UZip(string path, string locfile) {
