@@ -218,7 +218,7 @@ namespace GarmedexUpdate.Utils {
       Dictionary<string, object> _obj=new Dictionary<string, object>();
       _obj.Add("xml", _request.ToString());
 
-      DownLoadUtil.ComplateDelegate complac=new DownLoadUtil.ComplateDelegate(
+      DownLoadUtil.ComplateDelegate complete=new DownLoadUtil.ComplateDelegate(
         (Dictionary<string, object> obj) => {
           DoRemove(updateInfo.reqid);
 
@@ -254,14 +254,14 @@ namespace GarmedexUpdate.Utils {
         }
         );
 
-      DownLoadUtil.ErrorDelegate errServ=new DownLoadUtil.ErrorDelegate(
+      DownLoadUtil.ErrorDelegate error=new DownLoadUtil.ErrorDelegate(
         (Dictionary<string, object> obj, Exception e) => {
           DoRemove(updateInfo.reqid);
         }
         );
 
-      _obj.Add("complete", complac);
-      _obj.Add("error", errServ);
+      _obj.Add("complete", complete);
+      _obj.Add("error", error);
 
       try {
         _download.DoDown(_obj);
@@ -284,24 +284,24 @@ namespace GarmedexUpdate.Utils {
     }
 
     private void DoRemove(string id) {
-      string _recvXml=Do.Ws(GetRequestXml("DALVARIA_GARMEDEX_UPDATE_FINISH", "<id>"+id+"</id>"), isDebug);
+      Do.Ws(GetRequestXml("DALVARIA_GARMEDEX_UPDATE_FINISH", "<id>"+id+"</id>"), isDebug);
     }
 
     private bool UZip(string path, string locfile) {
       try {
         string _base=Path.GetFullPath(path+"\\");
         using(ZipInputStream zipstream=new ZipInputStream(File.OpenRead(locfile))) {
-          ZipEntry zepp;
-          while((zepp=zipstream.GetNextEntry())!=null) {
-            if(zepp.Name==String.Empty) {
+          ZipEntry entry;
+          while((entry=zipstream.GetNextEntry())!=null) {
+            if(entry.Name==String.Empty) {
               continue;
             }
-            string _target=Path.GetFullPath(path+"\\"+zepp.Name);
+            string _target=Path.GetFullPath(path+"\\"+entry.Name);
             if(!_target.StartsWith(_base, StringComparison.OrdinalIgnoreCase)) {
               continue;
             }
             Directory.CreateDirectory(Path.GetDirectoryName(_target));
-            if(zepp.IsDirectory) {
+            if(entry.IsDirectory) {
               continue;
             }
             using(FileStream streamWriter=File.Create(_target)) {
