@@ -41,7 +41,7 @@ namespace britenex.Content.fwsk
         public W_FwskCheck()
         {
             this.InitializeComponent();
-            this.Owner = (Window)(Application.Current.MainWindow as WMSTART);
+            this.Owner = Application.Current.MainWindow as WMSTART;
         }
 
         /// <summary>
@@ -640,8 +640,7 @@ namespace britenex.Content.fwsk
 
                         foreach (string keyname in subkeyname)
                         {
-                            string skeyname = keyname.ToString();
-                            return skeyname;
+                            return keyname;
                         }
                     }
                 }
@@ -672,7 +671,7 @@ namespace britenex.Content.fwsk
 
                         foreach(var subkey in subkeyname)
                         {
-                            list.Add(subkey.ToString());
+                            list.Add(subkey);
                         }
                     }
                 }

@@ -72,7 +72,7 @@ namespace britenex.Content.fwsk
                         string[] taxcodeObj = win.GetSubKeyNames();
                         foreach (var str in taxcodeObj)
                         {
-                            taxcodelist.Add(str.ToString());
+                            taxcodelist.Add(str);
                         }
                     }
                 }
