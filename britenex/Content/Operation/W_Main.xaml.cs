@@ -305,8 +305,7 @@ namespace britenex.Content.Operation
         private Func<string, string, string> GetWs(){
             Func<string, string, string> f = (string sid, string body) =>
             {
-                string xml = XmlUtil.BuildReqXml(sid, body);
-                return xml;
+                return XmlUtil.BuildReqXml(sid, body);
             };
             return f;
         }

@@ -43,8 +43,7 @@ namespace britenex.Content.jindun
         private void DownloadDriver(object sender) {
             if (!MainUtil.IsSoftExists(_soft)) {
                 bool? showConfirm = DgUtil.showConfirm("下载确认", "你还未安装" + _soft.softName + ",是否下载？");
-                bool t = DgUtil.RESULT_YES;
-                if (showConfirm == t) {
+                if (showConfirm == DgUtil.RESULT_YES) {
                     DownUtil.GetDownloadDriverSource(sender, _soft);
                 }
             }
