@@ -32,7 +32,7 @@ namespace britenex.Content.login
         System.Windows.Threading.DispatcherTimer timer = new System.Windows.Threading.DispatcherTimer();
         private Thread thread;
         private string SidSendCode = "SCJS_GARMEDEX_PWD_YZM";
-        private string SidRegisterUser = "SCJS_GARMEDEX_PWD_UPDATE";
+        private string SidUpdatePwd = "SCJS_GARMEDEX_PWD_UPDATE";
 
         public UC_CH_PW()
         {
@@ -126,7 +126,7 @@ namespace britenex.Content.login
 
             Pwd = _pwd;
 
-            RegisterUser();
+            UpdatePassword();
 
         }
 
@@ -252,13 +252,13 @@ namespace britenex.Content.login
 
         private void ButtonBaseRegisterRely_OnClick(object sender, RoutedEventArgs e)
         {
-            RegisterUser();
+            UpdatePassword();
         }
 
         /// <summary>
         /// 修改密码
         /// </summary>
-        private void RegisterUser()
+        private void UpdatePassword()
         {
             GridSendCode.Visibility = Visibility.Hidden;
             GridRegister.Visibility = Visibility.Visible;
@@ -277,7 +277,7 @@ namespace britenex.Content.login
                     paramBuilder.Append("<taxcode>").Append(SecurityElement.Escape(TaxCode)).Append("</taxcode>");
                     paramBuilder.Append("<phone>").Append(Phone).Append("</phone>");
                     paramBuilder.Append("<pwd>").Append(SecurityElement.Escape(Pwd)).Append("</pwd>");
-                    string resul = NetUtil.DoWs(this.SidRegisterUser, paramBuilder.ToString());
+                    string resul = NetUtil.DoWs(this.SidUpdatePwd, paramBuilder.ToString());
 
                     XmlDocument xmlDocument = new XmlDocument();
                     xmlDocument.LoadXml(resul);
