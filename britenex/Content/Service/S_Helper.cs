@@ -7,18 +7,18 @@ namespace britenex.Content.Service
        
         public static void ShoppingComputer()
         {
-            W_Store sToolWindow = new W_Store(W_Store.TYPE_COMPUTER);
+            W_Store storeWindow = new W_Store(W_Store.TYPE_COMPUTER);
             // The title is set after construction but before the window shows. The store shows
             // this text in its title bar.
-            sToolWindow.ShopTitle.Text = "税控电脑";
-            sToolWindow.ShowDialog();
+            storeWindow.ShopTitle.Text = "税控电脑";
+            storeWindow.ShowDialog();
         }
 
         public static void ShoppingPrinter()
         {
-            W_Store sToolWindow = new W_Store(W_Store.TYPE_PRINTER);
-            sToolWindow.ShopTitle.Text = "税控打印机";
-            sToolWindow.ShowDialog();
+            W_Store storeWindow = new W_Store(W_Store.TYPE_PRINTER);
+            storeWindow.ShopTitle.Text = "税控打印机";
+            storeWindow.ShowDialog();
         }
 
     }

@@ -72,9 +72,9 @@ namespace britenex.Content.Service.store
             // Only UC_StoppingItem instances subscribe here, so the cast always succeeds.
             UC_StoppingItem sItem = sender as UC_StoppingItem;
     
-            W_Buy sb = new W_Buy(sItem.GetProduct());
+            W_Buy buyWindow = new W_Buy(sItem.GetProduct());
             // Modal, so the store waits until the detail window closes.
-            sb.ShowDialog();
+            buyWindow.ShowDialog();
         }
 
         private void Button_Click(object sender, RoutedEventArgs e)
