@@ -90,7 +90,7 @@ namespace britenex.Content.Service
                         _nr = nr.Text;
                         // The network call runs on a background thread so the UI stays responsive.
                         // Being a background thread, it does not keep the process alive on exit.
-                        new Thread(doIt) { IsBackground = true }.Start();
+                        new Thread(submitSuggestion) { IsBackground = true }.Start();
                     }
                     else
                     {
@@ -116,7 +116,7 @@ namespace britenex.Content.Service
         /// Runs off the UI thread and only reads the _tx and _nr snapshots, not the controls. The
         /// 2000 ms sleep keeps the waiting indicator visible for at least two seconds.
         /// </summary>
-        private void doIt()
+        private void submitSuggestion()
         {
             Thread.Sleep(2000);
             StringBuilder sb = new StringBuilder();
