@@ -43,13 +43,13 @@ namespace britenex.Content.Tile
         /// <summary>
         /// 切换数据
         /// </summary>
-        /// <param name="x">
+        /// <param name="state">
         /// 0->显示加载 
         /// 1->显示错误 
         /// </param>
-        private void change(int x)
+        private void change(int state)
         {
-            switch (x)
+            switch (state)
             {
                 case 0:
                     GridLoad.Visibility = Visibility.Visible;
@@ -68,7 +68,7 @@ namespace britenex.Content.Tile
         private void init()
         {
             change(0);
-            Thread thread1 = new Thread(() =>
+            Thread thread = new Thread(() =>
             {
                 // Waits one second before loading, which also gives the loading view time to
                 // appear.
@@ -89,7 +89,7 @@ namespace britenex.Content.Tile
                 }
             })
             { IsBackground = true };
-            thread1.Start();
+            thread.Start();
         }
 
         /// <summary>
