@@ -61,10 +61,10 @@ namespace britenex.Content.login
 
         private void UIElement_OnPreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            W_UserInfo W_Content = new W_UserInfo();
-            W_Content.Owner = Application.Current.MainWindow;
+            W_UserInfo userInfoWindow = new W_UserInfo();
+            userInfoWindow.Owner = Application.Current.MainWindow;
 
-            W_Content.ShowDialog();
+            userInfoWindow.ShowDialog();
         }
     }
 }

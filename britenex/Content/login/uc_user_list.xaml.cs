@@ -116,12 +116,12 @@ namespace britenex.Content.login
         {
             if (user == null)
                 return;
-            W_Login_Main Parent = ControlsSearchHelper.GetParentObject<W_Login_Main>(this,null);
-            if (Parent != null)
+            W_Login_Main main = ControlsSearchHelper.GetParentObject<W_Login_Main>(this,null);
+            if (main != null)
             {
-                Parent.Flyout.IsOpen = false;
+                main.Flyout.IsOpen = false;
                 
-                Parent.ShowLoginByTaxCode(user);
+                main.ShowLoginByTaxCode(user);
             }
              
         }
