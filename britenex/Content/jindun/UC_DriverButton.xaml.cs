@@ -54,7 +54,7 @@ namespace britenex.Content.jindun
                 {
                     W_JDSTART w = new W_JDSTART(this, this._soft);
                     w.Owner = Application.Current.MainWindow;
-                    w.onActivityResult += new W_JDSTART.OnActivityResult(w_fix_onActivityResult);
+                    w.onActivityResult += new W_JDSTART.OnActivityResult(w_onActivityResult);
                     // Blocks until the result callback closes the dialog.
                     w.ShowDialog();
                 }
@@ -62,7 +62,7 @@ namespace britenex.Content.jindun
                 {
                     W_JDSTART w = new W_JDSTART(this, this._soft);
                     w.Owner = Application.Current.MainWindow;
-                    w.onActivityResult += new W_JDSTART.OnActivityResult(w_fix_onActivityResult);
+                    w.onActivityResult += new W_JDSTART.OnActivityResult(w_onActivityResult);
                     w.ShowDialog();
                 }
             }
@@ -73,7 +73,7 @@ namespace britenex.Content.jindun
         /// queued on a dispatcher. The close is queued even when isFinish is false. Only "register"
         /// packages are opened here, because W_JDSTART starts "zip" packages itself.
         /// </summary>
-        private static void w_fix_onActivityResult(object sender, Soft soft, bool isFinish, int index, W_JDSTART _ws) {
+        private static void w_onActivityResult(object sender, Soft soft, bool isFinish, int index, W_JDSTART _ws) {
             _ws.Dispatcher.BeginInvoke(new Action(() => _ws.Close()));
             if (isFinish)
             {
