@@ -221,8 +221,8 @@ namespace britenex.Utils
 
         private static void InsertKhdID(string _khd_id, SQLiteConnection sqlconn, SQLiteCommand cmd, SQLiteDataReader dr)
         {
-            string deletesql = @"insert into khd_xx(id) values (@id)";
-            SQLiteHelper.ExecuteScalar(sqlconn, deletesql, new SQLiteParameter[] { new SQLiteParameter("@id", _khd_id) });
+            string insertsql = @"insert into khd_xx(id) values (@id)";
+            SQLiteHelper.ExecuteScalar(sqlconn, insertsql, new SQLiteParameter[] { new SQLiteParameter("@id", _khd_id) });
             dr.Close();
             cmd.Parameters.Clear();
             sqlconn.Close();
@@ -262,36 +262,36 @@ namespace britenex.Utils
                     }
                     if (!isexist)
                     {
-                        string deletesql;
+                        string insertsql;
                         // A value outside 1 to 5 inserts nothing and skips the row.
                         switch (i)
                         {
                             //户票领购信息比对处理代码
                             case 1:
-                                deletesql = @"insert into kp_back_accredit(taxcode,accreditbz) values (@p0,@p1)";
+                                insertsql = @"insert into kp_back_accredit(taxcode,accreditbz) values (@p0,@p1)";
                                 // Columns bind by position: Access column 0 goes to taxcode and
                                 // column 1 to accreditbz.
-                                SQLiteHelper.ExecuteScalar(sqlconn, deletesql, ToParameters(kpdr, 2));
+                                SQLiteHelper.ExecuteScalar(sqlconn, insertsql, ToParameters(kpdr, 2));
                                 break;
                             //中心端帮助信息
                             case 2:
-                                deletesql = @"insert into t_helper(id,taxcode,intro) values (@p0,@p1,@p2)";
-                                SQLiteHelper.ExecuteDataSet(sqlconn, deletesql, ToParameters(kpdr, 3));
+                                insertsql = @"insert into t_helper(id,taxcode,intro) values (@p0,@p1,@p2)";
+                                SQLiteHelper.ExecuteDataSet(sqlconn, insertsql, ToParameters(kpdr, 3));
                                 break;
                             //cs_user信息
                             case 3:
-                                deletesql = @"insert into t_user(taxcode,name,zclx) values (@p0,@p1,@p2)";
-                                SQLiteHelper.ExecuteDataSet(sqlconn, deletesql, ToParameters(kpdr, 3));
+                                insertsql = @"insert into t_user(taxcode,name,zclx) values (@p0,@p1,@p2)";
+                                SQLiteHelper.ExecuteDataSet(sqlconn, insertsql, ToParameters(kpdr, 3));
                                 break;
                             //业务类型信息
                             case 4:
-                                deletesql = @"insert into ywlx(id,g_id,mc,cp,dz,dh,hy,status,readcount,taxcode) values (@p0,@p1,@p2,@p3,@p4,@p5,@p6,@p7,@p8,@p9)";
-                                SQLiteHelper.ExecuteDataSet(sqlconn, deletesql, ToParameters(kpdr, 10));
+                                insertsql = @"insert into ywlx(id,g_id,mc,cp,dz,dh,hy,status,readcount,taxcode) values (@p0,@p1,@p2,@p3,@p4,@p5,@p6,@p7,@p8,@p9)";
+                                SQLiteHelper.ExecuteDataSet(sqlconn, insertsql, ToParameters(kpdr, 10));
                                 break;
                             //政策法规
                             case 5:
-                                deletesql = @"insert into zcfg(id,g_id,lx,title,fbsj,path,taxcode) values (@p0,@p1,@p2,@p3,@p4,@p5,@p6)";
-                                SQLiteHelper.ExecuteDataSet(sqlconn, deletesql, ToParameters(kpdr, 7));
+                                insertsql = @"insert into zcfg(id,g_id,lx,title,fbsj,path,taxcode) values (@p0,@p1,@p2,@p3,@p4,@p5,@p6)";
+                                SQLiteHelper.ExecuteDataSet(sqlconn, insertsql, ToParameters(kpdr, 7));
                                 break;
                         }
                     }

@@ -339,8 +339,8 @@ namespace britenex.Utils.Sys
             // The broker is told first, then the local row's status is set to the same code, so
             // the stored status and the reported one match.
             MqUtil.PmRecevice(pm.Xh, code);
-            string del = "update " + DbInfo.TableNameMessage + " set status=@status where titlehash=@titlehash";
-            int n = dbUtil.ExecuteNonQuery(SysInfo.db_name, del, new SQLiteParameter[] { new SQLiteParameter("@status", code), new SQLiteParameter("@titlehash", pm.Titlehash) });
+            string updateSql = "update " + DbInfo.TableNameMessage + " set status=@status where titlehash=@titlehash";
+            int n = dbUtil.ExecuteNonQuery(SysInfo.db_name, updateSql, new SQLiteParameter[] { new SQLiteParameter("@status", code), new SQLiteParameter("@titlehash", pm.Titlehash) });
             Console.WriteLine("=========后台队列========");
             Console.WriteLine("=========xh:" + pm.Xh);
             Console.WriteLine("=========状态更新为" + code);
