@@ -138,19 +138,19 @@ namespace britenex.Utils
                 // The goods, customers and printer uploads each return an encrypted reply; "0" in
                 // DALVARIA/code means success. All three run even if an earlier one failed, and
                 // the result is only judged at the end.
-                XmlDocument xx = new XmlDocument();
-                xx.LoadXml(ServerUtil.AesDecrypt(WsUtil.doWs(sp_XML, WsUtil.BACKKPBM), ServerUtil.publicKey));
-                string ss = xx.SelectSingleNode("DALVARIA/code").InnerText;
+                XmlDocument reply = new XmlDocument();
+                reply.LoadXml(ServerUtil.AesDecrypt(WsUtil.doWs(sp_XML, WsUtil.BACKKPBM), ServerUtil.publicKey));
+                string spCode = reply.SelectSingleNode("DALVARIA/code").InnerText;
                 if (KpUtil.OnBackComplate != null)
                 {
                     Thread.Sleep(1500);
                     OnBackComplate(obj_,_pb_, 6);
                 }
-                xx.LoadXml(ServerUtil.AesDecrypt(WsUtil.doWs(kh_XML, WsUtil.BACKKPBM), ServerUtil.publicKey));
-                string ss1 = xx.SelectSingleNode("DALVARIA/code").InnerText;
+                reply.LoadXml(ServerUtil.AesDecrypt(WsUtil.doWs(kh_XML, WsUtil.BACKKPBM), ServerUtil.publicKey));
+                string khCode = reply.SelectSingleNode("DALVARIA/code").InnerText;
                 LogUtil.wr(p.printername);
-                xx.LoadXml(ServerUtil.AesDecrypt(WsUtil.doWs(XmlUtil.DoBack(taxcode_, p, "pt"), WsUtil.CLOUDBACKUP), ServerUtil.publicKey));
-                string ss2 = xx.SelectSingleNode("DALVARIA/code").InnerText;
+                reply.LoadXml(ServerUtil.AesDecrypt(WsUtil.doWs(XmlUtil.DoBack(taxcode_, p, "pt"), WsUtil.CLOUDBACKUP), ServerUtil.publicKey));
+                string printerCode = reply.SelectSingleNode("DALVARIA/code").InnerText;
                 if (KpUtil.OnBackComplate != null)
                 {
                     Thread.Sleep(1500);
@@ -158,7 +158,7 @@ namespace britenex.Utils
                 }
                 // Step 8 fires only when all three replies are "0"; any other code lands in the
                 // catch as an error.
-                if (ss1.Equals("0") && ss.Equals("0") && ss2.Equals("0"))
+                if (khCode.Equals("0") && spCode.Equals("0") && printerCode.Equals("0"))
                 {
                     if (KpUtil.OnBackComplate != null)
                     {
@@ -345,13 +345,13 @@ namespace britenex.Utils
             try
             {
                 string path = tax_machinepath + "\\bin\\AQJRDZ.txt";
-                string url1;
+                string currentUrl;
                 using (StreamReader sr = new StreamReader(path))
                 {
-                    url1 = sr.ReadToEnd().Trim();
+                    currentUrl = sr.ReadToEnd().Trim();
                     sr.Close();
                 }
-                if (url1 != url)
+                if (currentUrl != url)
                 {
                     using (StreamWriter sr = new StreamWriter(path))
                     {
