@@ -313,8 +313,7 @@ namespace britenex.Utils
                 StringBuilder machinnosb = new StringBuilder(Encoding.GetEncoding("GBK").GetString(buffer1).Trim('\0'));
 
 
-                int i = type;
-                switch (i)
+                switch (type)
                 {
                     case 0:
                         result = taxcodesb + "." + machinnosb;

@@ -193,8 +193,7 @@ namespace britenex.Utils
                         if (mi != null)
                         {
                             string result = mi.Invoke(obj, new object[] { txt }) as string;
-                            var xmlresult = ServerUtil.AesDecrypt(result);
-                            return xmlresult;
+                            return ServerUtil.AesDecrypt(result);
                         }
                         else
                         {

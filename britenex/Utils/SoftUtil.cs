@@ -1467,8 +1467,7 @@ namespace britenex.Utils
             {
                 // Union removes duplicates and keeps first-seen order, so codes from the local
                 // list come before those from user.xml.
-                List<String> result = taxlist.Union<String>(getTaxCodeFromWSSB()).ToList(); 
-                return result;
+                return taxlist.Union<String>(getTaxCodeFromWSSB()).ToList();
             }
           
 
@@ -1572,8 +1571,7 @@ namespace britenex.Utils
             //获取网上申报税号
             List<String> wssbTaxcode = SoftUtil.getTaxCodeFromWSSB();
             //合并集合
-            List<String> result = taxcodes.Union<String>(wssbTaxcode).ToList(); ;
-            return result;
+            return taxcodes.Union<String>(wssbTaxcode).ToList();
         }
 
         /// <summary>
@@ -1607,8 +1605,7 @@ namespace britenex.Utils
             List<String> kpTaxcode = SoftUtil.getTaxCode();
 
             //合并集合
-            List<String> result = taxcodes.Union<String>(kpTaxcode).ToList();
-            return result;
+            return taxcodes.Union<String>(kpTaxcode).ToList();
         }
     }
 }

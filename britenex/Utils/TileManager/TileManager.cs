@@ -443,8 +443,7 @@ namespace britenex.Utils.TileManager
             // Wraps a service id and body into request XML; the result is returned, not sent.
             Func<string, string, string> ws = (string sid, string body) =>
             {
-                string req = XmlUtil.BuildReqXml(sid, body);
-                return req;
+                return XmlUtil.BuildReqXml(sid, body);
             };
             return ws;
         }
