@@ -68,7 +68,7 @@ namespace britenex.Utils
         public static Boolean IsRegeditExist(int mainKey, string subKey, string ikeyName)
         {
             RegistryKey reg;
-            if (mainKey == 0)
+            if (mainKey == TYPE_LOCALMACHINE)
             {
                 reg = Registry.LocalMachine;
             }
@@ -98,7 +98,7 @@ namespace britenex.Utils
         {
             Boolean isexist = false;
             RegistryKey reg;
-            if (mainKey == 0)
+            if (mainKey == TYPE_LOCALMACHINE)
             {
                 reg = Registry.LocalMachine;
             }
@@ -120,7 +120,7 @@ namespace britenex.Utils
         {
             Boolean isexist = false;
             RegistryKey reg;
-            if (mainKey == 0)
+            if (mainKey == TYPE_LOCALMACHINE)
             {
                 reg = Registry.LocalMachine;
             }

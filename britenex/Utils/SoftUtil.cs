@@ -1426,7 +1426,7 @@ namespace britenex.Utils
                 LogUtil.wr(soft.KhPath);
                 LogUtil.wr(soft.openfile);
                 LogUtil.e(e);
-                DgUtil.showTip(null, "启动错误！", 0);
+                DgUtil.showTip(null, "启动错误！", DgUtil._INFO);
             }
         }
 
