@@ -1060,7 +1060,7 @@ namespace britenex.Utils
             {
                 jg = jge,
                 title = xm,
-                scjs = dt.ToLongDateString().ToString()                
+                scjs = dt.ToLongDateString()                
             };
             SysInfo.FixHistory.Add(info);
         }
