@@ -1489,7 +1489,7 @@ namespace britenex.Utils
                 if (taxs.Count >= 1)
                 {
                     W_SELECT_TAXCODE select = new W_SELECT_TAXCODE(taxs, 1);
-                    select.TaxValuesEvent += new W_SELECT_TAXCODE.TaxValuesHandler(UC_tools_TaxValuesEvent);
+                    select.TaxValuesEvent += new W_SELECT_TAXCODE.TaxValuesHandler(Fpgl_TaxValuesEvent);
                     select.Owner = Application.Current.MainWindow;
                     select.ShowActivated = true;
                     select.ShowDialog();
@@ -1506,7 +1506,7 @@ namespace britenex.Utils
                 {
                     W_SELECT_TAXCODE select =
                         new W_SELECT_TAXCODE(taxs, 1);
-                    select.TaxValuesEvent += new W_SELECT_TAXCODE.TaxValuesHandler(UC_fpyj_TaxValuesEvent);
+                    select.TaxValuesEvent += new W_SELECT_TAXCODE.TaxValuesHandler(Fpyj_TaxValuesEvent);
                     select.Owner = Application.Current.MainWindow;
                     select.ShowActivated = true;
                     select.ShowDialog();
@@ -1518,7 +1518,7 @@ namespace britenex.Utils
             }
         }
 
-        private static void UC_fpyj_TaxValuesEvent(object sender, TaxValuesEventArgs e)
+        private static void Fpyj_TaxValuesEvent(object sender, TaxValuesEventArgs e)
         {
             W_SELECT_TAXCODE select = sender as W_SELECT_TAXCODE;
             // The selection window is closed before the module opens. A null tax code means the
@@ -1530,7 +1530,7 @@ namespace britenex.Utils
             }
         }
 
-        private static void UC_tools_TaxValuesEvent(object sender, TaxValuesEventArgs e)
+        private static void Fpgl_TaxValuesEvent(object sender, TaxValuesEventArgs e)
         {
             W_SELECT_TAXCODE select = sender as W_SELECT_TAXCODE;
             select.Close();
