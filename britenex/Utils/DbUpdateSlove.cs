@@ -41,11 +41,11 @@ namespace britenex.Utils
                         // DataBaseVersion.
                         if (db_version != null)
                         {
-                            string text = db_version.ToString();
+                            string db_version_str = db_version.ToString();
                             // Any difference overwrites DataBaseVersion, even when Version is
                             // lower. The comparison is ordinal, so "2.0" and "2.00" count as
                             // different.
-                            if (!version_str.Equals(text))
+                            if (!version_str.Equals(db_version_str))
                             {
                                 fwsk_key.SetValue("DataBaseVersion", version_str);
                                 updateFlag = true;
@@ -68,8 +68,8 @@ namespace britenex.Utils
                                         db_version = subKey.GetValue("DataBaseVersion");
                                         if (db_version != null)
                                         {
-                                            text = db_version.ToString();
-                                            if (!version_str.Equals(text))
+                                            db_version_str = db_version.ToString();
+                                            if (!version_str.Equals(db_version_str))
                                             {
                                                 subKey.SetValue("DataBaseVersion", version_str);
                                                 updateFlag = true;

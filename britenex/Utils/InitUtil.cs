@@ -224,11 +224,11 @@ namespace britenex.Utils
                    using (var conn = new System.Data.SQLite.SQLiteConnection(SQLiteHelper.conn_str))
                    {
                        //先从本地查找
-                       object scare = SQLiteHelper.ExecuteScalar(conn, "select count(*) from t_user where taxcode=@taxcode",
+                       object count = SQLiteHelper.ExecuteScalar(conn, "select count(*) from t_user where taxcode=@taxcode",
                            new System.Data.SQLite.SQLiteParameter[] { new System.Data.SQLite.SQLiteParameter("@taxcode", taxcode) });
                        // Tax codes already in t_user are not registered again. A duplicate code in
                        // the list is skipped on its second pass once the first insert has gone in.
-                       if (Convert.ToInt32(scare) <= 0)
+                       if (Convert.ToInt32(count) <= 0)
                        {
                            //向服务器注册服务序列，查看是否存在该服务
                            StringBuilder sb = new StringBuilder();

@@ -1010,12 +1010,12 @@ namespace britenex.Utils
             if (title != "null")
             {
                 AddFixEvent(title, null);
-                Grid g1 = WMSTART._items[WMSTART._item_header_ssfw];
+                Grid ssfwGrid = WMSTART._items[WMSTART._item_header_ssfw];
                 // The history button flag is set through the dispatcher because doLog is also
                 // called from worker threads.
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    UC_MY_BTN mybtn = ControlsSearchHelper.GetChildObject<UC_MY_BTN>(g1, "FixHistory");
+                    UC_MY_BTN mybtn = ControlsSearchHelper.GetChildObject<UC_MY_BTN>(ssfwGrid, "FixHistory");
                     mybtn.MsgIn = 1;
                 }));
 
@@ -1154,7 +1154,7 @@ namespace britenex.Utils
         /// 工具箱完成下载文件的处理
         /// </summary>
         /// <param name="fi"></param>
-        public static void FileDownFinish(FileInfo fi, String u, Object obj, Object wp,Object _soft)
+        public static void FileDownFinish(FileInfo fi, String url, Object obj, Object wp,Object _soft)
         {
             // Download completions are handled one at a time, so two finished downloads never
             // extract into the same temp folder at once.
