@@ -23,7 +23,7 @@ namespace britenex.Utils
                        // Name is.
                        if (tmp.Name == name | string.IsNullOrEmpty(name))
                         {
-                            return (T)parent;
+                            return tmp;
                         }
                     }
                     parent = VisualTreeHelper.GetParent(parent);
@@ -49,7 +49,7 @@ namespace britenex.Utils
                         T tmp = (T)child;
                         if(tmp.Name == name | string.IsNullOrEmpty(name))
                         {
-                            return (T)child;
+                            return tmp;
                         }
                     }
 
@@ -82,7 +82,7 @@ namespace britenex.Utils
                     T tmp = (T)child;
                     if (tmp.Name == name || string.IsNullOrEmpty(name))
                     {
-                        childList.Add((T)child);
+                        childList.Add(tmp);
                     }
                 }
 
