@@ -101,10 +101,10 @@ namespace britenex.Utils
         }
         static Assembly InitWebService(Dictionary<string, string> Urls)
         {
-            Dictionary<string, string> errorList = new Dictionary<string, string>();
+            Dictionary<string, string> remainingUrls = new Dictionary<string, string>();
             foreach (var item in Urls.Keys)
             {
-                errorList.Add(item, Urls[item]);
+                remainingUrls.Add(item, Urls[item]);
             }
             foreach (var item in Urls.Keys)
             {
@@ -119,8 +119,8 @@ namespace britenex.Utils
                 }
                 catch (Exception e)
                 {
-                    errorList.Remove(item);
-                    if (errorList.Count < 1)
+                    remainingUrls.Remove(item);
+                    if (remainingUrls.Count < 1)
                     {
                         throw new Exception(e.Message);
                     }
