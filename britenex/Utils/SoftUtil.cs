@@ -1010,12 +1010,12 @@ namespace britenex.Utils
             if (title != "null")
             {
                 AddFixEvent(title, null);
-                Grid g1 = WMSTART._items[WMSTART._item_header_ssfw];
+                Grid ssfwGrid = WMSTART._items[WMSTART._item_header_ssfw];
                 // The history button flag is set through the dispatcher because doLog is also
                 // called from worker threads.
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    UC_MY_BTN mybtn = ControlsSearchHelper.GetChildObject<UC_MY_BTN>(g1, "FixHistory");
+                    UC_MY_BTN mybtn = ControlsSearchHelper.GetChildObject<UC_MY_BTN>(ssfwGrid, "FixHistory");
                     mybtn.MsgIn = 1;
                 }));
 
@@ -1060,7 +1060,7 @@ namespace britenex.Utils
             {
                 jg = jge,
                 title = xm,
-                scjs = dt.ToLongDateString().ToString()                
+                scjs = dt.ToLongDateString()                
             };
             SysInfo.FixHistory.Add(info);
         }
@@ -1154,7 +1154,7 @@ namespace britenex.Utils
         /// 工具箱完成下载文件的处理
         /// </summary>
         /// <param name="fi"></param>
-        public static void FileDownFinish(FileInfo fi, String u, Object obj, Object wp,Object _soft)
+        public static void FileDownFinish(FileInfo fi, String url, Object obj, Object wp,Object _soft)
         {
             // Download completions are handled one at a time, so two finished downloads never
             // extract into the same temp folder at once.
@@ -1426,7 +1426,7 @@ namespace britenex.Utils
                 LogUtil.wr(soft.KhPath);
                 LogUtil.wr(soft.openfile);
                 LogUtil.e(e);
-                DgUtil.showTip(null, "启动错误！", 0);
+                DgUtil.showTip(null, "启动错误！", DgUtil._INFO);
             }
         }
 
@@ -1467,8 +1467,7 @@ namespace britenex.Utils
             {
                 // Union removes duplicates and keeps first-seen order, so codes from the local
                 // list come before those from user.xml.
-                List<String> result = taxlist.Union<String>(getTaxCodeFromWSSB()).ToList(); 
-                return result;
+                return taxlist.Union<String>(getTaxCodeFromWSSB()).ToList();
             }
           
 
@@ -1490,7 +1489,7 @@ namespace britenex.Utils
                 if (taxs.Count >= 1)
                 {
                     W_SELECT_TAXCODE select = new W_SELECT_TAXCODE(taxs, 1);
-                    select.TaxValuesEvent += new W_SELECT_TAXCODE.TaxValuesHandler(UC_tools_TaxValuesEvent);
+                    select.TaxValuesEvent += new W_SELECT_TAXCODE.TaxValuesHandler(Fpgl_TaxValuesEvent);
                     select.Owner = Application.Current.MainWindow;
                     select.ShowActivated = true;
                     select.ShowDialog();
@@ -1507,7 +1506,7 @@ namespace britenex.Utils
                 {
                     W_SELECT_TAXCODE select =
                         new W_SELECT_TAXCODE(taxs, 1);
-                    select.TaxValuesEvent += new W_SELECT_TAXCODE.TaxValuesHandler(UC_fpyj_TaxValuesEvent);
+                    select.TaxValuesEvent += new W_SELECT_TAXCODE.TaxValuesHandler(Fpyj_TaxValuesEvent);
                     select.Owner = Application.Current.MainWindow;
                     select.ShowActivated = true;
                     select.ShowDialog();
@@ -1519,7 +1518,7 @@ namespace britenex.Utils
             }
         }
 
-        private static void UC_fpyj_TaxValuesEvent(object sender, TaxValuesEventArgs e)
+        private static void Fpyj_TaxValuesEvent(object sender, TaxValuesEventArgs e)
         {
             W_SELECT_TAXCODE select = sender as W_SELECT_TAXCODE;
             // The selection window is closed before the module opens. A null tax code means the
@@ -1531,7 +1530,7 @@ namespace britenex.Utils
             }
         }
 
-        private static void UC_tools_TaxValuesEvent(object sender, TaxValuesEventArgs e)
+        private static void Fpgl_TaxValuesEvent(object sender, TaxValuesEventArgs e)
         {
             W_SELECT_TAXCODE select = sender as W_SELECT_TAXCODE;
             select.Close();
@@ -1572,8 +1571,7 @@ namespace britenex.Utils
             //获取网上申报税号
             List<String> wssbTaxcode = SoftUtil.getTaxCodeFromWSSB();
             //合并集合
-            List<String> result = taxcodes.Union<String>(wssbTaxcode).ToList(); ;
-            return result;
+            return taxcodes.Union<String>(wssbTaxcode).ToList();
         }
 
         /// <summary>
@@ -1607,8 +1605,7 @@ namespace britenex.Utils
             List<String> kpTaxcode = SoftUtil.getTaxCode();
 
             //合并集合
-            List<String> result = taxcodes.Union<String>(kpTaxcode).ToList();
-            return result;
+            return taxcodes.Union<String>(kpTaxcode).ToList();
         }
     }
 }
