@@ -87,7 +87,7 @@ namespace UsbDisTaxId.Utils
             }
         }
 
-        private void Func(string taxcode, string fjh)
+        private void CheckJspInfo(string taxcode, string fjh)
         {
             try
             {
@@ -146,15 +146,15 @@ namespace UsbDisTaxId.Utils
                 }
 
                 // State 1 is reported before the service call, so the callback has a value until
-                // Func replaces it with 2 or 1.
+                // CheckJspInfo replaces it with 2 or 1.
                 if (pojo.WsFunc.UsbAction != null)
                     pojo.WsFunc.UsbAction(1, taxcode, fjh);
 
-                // Func sleeps and calls the web service, so it runs off the event thread.
+                // CheckJspInfo sleeps and calls the web service, so it runs off the event thread.
                 // IsBackground keeps it from holding the process open.
                 Thread thread = new Thread(delegate()
                 {
-                    Func(taxcode, fjh);
+                    CheckJspInfo(taxcode, fjh);
                 });
                 thread.IsBackground = true;
                 thread.Start();
@@ -166,21 +166,21 @@ namespace UsbDisTaxId.Utils
                 {
                     if (CompareRegUtil.IsExistTaxId(GetTaxIdUtil.GetConnectJSDiskParameter(1)))
                     {
-                        Thread thread1 = new Thread(Func2);
+                        Thread thread1 = new Thread(ClosePrompt);
                         thread1.IsBackground = true;
                         thread1.Start();
                         Console.WriteLine("存在对应税号");
                     }
                     else
                     {
-                        Thread thread2 = new Thread(Func1);
+                        Thread thread2 = new Thread(StartInstall);
                         thread2.IsBackground = true;
                         thread2.Start();
                     }
                 }
                 else
                 {
-                    Thread thread2 = new Thread(Func1);
+                    Thread thread2 = new Thread(StartInstall);
                     thread2.IsBackground = true;
                     thread2.Start();
                 }
@@ -211,7 +211,7 @@ namespace UsbDisTaxId.Utils
 
                 Thread thread = new Thread(delegate()
                 {
-                    Func(taxcode, fjh);
+                    CheckJspInfo(taxcode, fjh);
                 });
                 thread.IsBackground = true;
                 thread.Start();
@@ -221,21 +221,21 @@ namespace UsbDisTaxId.Utils
                 {
                     if (CompareRegUtil.IsExistTaxId(GetTaxIdUtil.GetConnectJSDiskParameter(1)))
                     {
-                        Thread thread1 = new Thread(Func2);
+                        Thread thread1 = new Thread(ClosePrompt);
                         thread1.IsBackground = true;
                         thread1.Start();
                         Console.WriteLine("存在对应税号");
                     }
                     else
                     {
-                        Thread thread2 = new Thread(Func1);
+                        Thread thread2 = new Thread(StartInstall);
                         thread2.IsBackground = true;
                         thread2.Start();
                     }
                 }
                 else
                 {
-                    Thread thread2 = new Thread(Func1);
+                    Thread thread2 = new Thread(StartInstall);
                     thread2.IsBackground = true;
                     thread2.Start();
                 }
@@ -270,7 +270,7 @@ namespace UsbDisTaxId.Utils
             }
             Thread thread = new Thread(delegate()
             {
-                Func(taxcode, fjh);
+                CheckJspInfo(taxcode, fjh);
             });
             thread.IsBackground = true;
             thread.Start();
@@ -307,7 +307,7 @@ namespace UsbDisTaxId.Utils
             }
         }
 
-        private void Func2()
+        private void ClosePrompt()
         {
             try
             {
@@ -329,7 +329,7 @@ namespace UsbDisTaxId.Utils
             }
         }
 
-        private void Func1()
+        private void StartInstall()
         {
             Console.WriteLine(Zst.ii++);
             try
