@@ -27,13 +27,13 @@ namespace UsbDisTaxId.Utils
             {
                 string path = Directory.GetCurrentDirectory() + "\\JSDiskDLL.dll";
 
-                byte[] buffer = new byte[25];
-                GetRealTaxCode(buffer, Encoding.GetEncoding("GBK").GetBytes(path));
-                string taxcode = Encoding.GetEncoding("GBK").GetString(buffer).Trim('\0');
+                byte[] taxcodeBuffer = new byte[25];
+                GetRealTaxCode(taxcodeBuffer, Encoding.GetEncoding("GBK").GetBytes(path));
+                string taxcode = Encoding.GetEncoding("GBK").GetString(taxcodeBuffer).Trim('\0');
 
-                byte[] buffer1 = new byte[5];
-                GetKpNo(buffer1, Encoding.GetEncoding("GBK").GetBytes(path));
-                string machinno = Encoding.GetEncoding("GBK").GetString(buffer1).Trim('\0');
+                byte[] kpnoBuffer = new byte[5];
+                GetKpNo(kpnoBuffer, Encoding.GetEncoding("GBK").GetBytes(path));
+                string machinno = Encoding.GetEncoding("GBK").GetString(kpnoBuffer).Trim('\0');
 
                 switch (type)
                 {

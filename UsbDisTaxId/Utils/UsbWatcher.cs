@@ -95,10 +95,10 @@ namespace UsbDisTaxId.Utils
                 Thread.Sleep(1000);
                 // The service reply must be XML with an SCJS/code node. Any parse or call failure
                 // falls into the catch and reports state 1.
-                string temp = Do.Ws(pojo.WsFunc.WebService.Invoke(sid, XmlUtil.BuildXml(taxcode, fjh)), Convert.ToBoolean(WsFunc.IsDebug));
-                XmlDocument doc1 = new XmlDocument();
-                doc1.LoadXml(temp);
-                string code = doc1.SelectSingleNode("SCJS/code").InnerText;
+                string rcvXml = Do.Ws(pojo.WsFunc.WebService.Invoke(sid, XmlUtil.BuildXml(taxcode, fjh)), Convert.ToBoolean(WsFunc.IsDebug));
+                XmlDocument doc = new XmlDocument();
+                doc.LoadXml(rcvXml);
+                string code = doc.SelectSingleNode("SCJS/code").InnerText;
 
                 // UsbAction states are 1 while unconfirmed or on any failure, 2 only when the
                 // service answers code 0, and 0 after a removal with empty parameters.
