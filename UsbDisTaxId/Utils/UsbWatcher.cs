@@ -95,7 +95,7 @@ namespace UsbDisTaxId.Utils
                 Thread.Sleep(1000);
                 // The service reply must be XML with an SCJS/code node. Any parse or call failure
                 // falls into the catch and reports state 1.
-                string rcvXml = Do.Ws(pojo.WsFunc.WebService.Invoke(sid, XmlUtil.BuildXml(taxcode, fjh)), Convert.ToBoolean(WsFunc.IsDebug));
+                string rcvXml = Do.Ws(pojo.WsFunc.WebService.Invoke(sid, XmlUtil.BuildXml(taxcode, fjh)), WsFunc.IsDebug);
                 XmlDocument doc = new XmlDocument();
                 doc.LoadXml(rcvXml);
                 string code = doc.SelectSingleNode("SCJS/code").InnerText;
