@@ -22,6 +22,6 @@ namespace UsbDisTaxId.Utils
         public static W_ShowPrompt ws;
 
         /// <summary>Counts the install attempts, for the console.</summary>
-        public static int ii;
+        public static int installCount;
     }
 }

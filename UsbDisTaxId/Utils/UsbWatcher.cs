@@ -331,7 +331,7 @@ namespace UsbDisTaxId.Utils
 
         private void StartInstall()
         {
-            Console.WriteLine(Zst.ii++);
+            Console.WriteLine(Zst.installCount++);
             try
             {
                 // Nothing is shown when IsSoftExists returns false for _soft.
