@@ -10,7 +10,7 @@ namespace UsbDisTaxId.Content
     {
         /// <summary>
         /// Static, so every window instance shares this one package description; nothing in this
-        /// file reads it yet.
+        /// file reads it.
         /// </summary>
         private static Soft _soft = new Soft
         {
