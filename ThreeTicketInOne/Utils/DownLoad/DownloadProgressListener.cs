@@ -130,14 +130,14 @@ namespace ThreeTicketInOne.Utils.DownLoad
         }
 
         /// <summary>
-        /// Extracts every entry under sourceDir, keeping the entry's folder layout, then deletes
+        /// Extracts every entry under targetDir, keeping the entry's folder layout, then deletes
         /// the zip.
         /// </summary>
-        private static void UZipToPath(string zipFileName, string sourceDir)
+        private static void UZipToPath(string zipFileName, string targetDir)
         {
             // The trailing separator keeps the prefix test to whole folder names, e.g. root
             // "C:\a\" rejects "C:\ab\x".
-            var rootDir = Path.GetFullPath(sourceDir);
+            var rootDir = Path.GetFullPath(targetDir);
             if (!rootDir.EndsWith(Path.DirectorySeparatorChar.ToString()))
             {
                 rootDir += Path.DirectorySeparatorChar;
@@ -156,13 +156,13 @@ namespace ThreeTicketInOne.Utils.DownLoad
 
                         // Entries that resolve outside the root, e.g. "..\x", are skipped without
                         // notice.
-                        var entryPath = Path.GetFullPath(sourceDir + @"\" + obj.Name);
+                        var entryPath = Path.GetFullPath(targetDir + @"\" + obj.Name);
                         if (!entryPath.StartsWith(rootDir, StringComparison.OrdinalIgnoreCase))
                         {
                             continue;
                         }
 
-                        var destinationDirectory = sourceDir + @"\" + Path.GetDirectoryName(obj.Name);
+                        var destinationDirectory = targetDir + @"\" + Path.GetDirectoryName(obj.Name);
                         var fileName = Path.GetFileName(obj.Name);
                         if (!Directory.Exists(destinationDirectory))
                         {
