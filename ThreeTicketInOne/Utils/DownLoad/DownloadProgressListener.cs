@@ -67,7 +67,7 @@ namespace ThreeTicketInOne.Utils.DownLoad
             sb.Append("</path>");
             sb.Append("</SCJS>");
 
-            var zi = new DownLoadUtil();
+            var downLoadUtil = new DownLoadUtil();
 
             obj = new Dictionary<string, object>();
             obj.Add("xml", sb.ToString());
@@ -112,7 +112,7 @@ namespace ThreeTicketInOne.Utils.DownLoad
 
             try
             {
-                zi.DoDown(obj);
+                downLoadUtil.DoDown(obj);
             }
             catch (Exception e)
             {
@@ -144,26 +144,26 @@ namespace ThreeTicketInOne.Utils.DownLoad
             }
             using (var input = new ZipInputStream(File.OpenRead(zipFileName)))
             {
-                ZipEntry obj;
-                while ((obj = input.GetNextEntry()) != null)
+                ZipEntry entry;
+                while ((entry = input.GetNextEntry()) != null)
                 {
                     try
                     {
-                        if (!(obj.Name!=string.Empty))
+                        if (!(entry.Name!=string.Empty))
                         {
                             continue;
                         }
 
                         // Entries that resolve outside the root, e.g. "..\x", are skipped without
                         // notice.
-                        var entryPath = Path.GetFullPath(targetDir + @"\" + obj.Name);
+                        var entryPath = Path.GetFullPath(targetDir + @"\" + entry.Name);
                         if (!entryPath.StartsWith(rootDir, StringComparison.OrdinalIgnoreCase))
                         {
                             continue;
                         }
 
-                        var destinationDirectory = targetDir + @"\" + Path.GetDirectoryName(obj.Name);
-                        var fileName = Path.GetFileName(obj.Name);
+                        var destinationDirectory = targetDir + @"\" + Path.GetDirectoryName(entry.Name);
+                        var fileName = Path.GetFileName(entry.Name);
                         if (!Directory.Exists(destinationDirectory))
                         {
                             Directory.CreateDirectory(destinationDirectory);
