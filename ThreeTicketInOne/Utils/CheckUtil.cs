@@ -126,7 +126,7 @@ namespace ThreeTicketInOne.Utils
             {
                 // Requires OldTaxcode, Taxcode and Kpno to be set and both installs to exist. A
                 // null key throws, is logged and passed on.
-                var keyPath = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\App Paths\\fwkp.exe\\" + SysInfo.OldTaxcode + "." + SysInfo.Kpno, true);
+                var oldKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\App Paths\\fwkp.exe\\" + SysInfo.OldTaxcode + "." + SysInfo.Kpno, true);
 
                 var key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\App Paths\\fwkp.exe\\" + SysInfo.Taxcode + "." + SysInfo.Kpno, true);
                 // 新正程序的 Config.xml 已有 MakeConfigXml 写入的迁移成功标记：之前的运行已完成迁移
@@ -136,19 +136,19 @@ namespace ThreeTicketInOne.Utils
                     SysInfo.IsThreeInOne = 1;
                     return;
                 }
-                var value1 = keyPath.GetSubKeyNames();
+                var value1 = oldKey.GetSubKeyNames();
                 var value = key.GetSubKeyNames();
 
-                var path1 = (keyPath.GetValue("Path", "") as string);
+                var oldPath = (oldKey.GetValue("Path", "") as string);
                 // Drops the last segment, e.g. Path "C:\kp\X.1" gives "C:\kp", to which
                 // "X.1\bin\cc3268.dll" is appended. A Path without a backslash makes Substring
                 // throw.
-                path1 = path1.Substring(0, path1.LastIndexOf("\\"));
-                var path = (key.GetValue("Path", "") as string);
-                path = path.Substring(0, path.LastIndexOf("\\"));
+                oldPath = oldPath.Substring(0, oldPath.LastIndexOf("\\"));
+                var newPath = (key.GetValue("Path", "") as string);
+                newPath = newPath.Substring(0, newPath.LastIndexOf("\\"));
 
-                var path_old = path1 + "\\" + SysInfo.OldTaxcode + "." + SysInfo.Kpno + "\\bin\\cc3268.dll";
-                var path_new = path + "\\" + SysInfo.Taxcode + "." + SysInfo.Kpno + "\\bin\\cc3268.dll";
+                var path_old = oldPath + "\\" + SysInfo.OldTaxcode + "." + SysInfo.Kpno + "\\bin\\cc3268.dll";
+                var path_new = newPath + "\\" + SysInfo.Taxcode + "." + SysInfo.Kpno + "\\bin\\cc3268.dll";
 
                 LogUtil.Log(path_old);
                 LogUtil.Log(path_new);
@@ -206,7 +206,7 @@ namespace ThreeTicketInOne.Utils
                             machine = key.GetValue("machine", "") as string,
                             orgcode = key.GetValue("orgcode", "") as string,
                             version = key.GetValue("Version", "") as string,
-                            oldpath = keyPath.GetValue("Path", "") as string
+                            oldpath = oldKey.GetValue("Path", "") as string
                         });
                     #endregion
                 }
@@ -214,7 +214,7 @@ namespace ThreeTicketInOne.Utils
                 // Reached only on success, because an exception skips these lines.
                 SysInfo.IsThreeInOne = 1;
                 key.Close();
-                keyPath.Close();
+                oldKey.Close();
             }
             catch (Exception ex)
             {
