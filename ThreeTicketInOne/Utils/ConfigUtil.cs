@@ -16,12 +16,12 @@ namespace ThreeTicketInOne.Utils
             #region 生成AQJRDZ.txt
 
             // Overwrites any existing file. A missing Bin folder makes StreamWriter throw.
-            using (var jsp = new StreamWriter(jspInfo.path + "\\Bin\\AQJRDZ.txt"))
+            using (var aqjrdz = new StreamWriter(jspInfo.path + "\\Bin\\AQJRDZ.txt"))
             {
                 //生产地址
                 string head = "https://fpsjb.sc-n-tax.gov.cn:7001";
-                jsp.WriteLine(head);
-                jsp.Close();
+                aqjrdz.WriteLine(head);
+                aqjrdz.Close();
             }
 
             #endregion
