@@ -99,7 +99,7 @@ namespace ThreeTicketInOne.Utils
                         {
                             // Exact, case-sensitive match, although registry names themselves are
                             // case-insensitive.
-                            if (item.ToString() == taxcode + "." + kpno)
+                            if (item == taxcode + "." + kpno)
                             {
                                 isfind = true;
                                 break;
