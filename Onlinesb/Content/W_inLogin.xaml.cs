@@ -50,7 +50,7 @@ namespace Onlinesb.Content
 
         /// <summary>
         /// Hosts the browser in Web_Grid, hidden until the filing page opens, and hands the browser's
-        /// NewWindow3 (DWebBrowserEvents2, dispid 273) to Form1_NewWindow3 once its ActiveX exists.
+        /// NewWindow3 (DWebBrowserEvents2, dispid 273) to web_NewWindow3 once its ActiveX exists.
         /// </summary>
         private void LoadUI()
         {
@@ -59,7 +59,7 @@ namespace Onlinesb.Content
             Web_Grid.Visibility = System.Windows.Visibility.Hidden;
             Guid events = new Guid("34A715A0-6587-11D0-924A-0020AFC7AC4D");
             NewWindow3Handler h = (ref object ppDisp, ref bool Cancel, object dwFlags, string bstrUrlContext, string bstrUrl) =>
-                Form1_NewWindow3(ref ppDisp, ref Cancel, Convert.ToUInt32(dwFlags), bstrUrlContext, bstrUrl);
+                web_NewWindow3(ref ppDisp, ref Cancel, Convert.ToUInt32(dwFlags), bstrUrlContext, bstrUrl);
             web.Navigating += (s, e) =>
             {
                 System.Runtime.InteropServices.ComEventsHelper.Remove(web.ActiveXInstance, events, 273, h);
@@ -69,7 +69,7 @@ namespace Onlinesb.Content
 
        
 
-        private void Form1_NewWindow3(ref object ppDisp, ref bool Cancel, uint dwFlags, string bstrUrlContext, string bstrUrl)
+        private void web_NewWindow3(ref object ppDisp, ref bool Cancel, uint dwFlags, string bstrUrlContext, string bstrUrl)
         {
             string str = bstrUrl.Substring(bstrUrl.Length - 3, 3);
             if (str == "exe")
