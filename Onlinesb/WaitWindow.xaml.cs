@@ -52,13 +52,13 @@ namespace Onlinesb
             }
 
             //close
-            new System.Threading.Thread(() => function(main_window)) { IsBackground = true }.Start();
+            new System.Threading.Thread(() => funcclose(main_window)) { IsBackground = true }.Start();
 
             Onlinesb.Content.W_inLogin w_login = new Onlinesb.Content.W_inLogin(taxcode);
             new System.Threading.Thread(() => funcopen(w_login)) { IsBackground = true }.Start();
         }
 
-        public void function(Window w)
+        public void funcclose(Window w)
         {
             System.Threading.Thread.Sleep(3000);
             Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Threading.ThreadStart(() =>
