@@ -87,7 +87,7 @@ namespace UsbDisTaxId.Utils
             }
         }
 
-        private void Func(string taxcode, string fjh)
+        private void CheckJspInfo(string taxcode, string fjh)
         {
             try
             {
@@ -95,10 +95,10 @@ namespace UsbDisTaxId.Utils
                 Thread.Sleep(1000);
                 // The service reply must be XML with an SCJS/code node. Any parse or call failure
                 // falls into the catch and reports state 1.
-                string temp = Do.Ws(pojo.WsFunc.WebService.Invoke(sid, XmlUtil.BuildXml(taxcode, fjh)), Convert.ToBoolean(WsFunc.IsDebug));
-                XmlDocument doc1 = new XmlDocument();
-                doc1.LoadXml(temp);
-                string code = doc1.SelectSingleNode("SCJS/code").InnerText;
+                string rcvXml = Do.Ws(pojo.WsFunc.WebService.Invoke(sid, XmlUtil.BuildXml(taxcode, fjh)), WsFunc.IsDebug);
+                XmlDocument doc = new XmlDocument();
+                doc.LoadXml(rcvXml);
+                string code = doc.SelectSingleNode("SCJS/code").InnerText;
 
                 // UsbAction states are 1 while unconfirmed or on any failure, 2 only when the
                 // service answers code 0, and 0 after a removal with empty parameters.
@@ -146,15 +146,15 @@ namespace UsbDisTaxId.Utils
                 }
 
                 // State 1 is reported before the service call, so the callback has a value until
-                // Func replaces it with 2 or 1.
+                // CheckJspInfo replaces it with 2 or 1.
                 if (pojo.WsFunc.UsbAction != null)
                     pojo.WsFunc.UsbAction(1, taxcode, fjh);
 
-                // Func sleeps and calls the web service, so it runs off the event thread.
+                // CheckJspInfo sleeps and calls the web service, so it runs off the event thread.
                 // IsBackground keeps it from holding the process open.
                 Thread thread = new Thread(delegate()
                 {
-                    Func(taxcode, fjh);
+                    CheckJspInfo(taxcode, fjh);
                 });
                 thread.IsBackground = true;
                 thread.Start();
@@ -166,21 +166,21 @@ namespace UsbDisTaxId.Utils
                 {
                     if (CompareRegUtil.IsExistTaxId(GetTaxIdUtil.GetConnectJSDiskParameter(1)))
                     {
-                        Thread thread1 = new Thread(Func2);
+                        Thread thread1 = new Thread(ClosePrompt);
                         thread1.IsBackground = true;
                         thread1.Start();
                         Console.WriteLine("存在对应税号");
                     }
                     else
                     {
-                        Thread thread2 = new Thread(Func1);
+                        Thread thread2 = new Thread(StartInstall);
                         thread2.IsBackground = true;
                         thread2.Start();
                     }
                 }
                 else
                 {
-                    Thread thread2 = new Thread(Func1);
+                    Thread thread2 = new Thread(StartInstall);
                     thread2.IsBackground = true;
                     thread2.Start();
                 }
@@ -211,7 +211,7 @@ namespace UsbDisTaxId.Utils
 
                 Thread thread = new Thread(delegate()
                 {
-                    Func(taxcode, fjh);
+                    CheckJspInfo(taxcode, fjh);
                 });
                 thread.IsBackground = true;
                 thread.Start();
@@ -221,21 +221,21 @@ namespace UsbDisTaxId.Utils
                 {
                     if (CompareRegUtil.IsExistTaxId(GetTaxIdUtil.GetConnectJSDiskParameter(1)))
                     {
-                        Thread thread1 = new Thread(Func2);
+                        Thread thread1 = new Thread(ClosePrompt);
                         thread1.IsBackground = true;
                         thread1.Start();
                         Console.WriteLine("存在对应税号");
                     }
                     else
                     {
-                        Thread thread2 = new Thread(Func1);
+                        Thread thread2 = new Thread(StartInstall);
                         thread2.IsBackground = true;
                         thread2.Start();
                     }
                 }
                 else
                 {
-                    Thread thread2 = new Thread(Func1);
+                    Thread thread2 = new Thread(StartInstall);
                     thread2.IsBackground = true;
                     thread2.Start();
                 }
@@ -270,7 +270,7 @@ namespace UsbDisTaxId.Utils
             }
             Thread thread = new Thread(delegate()
             {
-                Func(taxcode, fjh);
+                CheckJspInfo(taxcode, fjh);
             });
             thread.IsBackground = true;
             thread.Start();
@@ -307,7 +307,7 @@ namespace UsbDisTaxId.Utils
             }
         }
 
-        private void Func2()
+        private void ClosePrompt()
         {
             try
             {
@@ -329,9 +329,9 @@ namespace UsbDisTaxId.Utils
             }
         }
 
-        private void Func1()
+        private void StartInstall()
         {
-            Console.WriteLine(Zst.ii++);
+            Console.WriteLine(Zst.installCount++);
             try
             {
                 // Nothing is shown when IsSoftExists returns false for _soft.

@@ -67,7 +67,7 @@ namespace ThreeTicketInOne.Utils.DownLoad
             sb.Append("</path>");
             sb.Append("</SCJS>");
 
-            var zi = new DownLoadUtil();
+            var downLoadUtil = new DownLoadUtil();
 
             obj = new Dictionary<string, object>();
             obj.Add("xml", sb.ToString());
@@ -112,7 +112,7 @@ namespace ThreeTicketInOne.Utils.DownLoad
 
             try
             {
-                zi.DoDown(obj);
+                downLoadUtil.DoDown(obj);
             }
             catch (Exception e)
             {
@@ -130,40 +130,40 @@ namespace ThreeTicketInOne.Utils.DownLoad
         }
 
         /// <summary>
-        /// Extracts every entry under sourceDir, keeping the entry's folder layout, then deletes
+        /// Extracts every entry under targetDir, keeping the entry's folder layout, then deletes
         /// the zip.
         /// </summary>
-        private static void UZipToPath(string zipFileName, string sourceDir)
+        private static void UZipToPath(string zipFileName, string targetDir)
         {
             // The trailing separator keeps the prefix test to whole folder names, e.g. root
             // "C:\a\" rejects "C:\ab\x".
-            var rootDir = Path.GetFullPath(sourceDir);
+            var rootDir = Path.GetFullPath(targetDir);
             if (!rootDir.EndsWith(Path.DirectorySeparatorChar.ToString()))
             {
                 rootDir += Path.DirectorySeparatorChar;
             }
             using (var input = new ZipInputStream(File.OpenRead(zipFileName)))
             {
-                ZipEntry obj;
-                while ((obj = input.GetNextEntry()) != null)
+                ZipEntry entry;
+                while ((entry = input.GetNextEntry()) != null)
                 {
                     try
                     {
-                        if (!(obj.Name!=string.Empty))
+                        if (!(entry.Name!=string.Empty))
                         {
                             continue;
                         }
 
                         // Entries that resolve outside the root, e.g. "..\x", are skipped without
                         // notice.
-                        var entryPath = Path.GetFullPath(sourceDir + @"\" + obj.Name);
+                        var entryPath = Path.GetFullPath(targetDir + @"\" + entry.Name);
                         if (!entryPath.StartsWith(rootDir, StringComparison.OrdinalIgnoreCase))
                         {
                             continue;
                         }
 
-                        var destinationDirectory = sourceDir + @"\" + Path.GetDirectoryName(obj.Name);
-                        var fileName = Path.GetFileName(obj.Name);
+                        var destinationDirectory = targetDir + @"\" + Path.GetDirectoryName(entry.Name);
+                        var fileName = Path.GetFileName(entry.Name);
                         if (!Directory.Exists(destinationDirectory))
                         {
                             Directory.CreateDirectory(destinationDirectory);
