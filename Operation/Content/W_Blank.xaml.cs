@@ -2,9 +2,9 @@ namespace Operation.Content
 {
     using System.Windows;
 
-    public partial class Window1 : Window
+    public partial class W_Blank : Window
     {
-        public Window1()
+        public W_Blank()
         {
             // Only loads the XAML; the window holds an empty grid.
             this.InitializeComponent();
