@@ -81,9 +81,9 @@ namespace Operation
             if (args.ContainsKey("args"))
             {
                 var inputArgsXml = new XmlDocument();
-                var inputArgsXmlPath = args["args"] as string;
-                Console.WriteLine(inputArgsXmlPath);
-                inputArgsXml.LoadXml(inputArgsXmlPath);
+                var inputArgsXmlText = args["args"] as string;
+                Console.WriteLine(inputArgsXmlText);
+                inputArgsXml.LoadXml(inputArgsXmlText);
                 Taxcode = inputArgsXml.SelectSingleNode("SCJS/taxcode").InnerText;
                 // The label changes only for tax numbers longer than 10 characters. Shorter values
                 // are still sent to the server but not shown.
