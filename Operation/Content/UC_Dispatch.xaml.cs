@@ -180,11 +180,11 @@ namespace Operation.Content
 
             // SelectSingleNode returns null when a node is missing, so reading InnerText throws;
             // the catch in Func then shows the work sheet unfilled or partly filled.
-            string ccc = xd.SelectSingleNode("SCJS/code").InnerText;
+            string code = xd.SelectSingleNode("SCJS/code").InnerText;
 
             // Fields are filled only when code is "0"; any other code leaves the work sheet empty
             // without an error.
-            if (ccc.Equals("0"))
+            if (code.Equals("0"))
             {
 
                 // The mx node holds a second XML document as text, so it is loaded on its own
