@@ -75,7 +75,7 @@ namespace Operation.Content
             foreach (var item in _list_dtl)
             {
                 // Values go in column order: tax code, company name, description.
-                data.Rows.Add((object)item.taxcode, item.cust_name, item.question_content);
+                data.Rows.Add(item.taxcode, item.cust_name, item.question_content);
             }
         }
 
