@@ -46,12 +46,12 @@ namespace Operation.Content
                 foreach (UIElement item in stackpanel_panel.Children)
                 {
                     // Assumes every child of the panel is a Canvas; any other element type makes
-                    // temp null and Name throws.
-                    Canvas temp = item as Canvas;
-                    if (temp.Name == "canvas_theThird")//隐藏第三方设置界面
+                    // canvas null and Name throws.
+                    Canvas canvas = item as Canvas;
+                    if (canvas.Name == "canvas_theThird")//隐藏第三方设置界面
                     {
-                        temp.Width = 0;
-                        temp.Visibility = Visibility.Collapsed;
+                        canvas.Width = 0;
+                        canvas.Visibility = Visibility.Collapsed;
                         this.W_colinfo.Width = 480;
                         text_thethird.Visibility = Visibility.Collapsed;
                         tile_thethird.Visibility = Visibility.Collapsed;
