@@ -137,21 +137,21 @@ namespace Operation.Content
                 {
                     CheckBox ckb = new CheckBox();
                     ckb.Content = item;
-                    ckb.Checked += new RoutedEventHandler(Checkbox_Checked1);
-                    ckb.Unchecked += new RoutedEventHandler(Checkbox_Unchecked1);
+                    ckb.Checked += new RoutedEventHandler(TheThirdCheckbox_Checked);
+                    ckb.Unchecked += new RoutedEventHandler(TheThirdCheckbox_Unchecked);
                     stackpanel_theThird.Children.Add(ckb);
                 }
             }
         }
 
-        private void Checkbox_Unchecked1(object sender, RoutedEventArgs e)
+        private void TheThirdCheckbox_Unchecked(object sender, RoutedEventArgs e)
         {
             CheckBox ckb = sender as CheckBox;
             this.listview_theThird.Items.Remove(ckb.Content);
             text_run_thethridnum.Text = this.listview_theThird.Items.Count.ToString();
         }
 
-        private void Checkbox_Checked1(object sender, RoutedEventArgs e)
+        private void TheThirdCheckbox_Checked(object sender, RoutedEventArgs e)
         {
             CheckBox ckb = sender as CheckBox;
             this.listview_theThird.Items.Add(ckb.Content);
@@ -187,7 +187,7 @@ namespace Operation.Content
         private void button_AddNewBank_Click(object sender, RoutedEventArgs e)
         {
             W_Tips wt = new W_Tips(sender);
-            wt.InputEvent += new W_Tips.InputHandler(Wt_InputEvent1);
+            wt.InputEvent += new W_Tips.InputHandler(Wt_BankInputEvent);
             wt.textbox_brandname.Text = "银行名称：";
             wt.ShowDialog();
         }
@@ -195,7 +195,7 @@ namespace Operation.Content
         /// <summary>
         /// Manually entered names get no checkbox, so only the clear tiles can remove them.
         /// </summary>
-        private void Wt_InputEvent1(string _inputtext,object sender)
+        private void Wt_BankInputEvent(string _inputtext,object sender)
         {
             this.listview_bankName.Items.Add(_inputtext);
             text_run_banknum.Text = this.listview_bankName.Items.Count.ToString();
