@@ -144,8 +144,7 @@ namespace Operation.Content
                 {
                     if (item.ID.Equals(sdm.ID))
                     {
-                        ShowDataModel item1 = item as ShowDataModel;
-                        data.Remove(item1);
+                        data.Remove(item);
                         break;
                     }
                 }
