@@ -26,7 +26,7 @@ namespace Operation.Content
         /// Running sequence number for rows. It is never reset by clearing or deleting, so IDs stay
         /// unique, e.g. after rows 0 and 1 are cleared the next row is 2.
         /// </summary>
-        private int i;
+        private int nextId;
 
         public W_CollectionInfo()
         {
@@ -46,12 +46,12 @@ namespace Operation.Content
         {
             if (this.combobox_sort.SelectedIndex == 1)//银行
             {
-                ShowDataModel sm = new ShowDataModel((i++).ToString(), "银行", combobox_selectbank.Text, combobox_isMyPos.Text);
+                ShowDataModel sm = new ShowDataModel((nextId++).ToString(), "银行", combobox_selectbank.Text, combobox_isMyPos.Text);
                 data.Add(sm);
             }
             else if (this.combobox_sort.SelectedIndex == 2)//第三方
             {
-                ShowDataModel sd = new ShowDataModel((i++).ToString(), "第三方", textbox_info.Text, combobox_isMyPos.Text);
+                ShowDataModel sd = new ShowDataModel((nextId++).ToString(), "第三方", textbox_info.Text, combobox_isMyPos.Text);
                 data.Add(sd);
             }
             this.listview_list.ItemsSource = data;
@@ -132,7 +132,7 @@ namespace Operation.Content
         }
 
         /// <summary>
-        /// Matches the selected row by ID, which is unique because of i. Breaking right after
+        /// Matches the selected row by ID, which is unique because of nextId. Breaking right after
         /// Remove avoids changing the collection while it is still being enumerated.
         /// </summary>
         private void button_clearline_Click(object sender, RoutedEventArgs e)
