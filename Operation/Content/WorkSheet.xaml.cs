@@ -135,8 +135,8 @@ namespace Operation.Content
             {
                 // The mx element carries a second XML document as text, which is why it is read
                 // with InnerText and loaded again.
-                string resultXML = resultXml.SelectSingleNode("DALVARIA/body/mx").InnerText;
-                rcvXml.LoadXml(resultXML);
+                string mx = resultXml.SelectSingleNode("DALVARIA/body/mx").InnerText;
+                rcvXml.LoadXml(mx);
                 w_worksheet_no.Text     = rcvXml.SelectSingleNode("DALVARIA/DISPATCH_INFO/dispatch_id").InnerText;
                 w_worksheet_name.Text   = rcvXml.SelectSingleNode("DALVARIA/DISPATCH_INFO/cust_name").InnerText;
                 w_worksheet_taxcode.Text = rcvXml.SelectSingleNode("DALVARIA/DISPATCH_INFO/taxcode").InnerText;
