@@ -23,28 +23,28 @@ namespace Operation.Content
         private void DownButton_Click(object sender, RoutedEventArgs e)
         {
             // Steps below MinValue stop at it: with defaults, 1.5 gives 1, not 0.5.
-            double num = this.Value - this.Increment;
-            if (num < this.MinValue)
+            double newValue = this.Value - this.Increment;
+            if (newValue < this.MinValue)
             {
                 this.Value = this.MinValue;
             }
             else
             {
-                this.Value = num;
+                this.Value = newValue;
             }
         }
 
         private void UpButton_Click(object sender, RoutedEventArgs e)
         {
             // Steps above MaxValue stop at it: with defaults, 99.5 gives 100, not 100.5.
-            double num = this.Value + this.Increment;
-            if (num > this.MaxValue)
+            double newValue = this.Value + this.Increment;
+            if (newValue > this.MaxValue)
             {
                 this.Value = this.MaxValue;
             }
             else
             {
-                this.Value = num;
+                this.Value = newValue;
             }
         }
 
