@@ -193,12 +193,12 @@ namespace Operation.Content
         {
             // Shows the count before truncating. Setting Text raises this handler again with 140
             // characters, so a 145-character paste shows 145/140 and then 140/140.
-            var textbox1 = (TextBox)sender;
+            var textbox = (TextBox)sender;
 
-            this.zishuhj.Content = "当前字数" + textbox1.Text.Length + "/140";
-            if (textbox1.Text.Length > 140)
+            this.zishuhj.Content = "当前字数" + textbox.Text.Length + "/140";
+            if (textbox.Text.Length > 140)
             {
-                textbox1.Text = textbox1.Text.Substring(0, 140);
+                textbox.Text = textbox.Text.Substring(0, 140);
             }
 
         }
@@ -209,12 +209,12 @@ namespace Operation.Content
         /// <param name="e"></param>
         private void JjText_Box_change(object sender, TextChangedEventArgs e)
         {
-            var textbox1 = (TextBox)sender;
+            var textbox = (TextBox)sender;
 
-            this.zishujj.Content = "当前字数" + textbox1.Text.Length + "/140";
-            if (textbox1.Text.Length > 140)
+            this.zishujj.Content = "当前字数" + textbox.Text.Length + "/140";
+            if (textbox.Text.Length > 140)
             {
-                textbox1.Text = textbox1.Text.Substring(0, 140);
+                textbox.Text = textbox.Text.Substring(0, 140);
             }
 
         }
@@ -253,11 +253,11 @@ namespace Operation.Content
                 #region
                 // Int32.Parse throws on a missing or non-numeric bz. This runs inside the
                 // Dispatcher callback, so that failure would show the "no work order" panel.
-                int bz1 = Int32.Parse(xmlDocument.SelectSingleNode("PASSVIESERVICE/gz/bz").InnerText);
+                int savedGzBz = Int32.Parse(xmlDocument.SelectSingleNode("PASSVIESERVICE/gz/bz").InnerText);
 
                 // 不成功 brings back the user's own text in the editable box. Any other value counts
                 // as 成功 and shows the server's description.
-                if (bz1==BZ_BYZ)
+                if (savedGzBz==BZ_BYZ)
                 {
                     lr_question.Text = xmlDocument.SelectSingleNode("PASSVIESERVICE/gz/ms").InnerText;
                     ms_byz.IsChecked = true;
@@ -277,9 +277,9 @@ namespace Operation.Content
 
                 #region
 
-                int bz2 =Int32.Parse( xmlDocument.SelectSingleNode("PASSVIESERVICE/fa/bz").InnerText);
+                int savedFaBz =Int32.Parse( xmlDocument.SelectSingleNode("PASSVIESERVICE/fa/bz").InnerText);
 
-                if (bz2 == BZ_BYZ)
+                if (savedFaBz == BZ_BYZ)
                 {
                     lr_answer.Text = xmlDocument.SelectSingleNode("PASSVIESERVICE/fa/ms").InnerText;
                     fa_byz.IsChecked = true;
