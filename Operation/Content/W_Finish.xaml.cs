@@ -33,7 +33,6 @@ namespace Operation.Content
 
         public W_Finish()
         {
-            var _window = WsFunc.Window;
             InitializeComponent();
         }
 
