@@ -217,8 +217,7 @@ namespace Operation
         /// </summary>
         private void makeurl(String in_id)
         {
-            String msg = String.Empty;
-            msg = MakeResource.Utils.AesEncrypt(in_id);
+            String msg = MakeResource.Utils.AesEncrypt(in_id);
 
 
             // CheckKey is appended after escaping, so it is never encrypted.

@@ -224,8 +224,7 @@ namespace Operation.Content
         /// </summary>
         public string toreplace(string str)
         {
-            str = System.Security.SecurityElement.Escape(str);
-            return str;
+            return System.Security.SecurityElement.Escape(str);
         }
 
         /// <summary>

@@ -100,8 +100,7 @@ namespace Operation.Content
         /// </summary>
         private void button_ok_Click(object sender, RoutedEventArgs e)
         {
-            string str = "";
-            str = System.Security.SecurityElement.Escape(textbox_brandnameinput.Text);
+            string str = System.Security.SecurityElement.Escape(textbox_brandnameinput.Text);
             inputHandler(str, Comboboxsender);
             Close();
         }
