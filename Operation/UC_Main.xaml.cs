@@ -125,7 +125,7 @@ namespace Operation
             string sendXml = pojo.SendInfo.getXml();
 
             //4生成请求xml的字符串
-            Thread thread = new Thread(() => Func(sendXml))
+            Thread thread = new Thread(() => SendReport(sendXml))
             {
                 IsBackground = true
             };
@@ -137,7 +137,7 @@ namespace Operation
         /// Runs on a background thread. The reply is ignored, so nothing on screen reflects whether
         /// the commit succeeded.
         /// </summary>
-        void Func(string sendxml)
+        void SendReport(string sendxml)
         {
             string _req = XmlUtil.BuildReqXml(sid2, sendxml);
              GarmedexCommunication.Do.Ws(_req, pojo.WsFunc.isDebug);
