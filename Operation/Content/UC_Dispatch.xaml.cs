@@ -108,12 +108,12 @@ namespace Operation.Content
             // waiting.
             new Thread(() =>
             {
-                this.Func(wait);
+                this.OpenWorkSheet(wait);
 
             })
             { IsBackground = true }.Start();
-            // ShowDialog blocks here but still pumps messages, so the callback queued by Func runs
-            // and closes this window.
+            // ShowDialog blocks here but still pumps messages, so the callback queued by OpenWorkSheet
+            // runs and closes this window.
             wait.ShowDialog();
         }
         private void button_PassiveService_Click(object sender, RoutedEventArgs e)
@@ -125,7 +125,7 @@ namespace Operation.Content
 
         }
 
-        private void Func(W_waiting w_wait)
+        private void OpenWorkSheet(W_waiting w_wait)
         {
             // This runs on the worker thread, and so does the request; the windows are UI objects,
             // so all work on them is handed to the dispatcher.
@@ -179,7 +179,7 @@ namespace Operation.Content
             xd.LoadXml(result);
 
             // SelectSingleNode returns null when a node is missing, so reading InnerText throws;
-            // the catch in Func then shows the work sheet unfilled or partly filled.
+            // the catch in OpenWorkSheet then shows the work sheet unfilled or partly filled.
             string code = xd.SelectSingleNode("SCJS/code").InnerText;
 
             // Fields are filled only when code is "0"; any other code leaves the work sheet empty
