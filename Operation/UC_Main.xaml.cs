@@ -112,7 +112,7 @@ namespace Operation
             }
         }
 
-        string sid2 = "DALVARIA_GARMEDEX_GCS_SJCJ";
+        string sid = "DALVARIA_GARMEDEX_GCS_SJCJ";
 
 
         void uc_EnginerOperation_CommitEvent()
@@ -139,7 +139,7 @@ namespace Operation
         /// </summary>
         void SendReport(string sendxml)
         {
-            string _req = XmlUtil.BuildReqXml(sid2, sendxml);
+            string _req = XmlUtil.BuildReqXml(sid, sendxml);
              GarmedexCommunication.Do.Ws(_req, pojo.WsFunc.isDebug);
         }
 
