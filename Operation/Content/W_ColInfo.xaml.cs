@@ -12,7 +12,7 @@ using Operation.pojo;
 namespace Operation.Content
 {
     /// <summary>
-    /// W_ColInfoXaml.xaml 的交互逻辑
+    /// W_ColInfo.xaml 的交互逻辑
     /// </summary>
     public partial class W_ColInfo : MetroWindow
     {
