@@ -75,7 +75,7 @@ namespace Operation.Content
             foreach (var item in _list_dtl)
             {
                 // Values go in column order: tax code, company name, description.
-                data.Rows.Add((object)item.taxcode, item.cust_name, item.question_content);
+                data.Rows.Add(item.taxcode, item.cust_name, item.question_content);
             }
         }
 
@@ -108,12 +108,12 @@ namespace Operation.Content
             // waiting.
             new Thread(() =>
             {
-                this.Func(wait);
+                this.OpenWorkSheet(wait);
 
             })
             { IsBackground = true }.Start();
-            // ShowDialog blocks here but still pumps messages, so the callback queued by Func runs
-            // and closes this window.
+            // ShowDialog blocks here but still pumps messages, so the callback queued by OpenWorkSheet
+            // runs and closes this window.
             wait.ShowDialog();
         }
         private void button_PassiveService_Click(object sender, RoutedEventArgs e)
@@ -125,7 +125,7 @@ namespace Operation.Content
 
         }
 
-        private void Func(W_waiting w_wait)
+        private void OpenWorkSheet(W_waiting w_wait)
         {
             // This runs on the worker thread, and so does the request; the windows are UI objects,
             // so all work on them is handed to the dispatcher.
@@ -179,12 +179,12 @@ namespace Operation.Content
             xd.LoadXml(result);
 
             // SelectSingleNode returns null when a node is missing, so reading InnerText throws;
-            // the catch in Func then shows the work sheet unfilled or partly filled.
-            string ccc = xd.SelectSingleNode("SCJS/code").InnerText;
+            // the catch in OpenWorkSheet then shows the work sheet unfilled or partly filled.
+            string code = xd.SelectSingleNode("SCJS/code").InnerText;
 
             // Fields are filled only when code is "0"; any other code leaves the work sheet empty
             // without an error.
-            if (ccc.Equals("0"))
+            if (code.Equals("0"))
             {
 
                 // The mx node holds a second XML document as text, so it is loaded on its own

@@ -12,7 +12,7 @@ using Operation.pojo;
 namespace Operation.Content
 {
     /// <summary>
-    /// W_ColInfoXaml.xaml 的交互逻辑
+    /// W_ColInfo.xaml 的交互逻辑
     /// </summary>
     public partial class W_ColInfo : MetroWindow
     {
@@ -46,12 +46,12 @@ namespace Operation.Content
                 foreach (UIElement item in stackpanel_panel.Children)
                 {
                     // Assumes every child of the panel is a Canvas; any other element type makes
-                    // temp null and Name throws.
-                    Canvas temp = item as Canvas;
-                    if (temp.Name == "canvas_theThird")//隐藏第三方设置界面
+                    // canvas null and Name throws.
+                    Canvas canvas = item as Canvas;
+                    if (canvas.Name == "canvas_theThird")//隐藏第三方设置界面
                     {
-                        temp.Width = 0;
-                        temp.Visibility = Visibility.Collapsed;
+                        canvas.Width = 0;
+                        canvas.Visibility = Visibility.Collapsed;
                         this.W_colinfo.Width = 480;
                         text_thethird.Visibility = Visibility.Collapsed;
                         tile_thethird.Visibility = Visibility.Collapsed;
@@ -137,21 +137,21 @@ namespace Operation.Content
                 {
                     CheckBox ckb = new CheckBox();
                     ckb.Content = item;
-                    ckb.Checked += new RoutedEventHandler(Checkbox_Checked1);
-                    ckb.Unchecked += new RoutedEventHandler(Checkbox_Unchecked1);
+                    ckb.Checked += new RoutedEventHandler(TheThirdCheckbox_Checked);
+                    ckb.Unchecked += new RoutedEventHandler(TheThirdCheckbox_Unchecked);
                     stackpanel_theThird.Children.Add(ckb);
                 }
             }
         }
 
-        private void Checkbox_Unchecked1(object sender, RoutedEventArgs e)
+        private void TheThirdCheckbox_Unchecked(object sender, RoutedEventArgs e)
         {
             CheckBox ckb = sender as CheckBox;
             this.listview_theThird.Items.Remove(ckb.Content);
             text_run_thethridnum.Text = this.listview_theThird.Items.Count.ToString();
         }
 
-        private void Checkbox_Checked1(object sender, RoutedEventArgs e)
+        private void TheThirdCheckbox_Checked(object sender, RoutedEventArgs e)
         {
             CheckBox ckb = sender as CheckBox;
             this.listview_theThird.Items.Add(ckb.Content);
@@ -187,7 +187,7 @@ namespace Operation.Content
         private void button_AddNewBank_Click(object sender, RoutedEventArgs e)
         {
             W_Tips wt = new W_Tips(sender);
-            wt.InputEvent += new W_Tips.InputHandler(Wt_InputEvent1);
+            wt.InputEvent += new W_Tips.InputHandler(Wt_BankInputEvent);
             wt.textbox_brandname.Text = "银行名称：";
             wt.ShowDialog();
         }
@@ -195,7 +195,7 @@ namespace Operation.Content
         /// <summary>
         /// Manually entered names get no checkbox, so only the clear tiles can remove them.
         /// </summary>
-        private void Wt_InputEvent1(string _inputtext,object sender)
+        private void Wt_BankInputEvent(string _inputtext,object sender)
         {
             this.listview_bankName.Items.Add(_inputtext);
             text_run_banknum.Text = this.listview_bankName.Items.Count.ToString();
