@@ -83,42 +83,42 @@ namespace britenex.Content.pub
 			else
 			{
 				string msg = String.Empty;
-				string text = string.Empty;
+				string code = string.Empty;
 				try
 				{
 					XmlDocument xmlDocument = new XmlDocument();
 					xmlDocument.XmlResolver = null;
 				
 					xmlDocument.LoadXml(xml);
-					string text2 = xmlDocument.SelectSingleNode("SCJS/dll/filename").InnerText;
-					string text3 = xmlDocument.SelectSingleNode("SCJS/dll/version").InnerText;
-					msg = text2;
-					text = "0";
-					bool flag3 = false;
-					string text4 = string.Format("{0}{1}.dll", AppDomain.CurrentDomain.BaseDirectory, text2);
-					bool flag4 = !File.Exists(text4);
+					string filename = xmlDocument.SelectSingleNode("SCJS/dll/filename").InnerText;
+					string version = xmlDocument.SelectSingleNode("SCJS/dll/version").InnerText;
+					msg = filename;
+					code = "0";
+					bool needDownload = false;
+					string dllPath = string.Format("{0}{1}.dll", AppDomain.CurrentDomain.BaseDirectory, filename);
+					bool flag4 = !File.Exists(dllPath);
 					if (flag4)
 					{
-						flag3 = true;
+						needDownload = true;
 						msg += "，文件不存在";
 					}
 					else
 					{
-						FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(text4);
-						bool flag5 = text3 != versionInfo.FileVersion;
+						FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(dllPath);
+						bool flag5 = version != versionInfo.FileVersion;
 						if (flag5)
 						{
-							flag3 = true;
+							needDownload = true;
 							msg += "，文件版本不一致";
 						}
 					}
-					bool flag6 = flag3;
+					bool flag6 = needDownload;
 					if (flag6)
 					{
-						string text5 = xmlDocument.SelectSingleNode("SCJS/dll/update/url").InnerText;
-						string text6 = xmlDocument.SelectSingleNode("SCJS/dll/md5").InnerText;
+						string url = xmlDocument.SelectSingleNode("SCJS/dll/update/url").InnerText;
+						string md5 = xmlDocument.SelectSingleNode("SCJS/dll/md5").InnerText;
 						msg += ",下载";
-						DownUtils.DoDown(text5, AppDomain.CurrentDomain.BaseDirectory, text6, msg, text);
+						DownUtils.DoDown(url, AppDomain.CurrentDomain.BaseDirectory, md5, msg, code);
 					}
 					bool flag7 = this._obj.ContainsKey("complete");
 					if (flag7)
@@ -127,18 +127,18 @@ namespace britenex.Content.pub
 						Dictionary<string, object> obj2 = new Dictionary<string, object>();
 						msg += "，下载解压完成";
 						obj2.Add("win", this);
-						obj2.Add("msg", DownUtils.DoJG(text, msg));
-						obj2.Add("code", text);
+						obj2.Add("msg", DownUtils.DoJG(code, msg));
+						obj2.Add("code", code);
 						complateDelegate(obj2);
 					}
 				}
 				catch (Exception e)
 				{
-					text = "-1";
+					code = "-1";
 					//弹出异常详情
 					if (SysInfo.isDebug)
 					{
-						DgUtil.showTip(null, text + ":" + msg, DgUtil._INFO);
+						DgUtil.showTip(null, code + ":" + msg, DgUtil._INFO);
 					}
 					bool flag8 = this._obj.ContainsKey("error");
 					if (flag8)
@@ -147,7 +147,7 @@ namespace britenex.Content.pub
 						Dictionary<string, object> obj3 = new Dictionary<string, object>();
 						obj3.Add("win", this);
 						obj3.Add("msg", e.Message);
-						obj3.Add("code", text);
+						obj3.Add("code", code);
 						errorDelegate2(obj3, e);
 					}
 				}
