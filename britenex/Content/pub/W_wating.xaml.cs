@@ -66,11 +66,9 @@ namespace britenex.Content.pub
 		private void Doit()
 		{
 			string xml = this._obj["xml"] as string;
-			bool flag = xml.Length < 10;
-			if (flag)
+			if (xml.Length < 10)
 			{
-				bool flag2 = this._obj.ContainsKey("error");
-				if (flag2)
+				if (this._obj.ContainsKey("error"))
 				{
 					ErrorDelegate errorDelegate = this._obj["error"] as ErrorDelegate;
 					Dictionary<string, object> obj = new Dictionary<string, object>();
@@ -96,8 +94,7 @@ namespace britenex.Content.pub
 					code = "0";
 					bool needDownload = false;
 					string dllPath = string.Format("{0}{1}.dll", AppDomain.CurrentDomain.BaseDirectory, filename);
-					bool flag4 = !File.Exists(dllPath);
-					if (flag4)
+					if (!File.Exists(dllPath))
 					{
 						needDownload = true;
 						msg += "，文件不存在";
@@ -105,23 +102,20 @@ namespace britenex.Content.pub
 					else
 					{
 						FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(dllPath);
-						bool flag5 = version != versionInfo.FileVersion;
-						if (flag5)
+						if (version != versionInfo.FileVersion)
 						{
 							needDownload = true;
 							msg += "，文件版本不一致";
 						}
 					}
-					bool flag6 = needDownload;
-					if (flag6)
+					if (needDownload)
 					{
 						string url = xmlDocument.SelectSingleNode("SCJS/dll/update/url").InnerText;
 						string md5 = xmlDocument.SelectSingleNode("SCJS/dll/md5").InnerText;
 						msg += ",下载";
 						DownUtils.DoDown(url, AppDomain.CurrentDomain.BaseDirectory, md5, msg, code);
 					}
-					bool flag7 = this._obj.ContainsKey("complete");
-					if (flag7)
+					if (this._obj.ContainsKey("complete"))
 					{
 						ComplateDelegate complateDelegate = this._obj["complete"] as ComplateDelegate;
 						Dictionary<string, object> obj2 = new Dictionary<string, object>();
@@ -140,8 +134,7 @@ namespace britenex.Content.pub
 					{
 						DgUtil.showTip(null, code + ":" + msg, DgUtil._INFO);
 					}
-					bool flag8 = this._obj.ContainsKey("error");
-					if (flag8)
+					if (this._obj.ContainsKey("error"))
 					{
 						ErrorDelegate errorDelegate2 = this._obj["error"] as ErrorDelegate;
 						Dictionary<string, object> obj3 = new Dictionary<string, object>();
