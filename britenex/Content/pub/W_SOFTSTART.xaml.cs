@@ -28,9 +28,7 @@ using ThreeTicketInOne.Pojo;
         public W_SOFTSTART(object sender, Soft soft)
         {
             this.InitializeComponent();
-            this._sender = new object();
             this._sender = sender;
-            this._soft = new Soft();
             this._soft = soft;
             // -999 marks a window opened without an item index; it is passed through unchanged to
             // onActivityResult.
@@ -40,9 +38,7 @@ using ThreeTicketInOne.Pojo;
         public W_SOFTSTART(object sender, Soft soft, int itemIndex)
         {
             this.InitializeComponent();
-            this._sender = new object();
             this._sender = sender;
-            this._soft = new Soft();
             this._soft = soft;
             this._itemIndex = itemIndex;
         }

@@ -98,8 +98,7 @@ namespace britenex.Content.tax.sb
         private void btn_sbdz_PreviewMouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             // Index 0 is the VAT invoice address and index 1 is the transport invoice address.
-            bool[] result = new bool[2];
-            result = WssbUtil.setRZServer();
+            bool[] result = WssbUtil.setRZServer();
             string str = "";
             if (!result[0]) 
             {
