@@ -38,11 +38,11 @@ namespace britenex.Content.tax.back
             {
                 string sql = "select count(*) from " + Utils.SQLiteHelper.KP_BACK_ACC_TABLE_NAME + " where taxcode=@taxcode";
 
-                object objJe = Utils.SQLiteHelper.ExecuteScalar(conn, sql, new System.Data.SQLite.SQLiteParameter[] { new System.Data.SQLite.SQLiteParameter("@taxcode", this.taxcode) });
+                object count = Utils.SQLiteHelper.ExecuteScalar(conn, sql, new System.Data.SQLite.SQLiteParameter[] { new System.Data.SQLite.SQLiteParameter("@taxcode", this.taxcode) });
 
                 // Any existing rows for this taxcode are deleted first, so after the insert
                 // exactly one row with ACCREDITBZ 'Y' remains.
-                if (Convert.ToInt32(objJe) > 0)
+                if (Convert.ToInt32(count) > 0)
                 {
                     string sqldel = "delete from " + Utils.SQLiteHelper.KP_BACK_ACC_TABLE_NAME + " where taxcode=@taxcode";
 
