@@ -144,8 +144,8 @@ namespace britenex.Content.pub
                                                                       wr.Owner = Application.Current.MainWindow;
                                                                       wr.Show();
                                                                       wr.Doit();
-                                                                      var Btn = spl as StackPanel;
-                                                                      ControlsSearchHelper.GetChildObject<Button>(Btn, "")
+                                                                      var sp = spl as StackPanel;
+                                                                      ControlsSearchHelper.GetChildObject<Button>(sp, "")
                                                                           .Content = "打开";
                                                                       var key = soft.regpath;
                                                                       int _key = int.Parse(key);
@@ -192,8 +192,8 @@ namespace britenex.Content.pub
                     }
 
                     //改变容器针对该软件的属性
-                    var Btn = spl as StackPanel;
-                    ControlsSearchHelper.GetChildObject<Button>(Btn, "").Content = "打开";
+                    var sp = spl as StackPanel;
+                    ControlsSearchHelper.GetChildObject<Button>(sp, "").Content = "打开";
                     var _key = soft.regpath;
                     int key = int.Parse(_key);
                     Soft _soft = softs[key];
