@@ -27,7 +27,7 @@ namespace britenex.Content.pay.order
         private string _sid = "SCJS_GARMEDEX_PAY_ORDER_COMMIT";
         private List<Product> _list;
         private Thread thread;
-        private DllInfo _tmp;
+        private DllInfo _payDll;
         private Dictionary<string,object> payDictionary;
         private String taxcode;
         public W_OrderUpdate()
@@ -85,15 +85,15 @@ namespace britenex.Content.pay.order
         {
             // This describes the payment module. It is rebuilt on each Loaded event, and IsLoacl
             // follows the debug flag.
-            _tmp = new DllInfo();
-            _tmp.Id = "XT400000";
-            _tmp.IsLoacl = SysInfo.isDebug;
-            _tmp.Filename = "JSPay";
-            _tmp.NameSpace = "JSPay.Content.W_Main";
-            _tmp.extlist = new List<Ext>();
-            _tmp.Funlist = new List<string>();
-            _tmp.Funlist.Add("comm");
-            _tmp.Funlist.Add("loginid");
+            _payDll = new DllInfo();
+            _payDll.Id = "XT400000";
+            _payDll.IsLoacl = SysInfo.isDebug;
+            _payDll.Filename = "JSPay";
+            _payDll.NameSpace = "JSPay.Content.W_Main";
+            _payDll.extlist = new List<Ext>();
+            _payDll.Funlist = new List<string>();
+            _payDll.Funlist.Add("comm");
+            _payDll.Funlist.Add("loginid");
             DoOrder();
         }
 
@@ -153,7 +153,7 @@ namespace britenex.Content.pay.order
                     Console.WriteLine(url);
 
                     //重组参数
-                    payDictionary = DllUtil.GetArgs(_tmp, "");
+                    payDictionary = DllUtil.GetArgs(_payDll, "");
                     payDictionary.Add("id", id);
                     payDictionary.Add("je", je);
                     payDictionary.Add("url", url);
@@ -215,14 +215,14 @@ namespace britenex.Content.pay.order
             try
             {
                 DllOperation _do = new DllOperation();
-                DllInfo _tmp1 = _do.LoadDll(_tmp);
+                DllInfo loadedDll = _do.LoadDll(_payDll);
                 // A missing assembly and a missing type both fall into the catch below and show
                 // the module error panel.
-                if (_tmp1.Assembly == null)
+                if (loadedDll.Assembly == null)
                 {
                     throw new Exception("加载控件失败-文件为空");
                 }
-                Type type = _tmp1.Assembly.GetType(_tmp.NameSpace);
+                Type type = loadedDll.Assembly.GetType(_payDll.NameSpace);
                 if (type == null)
                 {
                     throw new Exception("加载控件失败-type为空");
@@ -232,11 +232,11 @@ namespace britenex.Content.pay.order
                     // The module's window type must have a public constructor taking the single
                     // dictionary argument. ShowDialog blocks until the payment window closes, and
                     // only then does this window close.
-                    var wa = Activator.CreateInstance(type, payDictionary) as Window;
-                    if (wa != null)
+                    var payWindow = Activator.CreateInstance(type, payDictionary) as Window;
+                    if (payWindow != null)
                     {
-                        wa.Owner = this;
-                        wa.ShowDialog();
+                        payWindow.Owner = this;
+                        payWindow.ShowDialog();
                         this.Close();
                     }
                 }));
