@@ -49,9 +49,9 @@ namespace britenex.Content.yjcz
             
             try
             {
-                foreach (Process var in Process.GetProcessesByName("Aisino.Framework.Startup"))
+                foreach (Process process in Process.GetProcessesByName("Aisino.Framework.Startup"))
                 {
-                    var.Kill();
+                    process.Kill();
                 }
                 string xml = NetUtil.DoWs("SCJS_GARMEDEX_FWSK_SSBM", "<id>KPYJCZ001</id>");
                 YjczInfo Yjcz = GetyjczInfo(xml);

@@ -74,25 +74,25 @@ namespace britenex.Content.pub.YCPT
             }
 
 
-            string gr = NetUtil.DoWs(_sid, b.ToString());
+            string reply = NetUtil.DoWs(_sid, b.ToString());
 
-            XmlDocument xegr = new XmlDocument();
+            XmlDocument replyDoc = new XmlDocument();
             // With the resolver cleared, the reply cannot make the parser fetch external DTDs or
             // entities.
-            xegr.XmlResolver = null;
-            xegr.LoadXml(gr);
+            replyDoc.XmlResolver = null;
+            replyDoc.LoadXml(reply);
 
 
             UMessage msg = new UMessage()
             {
-                code = xegr.SelectSingleNode("SCJS/code").InnerText,
-                msg = xegr.SelectSingleNode("SCJS/msg").InnerText
+                code = replyDoc.SelectSingleNode("SCJS/code").InnerText,
+                msg = replyDoc.SelectSingleNode("SCJS/msg").InnerText
             };
             // Code "0" means the service returned a device; any other code falls back to a default
             // one.
             if (msg.code.Equals("0"))
             {
-                u.gpid = xegr.SelectSingleNode("SCJS/body/gpid").InnerText;
+                u.gpid = replyDoc.SelectSingleNode("SCJS/body/gpid").InnerText;
             }
             else
             {

@@ -39,9 +39,9 @@ namespace britenex.Content.tax.onekey
             InitializeComponent();
             _taxcode = taxcode;
             _mainPrinter = mainPrinter;
-            Thread t2 = new Thread(doit);
-            t2.IsBackground = true;
-            Loaded += (sender, e) => t2.Start();
+            Thread thread = new Thread(doit);
+            thread.IsBackground = true;
+            Loaded += (sender, e) => thread.Start();
         }
 
         /// <summary>
