@@ -16,7 +16,7 @@ using ThreeTicketInOne.Pojo;
         public int _itemIndex;
         public object _sender;
         private Thread t;
-        private bool flag;
+        private bool autoConfigLogged;
 
         public event OnActivityResult onActivityResult;
 
@@ -57,7 +57,7 @@ using ThreeTicketInOne.Pojo;
         private void doServerSync()
         {
             List<string> seriallist = new List<string>();
-            this.flag = false;
+            this.autoConfigLogged = false;
             LogUtil.wr("检测申报环境");
             if (this._soft.regpath == SoftUtil._WSSB.ToString())
             {
@@ -117,11 +117,11 @@ using ThreeTicketInOne.Pojo;
                         {
                             PrinterUtil.setPrinterParameter(vo, SoftUtil.findFWSKCFGDIR(itaxcode, "0"));
                             DgUtil.showDg("打印机初始化完成", "请将挡板调整至" + vo.dbwz + "处", 0);
-                            // flag, cleared in doServerSync, limits the auto-config log to once
+                            // autoConfigLogged, cleared in doServerSync, limits the auto-config log to once
                             // per sync even if several codes configure a printer.
-                            if (!this.flag)
+                            if (!this.autoConfigLogged)
                             {
-                                this.flag = true;
+                                this.autoConfigLogged = true;
                                 SoftUtil.doLog(SoftUtil._PRINTER, SoftUtil._AUTOCONFIG);
                             }
                         }
