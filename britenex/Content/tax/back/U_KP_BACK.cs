@@ -16,7 +16,7 @@ using WPF.DazzleUI2.Controls;
 namespace britenex.Content.tax.back
 {
     /// <summary>
-    /// 退出开票软件
+    /// 备份开票数据
     /// </summary>
     class U_KP_BACK
     {
@@ -24,7 +24,7 @@ namespace britenex.Content.tax.back
         {
             SoftUtil.doLog(SoftUtil._BACK, SoftUtil._OPEN);
             List<string> taxLists = SoftUtil.getTaxCode();
-            // No tax codes means no invoicing software is installed. One tax code exits directly.
+            // No tax codes means no invoicing software is installed. One tax code is backed up directly.
             // Two or more ask the user to choose through a modal dialog.
             switch (taxLists.Count)
             {
@@ -45,7 +45,7 @@ namespace britenex.Content.tax.back
 
         /// <summary>
         /// The selector closes itself here whatever the outcome. A null taxcode means nothing was
-        /// chosen, so no exit happens.
+        /// chosen, so no backup happens.
         /// </summary>
         private void UC_Help_TaxValuesEvent(object sender, TaxValuesEventArgs e)
         {
