@@ -36,7 +36,7 @@ namespace britenex.Content.tax.back
                     break;
                 default:
                     W_SELECT_TAXCODE TaxValues = new W_SELECT_TAXCODE(taxLists);
-                    TaxValues.TaxValuesEvent += new W_SELECT_TAXCODE.TaxValuesHandler(UC_Help_TaxValuesEvent);
+                    TaxValues.TaxValuesEvent += new W_SELECT_TAXCODE.TaxValuesHandler(TaxValues_TaxValuesEvent);
                     TaxValues.ShowActivated = true;
                     TaxValues.ShowDialog();
                     break;
@@ -47,7 +47,7 @@ namespace britenex.Content.tax.back
         /// The selector closes itself here whatever the outcome. A null taxcode means nothing was
         /// chosen, so no backup happens.
         /// </summary>
-        private void UC_Help_TaxValuesEvent(object sender, TaxValuesEventArgs e)
+        private void TaxValues_TaxValuesEvent(object sender, TaxValuesEventArgs e)
         {
             W_SELECT_TAXCODE w = sender as W_SELECT_TAXCODE;
             w.Close();
