@@ -59,8 +59,8 @@ namespace britenex.Content.message
         {
             // The balloon is closed first, then the repair history window opens non-modally.
             SysInfo.tb.CloseBalloon();
-            W_CheckXM x = new W_CheckXM();
-            x.Show();
+            W_CheckXM history = new W_CheckXM();
+            history.Show();
         }
     }
 }

@@ -116,10 +116,10 @@ namespace britenex.Content.message
         {
             _timerClose.Stop();
             _storyboardHide.Begin();
-            W_CheckXM x = new W_CheckXM();
-            x.Owner = Application.Current.MainWindow;
+            W_CheckXM history = new W_CheckXM();
+            history.Owner = Application.Current.MainWindow;
             // Blocks here until the history window closes, while the notice slides away.
-            x.ShowDialog();
+            history.ShowDialog();
         }
     }
 }

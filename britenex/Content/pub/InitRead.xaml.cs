@@ -12,7 +12,7 @@ namespace britenex.Content.pub {
     public partial class InitRead : MetroWindow {
         public delegate void InitDelegate(bool isOk, Window win);
 
-        private static InitDelegate gs;
+        private static InitDelegate onInit;
 
         /// <summary>
         /// The add and remove accessors use compare-and-swap retry loops, so handlers can be
@@ -20,22 +20,22 @@ namespace britenex.Content.pub {
         /// </summary>
         public static event InitDelegate OnInit {
             add {
-                InitDelegate current = gs;
+                InitDelegate current = onInit;
                 while (true) {
                     var previous = current;
                     var combined = (InitDelegate)Delegate.Combine(previous, value);
-                    current = Interlocked.CompareExchange(ref gs, combined, previous);
+                    current = Interlocked.CompareExchange(ref onInit, combined, previous);
                     if (current == previous) {
                         break;
                     }
                 }
             }
             remove {
-                InitDelegate current = gs;
+                InitDelegate current = onInit;
                 while (true) {
                     var previous = current;
                     var reduced = (InitDelegate)Delegate.Remove(previous, value);
-                    current = Interlocked.CompareExchange(ref gs, reduced, previous);
+                    current = Interlocked.CompareExchange(ref onInit, reduced, previous);
                     if (current == previous) {
                         break;
                     }
@@ -56,8 +56,8 @@ namespace britenex.Content.pub {
 
         private void check() {
             InitUtil.check();
-            if (gs != null) {
-                gs(true, this);
+            if (onInit != null) {
+                onInit(true, this);
             }
         }
 

@@ -78,12 +78,12 @@ namespace britenex.Content.pub.Dll {
 
             try
             {
-                DllInfo yi = DllUtil._GetDllInfo(dllid);
+                DllInfo dllInfo = DllUtil._GetDllInfo(dllid);
                 if(complateDelegate!=null)
                 {
                     var args = new Dictionary<string, object>();
                     args.Add("win", this);
-                    args.Add("dllinfo", yi);
+                    args.Add("dllinfo", dllInfo);
                     args.Add("args", dllargs);
                     complateDelegate(args);
                 }

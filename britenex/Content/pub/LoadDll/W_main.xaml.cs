@@ -61,9 +61,9 @@ namespace britenex.Content.pub.LoadDll {
             {
                 try
                 {
-                    Utils.DllManager.DllOperation dl = new Utils.DllManager.DllOperation();
-                    DllInfo tmp = dl.LoadDll(dllinfo);
-                    Type type = tmp.Assembly.GetType(tmp.NameSpace);
+                    Utils.DllManager.DllOperation operation = new Utils.DllManager.DllOperation();
+                    DllInfo loadedDll = operation.LoadDll(dllinfo);
+                    Type type = loadedDll.Assembly.GetType(loadedDll.NameSpace);
                     string _args ;
                     if (string.IsNullOrEmpty(args))
                     {
@@ -92,7 +92,7 @@ namespace britenex.Content.pub.LoadDll {
                                 if (plx == PLX.LOAD)
                                 {
                                     Window win =
-                                        Activator.CreateInstance(type, new object[] { DllUtil.GetArgs(tmp, _args) }) as Window;
+                                        Activator.CreateInstance(type, new object[] { DllUtil.GetArgs(loadedDll, _args) }) as Window;
                                     win.Owner = Application.Current.MainWindow;
                                     win.ShowDialog();
                                 }
@@ -100,7 +100,7 @@ namespace britenex.Content.pub.LoadDll {
                                 {
                                     Object o = Activator.CreateInstance(type);
                                     System.Reflection.MethodInfo method = type.GetMethod(dllinfo.Method);
-                                    method.Invoke(o, new object[] { DllUtil.GetArgs(tmp, _args) });
+                                    method.Invoke(o, new object[] { DllUtil.GetArgs(loadedDll, _args) });
                                 }
                             }
                             catch (Exception e)
