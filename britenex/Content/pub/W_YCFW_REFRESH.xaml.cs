@@ -25,8 +25,7 @@ namespace britenex.Content.pub
         {
             Thread.Sleep(1000);
             Soft soft = SoftUtil.softList[SoftUtil._YCFW];
-            int oi_id = SoftUtil._YCFW;
-            SoftUtil.doLog(oi_id.ToString(), SoftUtil._DOWNLOAD);
+            SoftUtil.doLog(SoftUtil._YCFW.ToString(), SoftUtil._DOWNLOAD);
             FileInfo fileinfo = new FileInfo(Directory.GetCurrentDirectory() + "\\" + soft.softDir + "\\" + soft.softFileName);
             FileQueue.Queue(fileinfo, StaticUrl.FileUrl + "/garmedex" + soft.softUrl + "/" + soft.softFileName, null, this, null, null);
         }
