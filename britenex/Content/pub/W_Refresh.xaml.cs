@@ -21,7 +21,7 @@ namespace britenex.Content.pub
         private void check()
         {
             // Waits 1000 ms before initFwsk runs.
-            Thread.Sleep(0x3e8);
+            Thread.Sleep(1000);
             InitUtil.initFwsk();
             if (OnRefresh != null)
             {
