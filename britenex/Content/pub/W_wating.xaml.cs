@@ -118,12 +118,12 @@ namespace britenex.Content.pub
 					if (this._obj.ContainsKey("complete"))
 					{
 						ComplateDelegate complateDelegate = this._obj["complete"] as ComplateDelegate;
-						Dictionary<string, object> obj2 = new Dictionary<string, object>();
+						Dictionary<string, object> obj = new Dictionary<string, object>();
 						msg += "，下载解压完成";
-						obj2.Add("win", this);
-						obj2.Add("msg", DownUtils.DoJG(code, msg));
-						obj2.Add("code", code);
-						complateDelegate(obj2);
+						obj.Add("win", this);
+						obj.Add("msg", DownUtils.DoJG(code, msg));
+						obj.Add("code", code);
+						complateDelegate(obj);
 					}
 				}
 				catch (Exception e)
@@ -136,12 +136,12 @@ namespace britenex.Content.pub
 					}
 					if (this._obj.ContainsKey("error"))
 					{
-						ErrorDelegate errorDelegate2 = this._obj["error"] as ErrorDelegate;
-						Dictionary<string, object> obj3 = new Dictionary<string, object>();
-						obj3.Add("win", this);
-						obj3.Add("msg", e.Message);
-						obj3.Add("code", code);
-						errorDelegate2(obj3, e);
+						ErrorDelegate errorDelegate = this._obj["error"] as ErrorDelegate;
+						Dictionary<string, object> obj = new Dictionary<string, object>();
+						obj.Add("win", this);
+						obj.Add("msg", e.Message);
+						obj.Add("code", code);
+						errorDelegate(obj, e);
 					}
 				}
 			}
